@@ -1,0 +1,7 @@
+namespace FileTransfer
+{
+	/// <summary>
+	/// Kind of a remote directory entry.
+	/// </summary>
+	public enum RemoteFileTypeEnum { File, Folder}
+}

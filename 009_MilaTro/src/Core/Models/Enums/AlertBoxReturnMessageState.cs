@@ -1,0 +1,24 @@
+namespace MilaTro.Core.Models.Enums
+{
+    /// <summary>
+    /// Action chosen by the user in an alert box, to be handled by the caller.
+    /// </summary>
+    public enum AlertBoxReturnMessageState
+    {
+        CLOSE_APPLICATION,
+        CHECK_FOR_UPDATE,
+        CONTINUE_APPLICATION,
+        DOWNLOAD_LATEST_PRODUCTION_VERSION,
+        DOWNLOAD_LATEST_LICENSED_VERSION,
+        DOWNLOAD_PACKAGE_VERSION_OF_TIM,
+        ACTIVATE_ENTITLEMENTS,
+        ACTIVATE_ENTITLEMENTS_FROM_DOWNLOAD_LICENSE,
+        CONTINUE_WITH_PREINSTALL_WARNINGS_AND_INSTALLS,
+        DELETE_DEMO_AND_INSTALL_LICENSE,
+        DO_NOTHING,
+        CANCEL_ACTIVATION,
+        CHECK_AND_REQUEST_PERMISSIONS,
+        CONTINUE_BYPASSING_FAILED_ROOTCHECK,
+        CONTINUE_REQUEST_ALL_FILES_ACCESS_PERMISSION
+    }
+}

@@ -1,0 +1,22 @@
+namespace MilaTro.Core.Models.Enums
+{
+    /// <summary>
+    /// Picks which alert dialog to show; each dialog maps to choices in AlertBoxReturnMessageState.
+    /// </summary>
+    public enum AlertDialogTypes
+    {
+        DEFAULT_DIALOG,
+        PRODUCTION_VERSION_AVAILABLE_DIALOG,
+        LICENSED_VERSION_AVAILABLE_DIALOG,
+        PACKAGE_VERSION_OF_TIM_AVAILABLE_DIALOG,
+        ACTIVATE_ENTITLEMENTS_DIALOG,
+        ACTIVATE_ENTITLEMENTS_FROM_DOWNLOAD_LICENSE_DIALOG,
+        ROOTED_DEVICE_EXIT_DIALOG,
+        ROOTED_DEVICE_CONTINUE_DIALOG,
+        PREINSTALL_WARNING_MESSAGE_DIALOG,
+        PREINSTALL_WARNING_MESSAGE_DIALOG_WITH_CANCEL,
+        PREINSTALL_DELETE_DEMO_WITH_CANCEL,
+        PERMISSIONS_REQUIRED_DIALOG,
+        REQUEST_ALL_FILES_ACCESS_PERMISSION
+    }
+}

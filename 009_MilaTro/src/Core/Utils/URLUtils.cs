@@ -1,0 +1,118 @@
+using System;
+using MvvmCross;
+using MilaTro.Core.Models;
+using MilaTro.Core.Utils.Interfaces;
+
+namespace MilaTro.Core.Utils
+{
+    public class URLUtils
+    {
+        /// <summary>
+        /// Rebuilds the URL keeping only query parameters whose placeholders were all filled; a
+        /// parameter still containing "[" is left out.
+        /// </summary>
+        public static String SubstituteURLMacros(string serialNumber, string hardware, Product product,string baseURL)
+        {
+            string url = "";
+            // Only the first "?" separates the query; text after a second "?" is lost because
+            // index 2 is never read.
+            string[] baseURLParseList = baseURL.Split('?');
+            if (baseURLParseList.Length != 0)
+            {
+               url = baseURLParseList[0];
+               if (baseURLParseList.Length > 1)
+                {
+                    string appendChar = "?";
+                    string[] paramList = baseURLParseList[1].Split('&');
+                    for (int i = 0; i < paramList.Length; i++)
+                    {
+                        string str = paramList[i];
+                        if (str.Contains("[ProductKey]"))
+                        {
+                            // With no product the [ProductKey] token stays in place, so that
+                            // parameter is dropped later.
+                            if (product != null)
+                            {
+                                str = str.Replace("[ProductKey]", product.GetProductKey());
+                            }
+                        }
+                        if (str.Contains("[PackageVersion]"))
+                        {
+                            var platformSupport = Mvx.IoCProvider.Resolve<IPlatformSupport>();
+                            if (platformSupport != null)
+                            {
+                                str = str.Replace("[PackageVersion]", platformSupport.GetPackageVersion());
+                            }
+                        }
+                        if (str.Contains("[SerialNumber]"))
+                        {
+                            str = str.Replace("[SerialNumber]", serialNumber);
+                        }
+                        if (str.Contains("[Device]"))
+                        {
+                            str = str.Replace("[Device]", hardware);
+
+                        }
+                        if (str.Contains("[DeviceHardware]"))
+                        {
+                            str = str.Replace("[DeviceHardware]", hardware);
+
+                        }
+                        // Unlike [ProductKey], this branch and those after it call product without
+                        // a null check.
+                        if (str.Contains("[Version]"))
+                        {
+                            string version = "Unknown";
+                            if (!string.IsNullOrEmpty(product.GetProductInformation().RegistrationSystemVersionString))
+                                version = product.GetProductInformation().RegistrationSystemVersionString;
+                            str = str.Replace("[Version]", version);
+                        }
+                        if (str.Contains("[ProductName]"))
+                        {
+                            string name = "Unknown";
+                            // RegistrationProductNameString wins over the default name; both empty
+                            // gives "Unknown".
+                            if (!string.IsNullOrEmpty(product.GetProductInformation().DefaultRegistrationProductName))
+                                name = product.GetProductInformation().DefaultRegistrationProductName;
+                            if (!string.IsNullOrEmpty(product.GetProductInformation().RegistrationProductNameString))
+                                name = product.GetProductInformation().RegistrationProductNameString;
+
+                            str = str.Replace("[ProductName]", name);
+                        }
+                        if (str.Contains("[Modules]"))
+                        {
+                            string mods = "";
+                            // Modules are joined with "/", e.g. ["A","B"] becomes "A/B"; an empty
+                            // list gives "Standard".
+                            if (product.GetProductInformation().RegistrationModuleList.Count > 0)
+                            {
+                                mods = product.GetProductInformation().RegistrationModuleList[0];
+                                for (int j = 1; j < product.GetProductInformation().RegistrationModuleList.Count; j++)
+                                {
+                                    mods += "/";
+                                    mods += product.GetProductInformation().RegistrationModuleList[j];
+                                }
+                            }
+                            else
+                            {
+                                mods = "Standard";
+                            }
+                            str = str.Replace("[Modules]", mods);
+                        }
+                        if (!str.Contains("["))
+                        {
+                            url += appendChar;
+                            url += str;
+                            // The first kept parameter gets "?" and the rest "&", even when
+                            // earlier parameters were dropped.
+                            appendChar = "&";
+                        }
+                    }
+                }
+            }
+            // Escaping happens once on the whole URL after substitution, so substituted values are
+            // not encoded on their own.
+            return Uri.EscapeUriString(url);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using MvvmCross.ViewModels;
+
+namespace MilaTro.Core.ViewModels
+{
+    public class BaseViewModel : MvxViewModel
+    {        
+    }
+}
