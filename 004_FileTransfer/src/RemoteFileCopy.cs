@@ -81,7 +81,7 @@ namespace FileTransfer
 
         public override void Cancel()
         {
-            if ((Status == RemoteFileOperationStatusEnum.Idle) || (Status == RemoteFileOperationStatusEnum.Started))
+            if ((Status == RemoteFileOperationStatusEnum.Pending) || (Status == RemoteFileOperationStatusEnum.Started))
             {
                 LogFile.Default.WriteLine("Remote file copy: Cancel: File: {0}", this.RemoteFile.FileName);
 

@@ -49,7 +49,7 @@ namespace FileTransfer
         /// </summary>
         public override void Cancel()
         {
-            if ((this.Status == RemoteFileOperationStatusEnum.Idle) || (this.Status == RemoteFileOperationStatusEnum.Started))
+            if ((this.Status == RemoteFileOperationStatusEnum.Pending) || (this.Status == RemoteFileOperationStatusEnum.Started))
             {
                 LogFile.Default.WriteLine("Remote file delete: Cancel: File: {0}", this.RemoteFile.FileName);
 

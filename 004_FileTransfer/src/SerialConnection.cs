@@ -83,8 +83,9 @@ namespace FileTransfer
             // Closing the port first makes both worker loops see IsOpen false and exit.
             ComPort.Close();
 
-            myDataListener.Abort();
-            myDataProducer.Abort();
+            // Both loops end once the port is closed; wait for them unless called from one.
+            if (myDataListener != Thread.CurrentThread) myDataListener.Join();
+            if (myDataProducer != Thread.CurrentThread) myDataProducer.Join();
 
             InputStream = null;
             OutputStream = null;
