@@ -47,7 +47,7 @@ internal class SignedLicenseVerifier
         // Clearing the resolver stops the parser from fetching external DTDs or entities named in
         // the licence.
         xmlDocument.XmlResolver = null;
-        string s = LicenseXmlDecoder.t(encodedLicense);
+        string s = encodedLicense;
         try
         {
             if (string.IsNullOrEmpty(s))

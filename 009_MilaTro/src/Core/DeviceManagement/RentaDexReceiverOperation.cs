@@ -155,6 +155,16 @@ namespace MilaTro.Core.DeviceManagement
             return this.taskCompletionSource.Task;
         }
 
+        public bool IsRadioUpdated(string filePath, string fileName, string logFilePath)
+        {
+            return this.rentaDexOperations.IsRadioUpdated(filePath, fileName, logFilePath);
+        }
+
+        public bool SetRadioConfig(string filePath, string fileName, string logFilePath)
+        {
+            return this.rentaDexOperations.SetRadioConfig(filePath, fileName, logFilePath);
+        }
+
         private void PxOperations_OnReportProgress(int progress)
         {
             // The callback is copied to a local first so that it cannot become null between the
@@ -193,7 +203,7 @@ namespace MilaTro.Core.DeviceManagement
                     // Success means the result is exactly the string "0"; any other code gives
                     // false. TResultInfo must be, or derive from, RentaDexBaseResult for this cast to
                     // work.
-                    if ((operationResult as RentaDexBaseResult).Result.Equals("0"))
+                    if ((operationResult as RentaDexBaseResult).ErrorCode.Equals("0"))
                     {
                         isSuccess = true;
                     }

@@ -1,43 +1,43 @@
 namespace MilaTro.Core.IxlaDor {
     public class AuthenticationHelper {
-        private IxlaDor.AuthenticationContext _authenticationContext;
+        private global::IxlaDor.AuthenticationContext _authenticationContext;
         private MilaTro.Core.Utils.Interfaces.ILanguageLocaliser _localiser;
 
         public AuthenticationHelper() {
             // Logging for both identity libraries is set to Information level when this helper is
             // created.
-            IxlaDor.Logging.Switch.Level = System.Diagnostics.SourceLevels.Information;
+            global::IxlaDor.Logging.Switch.Level = System.Diagnostics.SourceLevels.Information;
             Brimeto.WebUI.Logging.Switch.Level = System.Diagnostics.SourceLevels.Information;
             _localiser = MvvmCross.Mvx.IoCProvider.Resolve<MilaTro.Core.Utils.Interfaces.ILanguageLocaliser>();
         }
 
-        public System.Threading.Tasks.Task<MilaTro.Core.Models.WebServiceResult<IxlaDor.AuthenticationResult>> GetAccessTokenAsync(Android.App.Activity activity) {
-            return new System.Func<System.Threading.Tasks.Task<MilaTro.Core.Models.WebServiceResult<IxlaDor.AuthenticationResult>>>(async () => {
-                var result = new MilaTro.Core.Models.WebServiceResult<IxlaDor.AuthenticationResult>();
+        public System.Threading.Tasks.Task<MilaTro.Core.Models.WebServiceResult<global::IxlaDor.AuthenticationResult>> GetAccessTokenAsync(Android.App.Activity activity) {
+            return new System.Func<System.Threading.Tasks.Task<MilaTro.Core.Models.WebServiceResult<global::IxlaDor.AuthenticationResult>>>(async () => {
+                var result = new MilaTro.Core.Models.WebServiceResult<global::IxlaDor.AuthenticationResult>();
                 // A new context with an empty token cache is created on every call, so each
                 // sign-in starts interactively with nothing cached from earlier calls.
-                _authenticationContext = new IxlaDor.AuthenticationContext(AuthenticationParams.clientCredential, new IxlaDor.TokenCache()) {
-                    AuthorityUri = new System.Uri("https://id.brimeto.com/oauth/", System.UriKind.Absolute), Parameters = new IxlaDor.Parameters(activity),
+                _authenticationContext = new global::IxlaDor.AuthenticationContext(AuthenticationParams.clientCredential, new global::IxlaDor.TokenCache()) {
+                    AuthorityUri = new System.Uri("https://id.brimeto.com/oauth/", System.UriKind.Absolute), Parameters = new global::IxlaDor.Parameters(activity),
                 };
                 try {
-                    result.Result = await _authenticationContext.AcquireTokenAsync(new IxlaDor.InteractiveAuthenticationRequest {
+                    result.Result = await _authenticationContext.AcquireTokenAsync(new global::IxlaDor.InteractiveAuthenticationRequest {
                         Language = "en-US",
                         Scope = "openid Installation-Manager",
                     }, default(System.Threading.CancellationToken)).ConfigureAwait(continueOnCapturedContext: false);
                 } catch (System.Threading.Tasks.TaskCanceledException) {
                     result.Error = new MilaTro.Core.Models.Error {
-                        Name = _localiser.LoginFailed, Message = _localiser.UserCanceledLoginMsg,
+                        Name = _localiser.TIDSignInFailed, Message = _localiser.UserCanceledLoginMsg,
                     };
-                } catch (IxlaDor.AuthenticationException e) {
+                } catch (global::IxlaDor.AuthenticationException e) {
                     // Only "invalid_grant" sets an error. Any other authentication error code
                     // returns a result with neither Result nor Error set.
                     if (e.ErrorCode == "invalid_grant") {
                         result.Error = new MilaTro.Core.Models.Error {
-                            Name = _localiser.LoginFailed,
-                            Message = _localiser.UserUnauthorizedLoginMsg,
+                            Name = _localiser.TIDSignInFailed,
+                            Message = _localiser.UserValidationFailed,
                         };
                     }
-                } catch (IxlaDor.TokenRefreshException ex) {
+                } catch (global::IxlaDor.TokenRefreshException ex) {
                     // On a failed refresh, the expired token is returned as the result without any
                     // error being set.
                     result.Result = ex.ExpiredToken;
@@ -73,7 +73,7 @@ internal class FirmwareVersionChecker : ILatestVersionChecker {
         // When the stored version is null or empty, a localised default is shown instead.
         installEntry.CurrentVersion = _platformSupport.ReadFirmwareVersionFromSharedPreference("MB2");
         if (string.IsNullOrEmpty(installEntry.CurrentVersion)) {
-            installEntry.CurrentVersion = DefaultVersionLocalizer.t(_localiser);
+            installEntry.CurrentVersion = _localiser.NotInstalled;
         }
     }
 
@@ -88,7 +88,7 @@ internal class FirmwareVersionChecker : ILatestVersionChecker {
     /// </summary>
     public bool IsNewInstallAvailable(MilaTro.Core.Models.InstallEntry installEntry, bool forceInstall, out bool isInstallable, out bool isInstalledVersionNewer) {
         isInstallable = true;
-        var comparison = VersionComparer.t(GetCurrentVersion(installEntry), InstallEntryLatestVersion.t(installEntry));
+        var comparison = MilaTro.Core.Utils.VersionComparer.CheckIfNewerVersionIsAlreadyInstalled(GetCurrentVersion(installEntry), installEntry.Version);
         // A positive comparison means the installed version is ahead of the latest; only a
         // negative one reports an update as available.
         isInstalledVersionNewer = comparison > 0;
@@ -120,12 +120,12 @@ internal class ReceiverInstallChecker : ILatestVersionChecker {
         // Composite-key entries are checked with an empty key and the flag set to true; licence
         // entries are checked with their own value and false. With no key mapper, both always
         // count as available.
-        if (EntryDetailsProvider.t(installEntry).type.Equals("receiver_composite_key")) {
+        if (installEntry.TargetVersionLocation.type.Equals("receiver_composite_key")) {
             return _keyMapper == null || !_keyMapper.GetInstalledStatusForKey("", true);
         }
 
-        if (EntryDetailsProvider.t(installEntry).type.Equals("receiver_license")) {
-            return _keyMapper == null || !_keyMapper.GetInstalledStatusForKey(EntryDetailsProvider.t(installEntry).Value, false);
+        if (installEntry.TargetVersionLocation.type.Equals("receiver_license")) {
+            return _keyMapper == null || !_keyMapper.GetInstalledStatusForKey(installEntry.TargetVersionLocation.Value, false);
         }
 
         // Any other entry type always counts as available.
@@ -184,7 +184,7 @@ namespace MilaTro.Core.Processors {
         public RentaDexDeviceFirmwareAction(string downloadServer, string serial) {
             _downloadserver = downloadServer;
             MilaTro.Core.Application.IApplicationPaths paths = MvvmCross.Mvx.IoCProvider.Resolve<MilaTro.Core.Application.IApplicationPaths>();
-            _outputDirectory = paths.InstallerPackagePath;
+            _outputDirectory = paths.RentaDexLogDirectoryAbsolutePath;
             _localizer = MvvmCross.Mvx.IoCProvider.Resolve<MilaTro.Core.Utils.Interfaces.ILanguageLocaliser>();
             _serial = serial;
         }
@@ -198,14 +198,14 @@ namespace MilaTro.Core.Processors {
                 var entry = (installEntry as MilaTro.Core.Models.InstallEntry);
                 // An entry with no packages is rejected, because only the first package name is
                 // used.
-                if (entry.InstallationPackage.Count < 1) throw new System.ArgumentNullException(paramName: "Firmware package name not found");
+                if (entry.Files.Count < 1) throw new System.ArgumentNullException(paramName: "Firmware package name not found");
 
                 if (!_cancelInstallation) {
-                    var packageVersionStructure = entry.InstallationPackage[0].name;
+                    var packageVersionStructure = entry.Files[0].name;
                     var filename = System.IO.Path.GetFileName(path: packageVersionStructure);
-                    UpdateActionStatus?.Invoke(obj: string.Format(format: _localizer.DownloadingFirmware, arg0: filename));
-                    var service = new MilaTro.Core.WebServices.PackageListDownloadWebService<string>(downloadServer: _downloadserver);
-                    var fWPackage = await service.DownloadInstallEntryFromServer(client: new MilaTro.Core.WebServices.RestClient(), finalVersionDllName: packageVersionStructure, serial: _serial, updateMessage: DownloadProgressSource.t(this));
+                    UpdateActionStatus?.Invoke(obj: string.Format(format: _localizer.DownloadingFile, arg0: filename));
+                    var service = new MilaTro.Core.WebServices.PackageListDownloadWebService<string>(serverUri: _downloadserver);
+                    var fWPackage = await service.DownloadInstallEntryFromServer(restClient: new MilaTro.Core.WebServices.RestClient(), filename: packageVersionStructure, serial: _serial, progressCallback: ProgressCallback);
 
                     // Only a downloaded package with a result and no pending cancel reaches the
                     // receiver update; every other outcome falls to the failure branch below.
@@ -224,7 +224,7 @@ namespace MilaTro.Core.Processors {
                         // Set before the await so a cancel raised during the receiver update also
                         // reaches the device operation; ResultCallback clears it again.
                         _isDeviceUpdateInProgress = true;
-                        result = await deviceOperation.UpdateReceiverFirmware(firmwarefile: nameOnly, versionFile: versionOnly, outputDirectory: _outputDirectory);
+                        result = await deviceOperation.UpdateReceiverFirmware(filePath: nameOnly, fileName: versionOnly, logFilePath: _outputDirectory);
                     } else {
                         // A network error shows its dialog and returns false at once, so
                         // UpdateActionResult is not raised for it. A null package, a null result
@@ -254,7 +254,7 @@ namespace MilaTro.Core.Processors {
 
         private void ResultCallback(MilaTro.Core.Models.DeviceOperation.RentaDexOperationResult operationResult) {
             // Success is reported only when the result code is exactly the string "0".
-            UpdateActionResult?.Invoke(arg1: operationResult.ResultString, arg2: operationResult.ResultCode.Equals(value: "0") ? true : false);
+            UpdateActionResult?.Invoke(arg1: operationResult.ErrorString, arg2: operationResult.ErrorCode.Equals(value: "0") ? true : false);
             _isDeviceUpdateInProgress = false;
         }
     }

@@ -33,33 +33,33 @@ namespace MilaTro.Core.Models
         /// Returns true when the package is missing or older; false when it is equal or newer, with
         /// aNewerVersionAlreadyInstalled distinguishing the two.
         /// </summary>
-        public bool IsNewInstallAvailable(InstallEntry install, bool logVersions, out bool anyExistingVersionInstalled, out bool aNewerVersionAlreadyInstalled)
+        public override bool IsNewInstallAvailable(InstallEntry install, bool logVersions, out bool anyExistingVersionInstalled, out bool aNewerVersionAlreadyInstalled)
         {
-            if (_packageDetails.DoesPackageExist(EntryDetailsProvider.t(install).Value))    //package is already installed
+            if (_packageDetails.DoesPackageExist(install.TargetVersionLocation.Value))    //package is already installed
             {
                 anyExistingVersionInstalled = true;
                 string currentVersion;
-                var toInstallVersion = InstallEntryLatestVersion.t(install);
+                var toInstallVersion = install.Version;
                 // Entries of type android_version_code compare the integer version code, so
                 // currentVersion is its decimal text; other types compare the version name.
-                if (EntryDetailsProvider.t(install).type == "android_version_code")
+                if (install.TargetVersionLocation.type == "android_version_code")
                 {
-                    var currentCode = _packageDetails.GetPackageVersionCode(EntryDetailsProvider.t(install).Value);
+                    var currentCode = _packageDetails.GetPackageVersionCode(install.TargetVersionLocation.Value);
                     currentVersion = currentCode.ToString();
                 }
                 else
                 {
-                    currentVersion = _packageDetails.GetPackageVersionName(EntryDetailsProvider.t(install).Value);
+                    currentVersion = _packageDetails.GetPackageVersionName(install.TargetVersionLocation.Value);
                 }
 
                 if (logVersions)
                 {
-                    Log.Instance(this).TraceFormat("{0}, Device v{1}, ToInstall v{2}", install.Description, currentVersion, toInstallVersion);
+                    Log.Instance(this).TraceFormat("{0}, Device v{1}, ToInstall v{2}", install.Description?.English, currentVersion, toInstallVersion);
                 }
 
                 // A negative result means the device copy is older, e.g. current "1.2" against
                 // "1.3".
-                var comparison = VersionComparer.t(currentVersion, toInstallVersion);
+                var comparison = Utils.VersionComparer.CheckIfNewerVersionIsAlreadyInstalled(currentVersion, toInstallVersion);
                 if (comparison < 0) // currentVersion is less than toInstallVersion
                 {
                     aNewerVersionAlreadyInstalled = false;
@@ -75,7 +75,7 @@ namespace MilaTro.Core.Models
             aNewerVersionAlreadyInstalled = false;
             if (logVersions)
             {
-                Log.Instance(this).TraceFormat("{0}, Device Not installed, ToInstall v{1}", install.Description, InstallEntryLatestVersion.t(install));
+                Log.Instance(this).TraceFormat("{0}, Device Not installed, ToInstall v{1}", install.Description?.English, install.Version);
             }
             return true;        // New install is always available if the package is not already installed
         }
@@ -95,7 +95,7 @@ namespace MilaTro.Core.Models
                 {
                     // The authority must match the provider declared in the manifest as package
                     // name plus ".provider".
-                    Android.Net.Uri apkUri = FileProvider.GetUriForFile(activity.ApplicationContext, activity.ApplicationContext.PackageName + ".provider", new File(apkPath));
+                    Android.Net.Uri apkUri = FileProvider.GetUriForFile(activity.ApplicationContext, activity.ApplicationContext.PackageName + ".provider", new Java.IO.File(apkPath));
                     promptInstall = new Intent(Intent.ActionInstallPackage) // Tells package manager to install a given application package
                         .SetData(apkUri)
                         .AddFlags(ActivityFlags.ClearTop)
@@ -104,7 +104,7 @@ namespace MilaTro.Core.Models
                 else
                 {
                     promptInstall = new Intent(Intent.ActionView)  // Tells Android to view (as in display) the file we are specifying,              
-                        .SetDataAndType(Android.Net.Uri.FromFile(new File(apkPath)), "application/vnd.android.package-archive") // Sets the data to be displayed and the type of file
+                        .SetDataAndType(Android.Net.Uri.FromFile(new Java.IO.File(apkPath)), "application/vnd.android.package-archive") // Sets the data to be displayed and the type of file
                         .AddFlags(ActivityFlags.SingleTop);
                 }
 
@@ -114,7 +114,7 @@ namespace MilaTro.Core.Models
 
                 // Success is only verified for android and android_version_code types; other types
                 // count as installed as soon as the installer returns.
-                if ((EntryDetailsProvider.t(installEntry).type == "android") || (EntryDetailsProvider.t(installEntry).type == "android_version_code"))
+                if ((installEntry.TargetVersionLocation.type == "android") || (installEntry.TargetVersionLocation.type == "android_version_code"))
                 {   // Determine if still required to be installed...
                     bool b;
                     bool c;
@@ -135,15 +135,15 @@ namespace MilaTro.Core.Models
         /// <summary>
         /// Always uses the version name, even for entries compared by version code.
         /// </summary>
-        public void SetCurrentVersion(InstallEntry installEntry)
+        public override void SetCurrentVersion(InstallEntry installEntry)
         {
-            if (installEntry == null || EntryDetailsProvider.t(installEntry) == null)
+            if (installEntry == null || installEntry.TargetVersionLocation == null)
             {
                 throw new ArgumentNullException("The value of installEntry is null");
             }
-            if (_packageDetails.DoesPackageExist(EntryDetailsProvider.t(installEntry).Value))
+            if (_packageDetails.DoesPackageExist(installEntry.TargetVersionLocation.Value))
             {
-                installEntry.CurrentVersion = _packageDetails.GetPackageVersionName(EntryDetailsProvider.t(installEntry).Value);
+                installEntry.CurrentVersion = _packageDetails.GetPackageVersionName(installEntry.TargetVersionLocation.Value);
             }
 
             // A missing package, or a null or empty version name, is shown as "Not Installed".

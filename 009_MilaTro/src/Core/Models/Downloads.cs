@@ -37,13 +37,13 @@ namespace MilaTro.Core.Models
             if (cachedBestSelfUpdate == null)
             {
                 InstallEntry best = null;
-                Version bestVersion = null;
+                System.Version bestVersion = null;
                 IPlatformSupport platformSupport = Mvx.IoCProvider.Resolve<IPlatformSupport>();
                 if (platformSupport != null)
                 {
                     // Get the list of installs based on brand
                     List<InstallEntry> list = null;
-                    switch (platformSupport.GetBrand())
+                    switch (platformSupport.CurrentIMFlavour)
                     {
                         case Brand.Spectra:
                             list = this.SelfUpdatesSpectra;
@@ -62,8 +62,8 @@ namespace MilaTro.Core.Models
                         if (entry.HardwareMatchAny("Android"))
                         {
                             // check version
-                            Version version = null;
-                            Version.TryParse(entry.VersionString(), out version);
+                            System.Version version = null;
+                            System.Version.TryParse(entry.Version, out version);
                             // The first Android entry is taken even if its version fails to parse;
                             // later entries replace it only with a parsed, strictly higher
                             // version. If the first parsed version leaves bestVersion null,

@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using MvvmCross.Plugins.Messenger;
+using MvvmCross.Plugin.Messenger;
 
 namespace MilaTro.Core.Models
 {
@@ -27,11 +27,11 @@ namespace MilaTro.Core.Models
             if (installEntry == null)
             {
                 // Both checks throw the same exception with the same text, so a caller cannot tell
-                // a null entry from a null SourceFile.
+                // a null entry from a null TargetVersionLocation.
                 throw new ArgumentNullException("The value of installEntry is null");
             }
 
-            if (installEntry.SourceFile == null)
+            if (installEntry.TargetVersionLocation == null)
             {
                 throw new ArgumentNullException("The value of installEntry is null");
             }
@@ -45,15 +45,25 @@ namespace MilaTro.Core.Models
         }
 
         /// <summary>
+        /// A new install is available while the file is not on the device.
+        /// </summary>
+        public bool IsNewInstallAvailable(InstallEntry installEntry, bool logVersions, out bool anyExistingVersionInstalled, out bool aNewerVersionAlreadyInstalled)
+        {
+            anyExistingVersionInstalled = IsInstalled(installEntry);
+            aNewerVersionAlreadyInstalled = false;
+            return !anyExistingVersionInstalled;
+        }
+
+        /// <summary>
         /// Method to check if the file have already been installed
         /// </summary>
         /// <param name="installEntry">The install entry</param>
         /// <returns>True if the file already is installed</returns>
         private bool IsInstalled(InstallEntry installEntry)
         {
-            // Parses PackageVersion first, so a null or malformed version throws even when the
+            // Parses Version first, so a null or malformed version throws even when the
             // entry has no files. The parsed value is not used further.
-            Version newestPackageVersion = new Version(installEntry.PackageVersion);
+            System.Version newestPackageVersion = new System.Version(installEntry.Version);
 
             if (installEntry.Files.Count < 1)
             {
@@ -61,15 +71,15 @@ namespace MilaTro.Core.Models
             }
            
             //Generate the full path         
-            string fileName = installEntry.SourceFile.Value;
-            // Relative SourceFile values are resolved against the external storage root. An
+            string fileName = installEntry.TargetVersionLocation.Value;
+            // Relative TargetVersionLocation values are resolved against the external storage root. An
             // absolute value would replace that root in Path.Combine.
             string externalStoragePath = Android.OS.Environment.ExternalStorageDirectory.AbsolutePath;
            
             string fullPath = Path.Combine(externalStoragePath, fileName);
 
             //Get the type
-            string type = installEntry.SourceFile.type;
+            string type = installEntry.TargetVersionLocation.type;
             
             // Only "local_antenna" entries count as installed. The comparison is ordinal and
             // case-sensitive.
@@ -79,7 +89,7 @@ namespace MilaTro.Core.Models
             }
             
             //Test if the file is installed according to the file type
-            return File.Exists(fullPath);
+            return System.IO.File.Exists(fullPath);
         }
         
         /// <summary>
@@ -87,7 +97,7 @@ namespace MilaTro.Core.Models
         /// </summary>
         /// <param name="path">Path to the current csd</param>
         /// <returns>Version information</returns>
-        private Version GetVersion(string path)
+        private System.Version GetVersion(string path)
         {
             try
             {
@@ -102,14 +112,14 @@ namespace MilaTro.Core.Models
                             // "2.5" once the part after the first space is cut off.
                             string ver = line.Substring(8).Trim();
                             int index = ver.IndexOf(' ');
-                            Version versionInfo;
+                            System.Version versionInfo;
                             if (index >= 0)
                             {
-                                versionInfo = new Version(ver.Substring(0, index));
+                                versionInfo = new System.Version(ver.Substring(0, index));
                             }
                             else
                             {
-                                versionInfo = new Version(ver);
+                                versionInfo = new System.Version(ver);
                             }
 
                             // Update the format of the version to be 'a.b.a.b'
@@ -119,7 +129,7 @@ namespace MilaTro.Core.Models
                             {
                                 // Two-part versions are widened to four parts by repeating major
                                 // and minor, so "2.5" becomes 2.5.2.5.
-                                versionInfo = new Version(versionInfo.Major, versionInfo.Minor, versionInfo.Major, versionInfo.Minor);
+                                versionInfo = new System.Version(versionInfo.Major, versionInfo.Minor, versionInfo.Major, versionInfo.Minor);
                             }
 
                             // Returns the first "Version=" line found. Any later ones are ignored.
@@ -135,7 +145,7 @@ namespace MilaTro.Core.Models
 
             // Returns 0.0 when the file is missing or unreadable, when no line starts with
             // "Version=", or when the text cannot be parsed.
-            return new Version("0.0");
+            return new System.Version("0.0");
         }        
     }
 }

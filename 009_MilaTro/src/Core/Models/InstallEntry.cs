@@ -127,19 +127,19 @@ namespace MilaTro.Core.Models
 			// match list gives false, and a null TargetHardwares throws.
 			foreach (TargetHardware act in TargetHardwares.FindAll(a => a.value.Equals(hw, StringComparison.InvariantCultureIgnoreCase)))
 			{
-				// Entries with an arm arch are skipped on a 32-bit OS and x86 entries on a 64-bit
-				// OS; an entry with no arch fits any OS width.
-				if (act.arch != null && (((act.arch == "armeabi-v7a" || act.arch == "arm64-v8a") && !Environment.Is64BitOperatingSystem) || (act.arch == "x86" && Environment.Is64BitOperatingSystem)))
+				// Entries marked x64 are skipped on a 32-bit OS and x86 entries on a 64-bit OS; an
+				// entry with neither attribute fits any OS width.
+				if (act.TargetProcessorTypeSpecified && ((act.TargetProcessor_x64 && !System.Environment.Is64BitOperatingSystem) || (act.TargetProcessor_x32 && System.Environment.Is64BitOperatingSystem)))
 					continue;
 				else
 					found = true;
 
 				// Min and max API levels are inclusive: with SdkInt 30, a min of 30 or a max of 30
 				// still matches.
-				if (act.api_level_min != null && act.api_level_min > (int)Build.VERSION.SdkInt)
+				if (act.MinimumAPIVersion != null && act.MinimumAPIVersion > (int)Build.VERSION.SdkInt)
 					found = false;
 
-				if (found && act.api_level_max != null && act.api_level_max < (int)Build.VERSION.SdkInt)
+				if (found && act.MaximumAPIVersion != null && act.MaximumAPIVersion < (int)Build.VERSION.SdkInt)
 					found = false;
 
 				// The first entry that passes all checks ends the search; a later entry can't undo

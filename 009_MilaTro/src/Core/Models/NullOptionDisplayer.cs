@@ -16,14 +16,14 @@ namespace MilaTro.Core.Models
         public NullOptionDisplayer() : base()
         { }
 
-        public bool IsNewInstallAvailable(InstallEntry install, bool logVersions, out bool anyExistingVersionInstalled, out bool aNewerVersionAlreadyInstalled)
+        public override bool IsNewInstallAvailable(InstallEntry install, bool logVersions, out bool anyExistingVersionInstalled, out bool aNewerVersionAlreadyInstalled)
         {
-            Log.Instance(this).TraceFormat("{0}, ToInstall v{1}", install.Description, InstallEntryLatestVersion.t(install));
+            Log.Instance(this).TraceFormat("{0}, ToInstall v{1}", install.Description?.English, install.Version);
 
             var isUpdatedAvailable = true; // initialize the return value
             // System.Version throws on null or non-numeric text, and needs at least major.minor.
-            Version currentVersion = new Version(InstallEntryLatestVersion.t(install));
-            if (currentVersion.CompareTo(new Version(0, 0, 0, 0)) <= 0)
+            System.Version currentVersion = new System.Version(install.Version);
+            if (currentVersion.CompareTo(new System.Version(0, 0, 0, 0)) <= 0)
             {
                 anyExistingVersionInstalled = true;
                 isUpdatedAvailable = false;
@@ -36,7 +36,7 @@ namespace MilaTro.Core.Models
             return isUpdatedAvailable;
         }
 
-        public void SetCurrentVersion(InstallEntry installEntry)
+        public override void SetCurrentVersion(InstallEntry installEntry)
         {
             installEntry.CurrentVersion = "0.0.0.0";
         }

@@ -4,7 +4,6 @@ using System.Linq;
 using MvvmCross.ViewModels;
 using MilaTro.Core.Models.Enums;
 using MilaTro.Core.Models.Interfaces;
-using MilaTro.Core.ViewModels;
 
 namespace MilaTro.Core.Models
 {

@@ -1,5 +1,4 @@
 using System.Linq;
-using MilaTro.Core.Models.Xml.DTOs;
 
 namespace MilaTro.Core.Models
 {
@@ -212,7 +211,7 @@ namespace MilaTro.Core.Models
                     break;
             }
 
-            var productShortName = productEntry?.ShortName;
+            var productShortName = productEntry?.Key;
             if (productShortName != null)
             {
                 switch (productShortName)
@@ -230,7 +229,7 @@ namespace MilaTro.Core.Models
                         // is allowed only on a licensed device, while demo creation is allowed
                         // only on an unlicensed one. When the flag is not set, relinquish is
                         // always allowed and demo creation never is.
-                        RelinquishLicensesSupported = !ProductEntryFlagChecker.IsSet(productEntry) || TIMService.CurrentDeviceFeatures.CurrentDevice.IsThisDeviceLicensedForProduct(productEntry);
+                        RelinquishLicensesSupported = !productEntry.IsDemoProduct || TIMService.CurrentDeviceFeatures.CurrentDevice.IsThisDeviceLicensedForProduct(productEntry);
                         // Order matters for IsDemoLicensedProduct, which takes the first name
                         // found with an expiry date.
                         LicenseNamesToCheckForDemoSystem.Add("SCS900 v3.0");
@@ -246,7 +245,7 @@ namespace MilaTro.Core.Models
                         LicenseNamesToCheckForRequiringPreInstallCompleteLicensingMessage.Add("!SCS900 v3.0");
                         LicenseNamesToCheckForRequiringPreInstallCompleteLicensingMessage.Add("!Siteworks SE");
                         SupportedPlatformsForCreatingCustomerDemos = "TSC5|RANGER 5|TCU5|TDC600|TDC600_2|TDC6|MOBILEMAPPER60|MOBILEMAPPER60_2|MOBILEMAPPER6";
-                        CreateCustomerDemoSupported = ProductEntryFlagChecker.IsSet(productEntry) && !TIMService.CurrentDeviceFeatures.CurrentDevice.IsThisDeviceLicensedForProduct(productEntry);
+                        CreateCustomerDemoSupported = productEntry.IsDemoProduct && !TIMService.CurrentDeviceFeatures.CurrentDevice.IsThisDeviceLicensedForProduct(productEntry);
                         RemoveBuildNumbersFromDisplay = false;
                         break;
                     case "siteworkssetupandroid":
@@ -273,9 +272,9 @@ namespace MilaTro.Core.Models
                         break;
                     case "spectraorigin":
                         ProductRequiresAllFilesAccessPermission = true;
-                        OptionalLicensesSupported = !ProductEntryFlagChecker.IsSet(productEntry) || TIMService.CurrentDeviceFeatures.CurrentDevice.IsThisDeviceLicensedForProduct(productEntry);
-                        RelinquishLicensesSupported = !ProductEntryFlagChecker.IsSet(productEntry) || TIMService.CurrentDeviceFeatures.CurrentDevice.IsThisDeviceLicensedForProduct(productEntry);
-                        CreateCustomerDemoSupported = ProductEntryFlagChecker.IsSet(productEntry) && !TIMService.CurrentDeviceFeatures.CurrentDevice.IsThisDeviceLicensedForProduct(productEntry);
+                        OptionalLicensesSupported = !productEntry.IsDemoProduct || TIMService.CurrentDeviceFeatures.CurrentDevice.IsThisDeviceLicensedForProduct(productEntry);
+                        RelinquishLicensesSupported = !productEntry.IsDemoProduct || TIMService.CurrentDeviceFeatures.CurrentDevice.IsThisDeviceLicensedForProduct(productEntry);
+                        CreateCustomerDemoSupported = productEntry.IsDemoProduct && !TIMService.CurrentDeviceFeatures.CurrentDevice.IsThisDeviceLicensedForProduct(productEntry);
                         LicenseNamesToCheckForDemoSystem.Add("Spectra Geospatial Origin Base");
                         LicenseNamesToCheckForDemoSystem.Add("Spectra Geospatial Origin Demo");
                         LicenseNamesToCheckForSubscriptions.Add("Spectra Geospatial Origin Subscription Installation");
@@ -301,10 +300,10 @@ namespace MilaTro.Core.Models
                     case "brimetoaccesssha":
                     case "brimetoaccesskoreantunnels":
                         ProductRequiresAllFilesAccessPermission = true;
-                        OptionalLicensesSupported = !ProductEntryFlagChecker.IsSet(productEntry) || TIMService.CurrentDeviceFeatures.CurrentDevice.IsThisDeviceLicensedForProduct(productEntry);
-                        RelinquishLicensesSupported = !ProductEntryFlagChecker.IsSet(productEntry) || TIMService.CurrentDeviceFeatures.CurrentDevice.IsThisDeviceLicensedForProduct(productEntry);
+                        OptionalLicensesSupported = !productEntry.IsDemoProduct || TIMService.CurrentDeviceFeatures.CurrentDevice.IsThisDeviceLicensedForProduct(productEntry);
+                        RelinquishLicensesSupported = !productEntry.IsDemoProduct || TIMService.CurrentDeviceFeatures.CurrentDevice.IsThisDeviceLicensedForProduct(productEntry);
                         SupportedPlatformsForCreatingCustomerDemos = "TSC5|RANGER 5|TCU5|TDC600|TDC600_2|TDC6|MOBILEMAPPER60|MOBILEMAPPER60_2|MOBILEMAPPER6|TSC710|TSC510|T70";
-                        CreateCustomerDemoSupported = ProductEntryFlagChecker.IsSet(productEntry) && !TIMService.CurrentDeviceFeatures.CurrentDevice.IsThisDeviceLicensedForProduct(productEntry);
+                        CreateCustomerDemoSupported = productEntry.IsDemoProduct && !TIMService.CurrentDeviceFeatures.CurrentDevice.IsThisDeviceLicensedForProduct(productEntry);
                         LicenseNamesToCheckForDemoSystem.Add("General Survey v1.0");
                         LicenseNamesToCheckForDemoSystem.Add("Brimeto Access Demo");
                         LicenseNamesToCheckForSubscriptions.Add("Brimeto Access Subscription Installation");
@@ -428,7 +427,7 @@ namespace MilaTro.Core.Models
                     var productlist = StaticProductStateVars.CurrentDeviceLicense.products.Find(productEntry => productEntry.name == v);
                     if (productlist != null)
                     {
-                        if (string.IsNullOrEmpty(productlist.GetInUseExpirationDate())== false)
+                        if (string.IsNullOrEmpty(productlist.activation)== false)
                             return true;
                     }
                 }

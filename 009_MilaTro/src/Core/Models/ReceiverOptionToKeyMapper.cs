@@ -32,7 +32,7 @@ namespace MilaTro.Core.Models
 
             this.license = license;
             var applicationPaths = MvvmCross.Mvx.IoCProvider.Resolve<IApplicationPaths>();
-            DestinationFileName = applicationPaths.GetLicenseDownloadPath();
+            DestinationFileName = applicationPaths.RentaDexLogDirectoryAbsolutePath;
             // Computed at construction only, so later changes to the licence's receiver are not
             // reflected here.
             arekeysAvailable = AreKeysAvailable();

@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 using Android.Content;
 using ICSharpCode.SharpZipLib.Core;
 using ICSharpCode.SharpZipLib.Zip;
-using MvvmCross.Plugins.Messenger;
+using MvvmCross.Plugin.Messenger;
 
 namespace MilaTro.Core.Models
 {
@@ -56,7 +56,7 @@ namespace MilaTro.Core.Models
                 throw new ArgumentNullException("The value of installEntry is null");
             }
 
-            if (installEntry.SourceFile == null)
+            if (installEntry.TargetVersionLocation == null)
             {
                 throw new ArgumentNullException("The value of installEntry is null");
             }
@@ -66,6 +66,16 @@ namespace MilaTro.Core.Models
                 installEntry.CurrentVersion = "Not Installed";
             }
         }		
+
+        /// <summary>
+        /// A new install is available while the file is not on the device.
+        /// </summary>
+        public bool IsNewInstallAvailable(InstallEntry installEntry, bool logVersions, out bool anyExistingVersionInstalled, out bool aNewerVersionAlreadyInstalled)
+        {
+            anyExistingVersionInstalled = IsInstalled(installEntry);
+            aNewerVersionAlreadyInstalled = false;
+            return !anyExistingVersionInstalled;
+        }
 
         /// <summary>
         /// Unpacks the package
@@ -128,7 +138,7 @@ namespace MilaTro.Core.Models
                     var data = new byte[4096];
 
                     // Existing files are overwritten.
-                    using (var output = File.Create(fileName))
+                    using (var output = System.IO.File.Create(fileName))
                     {
                         // Copies the bytes of the current entry only. ZipInputStream stops at the
                         // end of the entry.
@@ -162,9 +172,9 @@ namespace MilaTro.Core.Models
         /// <returns>True if the file already is installed</returns>
         private bool IsInstalled(InstallEntry installEntry)
         {
-            // Parses PackageVersion first, so a null or malformed version throws even when the
+            // Parses Version first, so a null or malformed version throws even when the
             // entry has no files.
-            Version newestPackageVersion = new Version(installEntry.PackageVersion);
+            System.Version newestPackageVersion = new System.Version(installEntry.Version);
             
             if (installEntry.Files.Count < 1)
             {
@@ -172,13 +182,13 @@ namespace MilaTro.Core.Models
             }
             
             //Generate the full path         
-            string fileName = installEntry.SourceFile.Value;
+            string fileName = installEntry.TargetVersionLocation.Value;
             string externalStoragePath = Android.OS.Environment.ExternalStorageDirectory.AbsolutePath;
            
             string fullPath = Path.Combine(externalStoragePath, fileName);
 
             //Get the type
-            string type = installEntry.SourceFile.type;
+            string type = installEntry.TargetVersionLocation.type;
             
             // Only these four exact type strings can count as installed. Every other type returns
             // false.
@@ -191,7 +201,7 @@ namespace MilaTro.Core.Models
             }
             
             //Test if the file is installed according to the file type
-            if (!File.Exists(fullPath))
+            if (!System.IO.File.Exists(fullPath))
                 return false;
                       
             return true;
@@ -205,7 +215,7 @@ namespace MilaTro.Core.Models
         /// </summary>
         /// <param name="path">Path to the file</param>
         /// <returns>The version of the signature file</returns>
-        private Version GetVersion(string path)
+        private System.Version GetVersion(string path)
         {
             byte[] signatureFile;
             int signatureFileSize;
@@ -229,7 +239,7 @@ namespace MilaTro.Core.Models
 
             if (signatureFileSize != DATE_FIELD_OFFSET)
             {
-                return new Version("0.0.0.0");
+                return new System.Version("0.0.0.0");
             }
 
             // Version 0x08 headers carry two characters, major, then two more, minor, in bytes 2
@@ -259,14 +269,14 @@ namespace MilaTro.Core.Models
 
             if (versionNumber == string.Empty)
             {
-                return new Version("0.0.0.0");
+                return new System.Version("0.0.0.0");
             }
 
             //Format the version number
             versionNumber = versionNumber.Replace(' ', '0');
 
             //Create the version object
-            return new Version(versionNumber);
+            return new System.Version(versionNumber);
         }
         
         /// <summary>
@@ -275,7 +285,7 @@ namespace MilaTro.Core.Models
         /// </summary>
         /// <param name="path">Path to the file</param>
         /// <returns>The version of the signature file</returns>
-        private Version GetVersion2(string path)
+        private System.Version GetVersion2(string path)
         {
             short version = 0;
             string description;
@@ -305,11 +315,11 @@ namespace MilaTro.Core.Models
                 br.Close();
 
                 // A mismatched description gives 0.0, the same as a failure.
-                return new Version(version, 0);
+                return new System.Version(version, 0);
             }
             catch (Exception)
             {
-                return new Version("0.0");
+                return new System.Version("0.0");
             }
         }
 
@@ -321,12 +331,12 @@ namespace MilaTro.Core.Models
         /// </summary>
         /// <param name="path">Path to the version bw file</param>
         /// <returns>The version information in the file</returns>
-        private Version GetBwVersion(string path)
+        private System.Version GetBwVersion(string path)
         {
             try
             {
                 string line;
-                Version versionInfo = null;
+                System.Version versionInfo = null;
                 using (StreamReader reader = new StreamReader(path))
                 {
                     line = reader.ReadLine();
@@ -336,11 +346,11 @@ namespace MilaTro.Core.Models
                         try
                         {
                             // Only the first line is parsed. One that cannot be parsed gives 0.0.
-                            versionInfo = new Version(line);
+                            versionInfo = new System.Version(line);
                         }
                         catch
                         {
-                            versionInfo = new Version(0, 0);
+                            versionInfo = new System.Version(0, 0);
                         }
                     }
                 }
@@ -353,7 +363,7 @@ namespace MilaTro.Core.Models
                
             }
 
-            return new Version("0.0");
+            return new System.Version("0.0");
         }
 
         /// <summary>
@@ -361,9 +371,9 @@ namespace MilaTro.Core.Models
         /// </summary>
         /// <param name="path">Path to the version bw file</param>
         /// <returns>The version information in the file</returns>
-        private Version GetCsdVersion(string path)
+        private System.Version GetCsdVersion(string path)
         {
-            Version versionInfo = new Version(0, 0, 0, 0);
+            System.Version versionInfo = new System.Version(0, 0, 0, 0);
 
             try
             {
@@ -382,7 +392,7 @@ namespace MilaTro.Core.Models
                         {
                             // A later "version" line overrides an earlier one. A value that cannot
                             // be parsed keeps the previous result.
-                            versionInfo = new Version(parts[1]);
+                            versionInfo = new System.Version(parts[1]);
                         }
                         catch (Exception)
                         {

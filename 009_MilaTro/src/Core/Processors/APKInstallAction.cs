@@ -8,7 +8,6 @@ using MvvmCross;
 using MvvmCross.Binding.Attributes;
 using MvvmCross.Logging;
 using MvvmCross.Platforms.Android;
-using MilaTro.Core.Common;
 using MilaTro.Core.Models;
 using MilaTro.Core.Models.Enums;
 using MilaTro.Core.Models.Interfaces;
@@ -146,7 +145,7 @@ namespace MilaTro.Core.Processors
                 InstallEntry installEntryLocal = installEntry as InstallEntry;
 
                 //first internal sanity check
-                string apkPkgName = installEntryLocal.apkpackagename().Value;
+                string apkPkgName = installEntryLocal.TargetVersionLocation.Value;
 
                 if (string.IsNullOrEmpty(apkPkgName) || apkPkgName.Length < 1)
                     throw new ArgumentNullException("APK Packagename not found");
@@ -159,10 +158,10 @@ namespace MilaTro.Core.Processors
                 }
 
                 //now retrieve the downloadable elements and act on them
-                DownloadFile apkFile = installEntryLocal.files()[0];
+                Models.File apkFile = installEntryLocal.Files[0];
                 string apkName = Path.GetFileName(apkFile.name);
 
-                _actionStatusUpdateCallback?.Invoke(string.Format(_localiser.DownloadingPackage, apkName));
+                _actionStatusUpdateCallback?.Invoke(string.Format(_localiser.DownloadingFile, apkName));
                 PackageListDownloadWebService<string> downloadWebService = new PackageListDownloadWebService<string>(_downloadServer);
                 WebServiceResult<string> webServiceResult = await downloadWebService.DownloadInstallEntryFromServer(new RestClient(), apkFile.name, _serial, new Action<int>((progress) =>
                     {
@@ -199,7 +198,7 @@ namespace MilaTro.Core.Processors
                         if (!_actionCancelled)
                         {
                             _actionResultCallback?.Invoke("Already newest version installed", true);
-                            actionSuccess = false;
+                            actionSuccess = true;
                         }
 
                     }

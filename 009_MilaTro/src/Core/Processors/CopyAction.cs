@@ -119,16 +119,16 @@ namespace MilaTro.Core.Processors
                 }
 
                 // An entry with no files counts as failed, and no result is reported.
-                if (entry.files.Count ==0)
+                if (entry.Files.Count ==0)
                 {
                     return false;
                 }
 
-                var fileName = entry.files[0].name;
+                var fileName = entry.Files[0].name;
                 var downloadFileName = Path.GetFileName(fileName);
                 var externalRootDirectory = Android.OS.Environment.ExternalStorageDirectory.AbsolutePath;
 
-                foreach (var file in entry.files)
+                foreach (var file in entry.Files)
                 {
                     String serverFile = file.name;
 
@@ -136,7 +136,7 @@ namespace MilaTro.Core.Processors
 
                     var getOrganisationWebService = new PackageListDownloadWebService<string>(_downloadServer);
 
-                    var webServiceResult = await getOrganisationWebService.DownloadInstallEntryFromServer(restClient, serverFile, _serial, installEntry.GetOrganisationOrSite());
+                    var webServiceResult = await getOrganisationWebService.DownloadInstallEntryFromServer(restClient, serverFile, _serial, _updateActionProgress);
 
                     // A null result means no error to show, so the step fails silently; a result
                     // without a path carries an error for the dialog.
@@ -187,10 +187,9 @@ namespace MilaTro.Core.Processors
 
                     }
 
-                    // Every copied file takes the name of the entry's first file, not its own; the
-                    // folder comes from the parameters, e.g. root "/sdcard", path "maps", first
-                    // file "a/b.bin" gives "/sdcard/maps/b.bin".
-                    var fullFilePath = Path.Combine(Path.Combine(externalRootDirectory, directory), Path.GetFileName(downloadFileName));
+                    // Each file keeps its own name; the folder comes from the parameters, e.g. root
+                    // "/sdcard", path "maps", file "a/b.bin" gives "/sdcard/maps/b.bin".
+                    var fullFilePath = Path.Combine(Path.Combine(externalRootDirectory, directory), Path.GetFileName(serverFile));
 
                     // A file whose target would leave external storage is skipped and clears the
                     // status, but the loop goes on with the remaining files.

@@ -111,7 +111,7 @@ namespace MilaTro.Core.Processors
                  *  A selected, compulsory or out of date entry without children is checked directly,
                  *  unless its state is "JUST_INSTALLED", "UPTO_DATE" or "DOWNGRADE_NEWER_VERSION_ALREADY_INSTALLED"
                  */
-                if ((entry.IsSelected || entry.IsCompulsory || entry.IsOutOfDate) &&
+                if ((entry.Selected || entry.Compulsory || entry.OutOfDate) &&
                     !(entry.Children != null && entry.Children.Any () || 
                     (entry.CurrentInstallEntryState == InstallationState.JUST_INSTALLED || 
                         entry.CurrentInstallEntryState == InstallationState.UPTO_DATE ||
@@ -134,7 +134,7 @@ namespace MilaTro.Core.Processors
 						}
 						result = await CheckInstalledFile (entry);
 					}
-				} else if (entry.IsCompulsory || entry.IsSelected || entry.IsOutOfDate) {
+				} else if (entry.Compulsory || entry.Selected || entry.OutOfDate) {
 					if (EntryIsAPKInstall (entry as InstallEntry) != installApk) {
 						continue;
 					}
@@ -162,11 +162,11 @@ namespace MilaTro.Core.Processors
 			string action = null;
 			// The first action in the list decides the handler. An entry with no actions only gets
 			// a handler when its Binaries type is receiver_composite_key.
-			if (installEntry.Actions.Count > 0) {
-				action = installEntry.Actions [0].action;
-			} else if (installEntry.Binaries != null) {
-				if (installEntry.Binaries.type.Equals ("receiver_composite_key")) {
-					action = installEntry.Binaries.type;
+			if (installEntry.Files.Count > 0) {
+				action = installEntry.Files [0].action;
+			} else if (installEntry.TargetVersionLocation != null) {
+				if (installEntry.TargetVersionLocation.type.Equals ("receiver_composite_key")) {
+					action = installEntry.TargetVersionLocation.type;
 				}
 			}
 
@@ -196,7 +196,7 @@ namespace MilaTro.Core.Processors
         /// </summary>
         /// <param name="installEntry"></param>
         public Boolean EntryIsAPKInstall(InstallEntry installEntry) {
-            if (installEntry != null && installEntry.Actions.Count > 0 && installEntry.Actions[0].action == "apkload") {
+            if (installEntry != null && installEntry.Files.Count > 0 && installEntry.Files[0].action == "apkload") {
                 return true;
             }
             return false;
@@ -246,7 +246,7 @@ namespace MilaTro.Core.Processors
                 }
                 // A reboot need from any action sticks for the whole run, because the flag is
                 // OR-ed and is only cleared when ExecuteTree starts.
-                requireTargetReBoot |= installActionable.RequireTargetReBoot;
+                requireTargetReBoot |= installActionable.RequiresRequeryOfReceiverInfoAfterInstall;
             };
 
             installActionable.UpdateActionProgress += (progress) => {   if (!abort) { UpdateProgress?.Invoke (progress); } };
@@ -255,7 +255,7 @@ namespace MilaTro.Core.Processors
 
             // This keeps only the latest action's cancel hook; CancelInstallation cancels the
             // action that is running now.
-            UpdateCurrentActionCancel = installActionable.UpdateCurrentActionCancel;
+            UpdateCurrentActionCancel = installActionable.CancelInstalltion;
 
             return await installActionable.PerformActions(installableEntry, false);
 		}
@@ -272,9 +272,9 @@ namespace MilaTro.Core.Processors
 			if (installableEntry.EntryType != 0)
 				return true;
 
-			if (!installableEntry.IsCompulsory &&
-				!installableEntry.IsSelected &&
-				!installableEntry.IsOutOfDate)
+			if (!installableEntry.Compulsory &&
+				!installableEntry.Selected &&
+				!installableEntry.OutOfDate)
 				return true;
 
 			if (installableEntry.CurrentInstallEntryState == InstallationState.UPTO_DATE ||
@@ -284,7 +284,7 @@ namespace MilaTro.Core.Processors
 			// The index increases only for entries that actually go on to install. For example,
 			// skipping two up-to-date leaves and then installing a third reports index 1.
 			UpdateCurrentInstallationIndex (++currentInstallIndex);
-			UpdateStatus (installableEntry.Title);
+			UpdateStatus (installableEntry.Display);
 			UpdateProgress (0);
 
 			return await InstallPackage (installableEntry);

@@ -23,7 +23,7 @@ namespace MilaTro.Core.Processors
             var entry = installEntry as InstallEntry;
             // The entry's type is read but not yet mapped to an action, so every valid entry
             // currently yields null.
-            var action = EntryDetailsProvider.t(entry).type;
+            var action = entry.TargetVersionLocation.type;
             return null;
         }
     }

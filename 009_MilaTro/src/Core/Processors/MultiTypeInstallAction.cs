@@ -96,17 +96,17 @@ namespace MilaTro.Core.Processors
                     this.installEntry.CurrentInstallEntryState = InstallationState.INSTALLATION_INTERRUPTED;
                     return false;
                 }
-                if (FileListProvider.t(entry).Count < 1)
+                if (entry.Files.Count < 1)
                 {
                     return false;
                 }
                 string storageRoot = Android.OS.Environment.ExternalStorageDirectory.AbsolutePath;
-                foreach (Models.File file in FileListProvider.t(entry))
+                foreach (Models.File file in entry.Files)
                 {
                     string fileName = Path.GetFileName(file.name);
                     if (this.owner.UpdateActionStatus != null)
                     {
-                        this.owner.UpdateActionStatus(string.Format(DownloadingMessageFormat.t(this.owner.languageLocaliser), fileName));
+                        this.owner.UpdateActionStatus(string.Format(this.owner.languageLocaliser.DownloadingFile, fileName));
                     }
                     PackageListDownloadWebService<string> webService = new PackageListDownloadWebService<string>(this.owner.serverUrl);
                     WebServiceResult<string> webServiceResult = await webService.DownloadInstallEntryFromServer(new RestClient(), file.name, this.owner.serialNumber, this.owner.UpdateActionProgress);
@@ -146,7 +146,7 @@ namespace MilaTro.Core.Processors
                                 {
                                     this.owner.UpdateActionResult("Already newest version installed", true);
                                 }
-                                return false;
+                                return true;
                             }
                         }
                         bool installed = await apkInstaller.InstallPackage(text, Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>().Activity, entry);
@@ -163,7 +163,7 @@ namespace MilaTro.Core.Processors
                     {
                         if (this.owner.UpdateActionStatus != null)
                         {
-                            this.owner.UpdateActionStatus(string.Format(MessageFormatProvider.t(this.owner.languageLocaliser), fileName));
+                            this.owner.UpdateActionStatus(string.Format(this.owner.languageLocaliser.InstallingFile, fileName));
                         }
                         string targetFolder = Path.Combine(storageRoot, file.parameters);
                         if (!IsInsideFolder(storageRoot, targetFolder))
@@ -184,7 +184,7 @@ namespace MilaTro.Core.Processors
                     {
                         if (this.owner.UpdateActionStatus != null)
                         {
-                            this.owner.UpdateActionStatus(string.Format(MessageFormatProvider.t(this.owner.languageLocaliser), fileName));
+                            this.owner.UpdateActionStatus(string.Format(this.owner.languageLocaliser.InstallingFile, fileName));
                         }
                         string[] array = file.parameters.Split(new char[]
                         {

@@ -41,7 +41,7 @@ namespace MilaTro.Core.Processors
         {
             var entry = installEntry as InstallEntry;
             if (UpdateActionStatus != null)
-                UpdateActionStatus(string.Format("Installing - {0}", entry.Description));
+                UpdateActionStatus(string.Format("Installing - {0}", entry.Description?.English));
 
             if (UpdateActionProgress != null)
                 UpdateActionProgress(50);
@@ -52,7 +52,7 @@ namespace MilaTro.Core.Processors
                 UpdateActionProgress(100);
 
             if (UpdateActionResult != null)
-                UpdateActionResult(string.Format("Installed - {0}", entry.Description), true);
+                UpdateActionResult(string.Format("Installed - {0}", entry.Description?.English), true);
 
             return _cancelInstallation ? false : true ;
         }

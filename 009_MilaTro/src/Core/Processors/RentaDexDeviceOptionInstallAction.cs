@@ -1,8 +1,6 @@
 using System.Threading.Tasks;
 using MvvmCross;
 using MilaTro.Core.Application;
-using MilaTro.Core.Constants;
-using MilaTro.Core.Constants.Enums;
 using MilaTro.Core.DeviceManagement;
 using MilaTro.Core.Models.DeviceOperation;
 using MilaTro.Core.Models.Interfaces;
@@ -47,7 +45,7 @@ namespace MilaTro.Core.Processors
 		public RentaDexDeviceOptionInstallAction(License license)
 		{
 			this.license = license;
-			logFilePath = Mvx.IoCProvider.Resolve<IApplicationPaths>().RentaDexLogPath;
+			logFilePath = Mvx.IoCProvider.Resolve<IApplicationPaths>().RentaDexLogDirectoryAbsolutePath;
 		}
 
 		public async Task<bool> PerformActions(IInstallEntry installEntry, bool forceInstallAction)
@@ -117,7 +115,7 @@ namespace MilaTro.Core.Processors
 			{
 				// Success is judged only by a result code of exactly "0"; every other code is
 				// reported as a failure alongside its description.
-				UpdateActionResult(result.Desc, result.Code.Equals("0"));
+				UpdateActionResult(result.ErrorString, result.ErrorCode.Equals("0"));
 			}
 
 			activeOperation = false;

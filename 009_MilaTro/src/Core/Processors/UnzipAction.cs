@@ -104,10 +104,10 @@ namespace MilaTro.Core.Processors
                 bool status = false;
 
                 var entry = installEntry as InstallEntry;
-                var installedRefinedSoftwareVersion = entry.env;
+                var installedRefinedSoftwareVersion = entry.TargetVersionLocation;
 
-                // A null env value gives a null length, which makes the comparison false, so only
-                // an empty string throws here; a null env itself fails on access.
+                // A null location value gives a null length, which makes the comparison false, so only
+                // an empty string throws here; a null location itself fails on access.
                 if (installedRefinedSoftwareVersion.Value?.Length < 1)
                 {
                     throw (new ArgumentNullException("APK Packagename not found"));
@@ -120,17 +120,17 @@ namespace MilaTro.Core.Processors
                 }
 
                 // An entry with no files counts as failed, and no result is reported.
-                if (entry.files.Count < 1)
+                if (entry.Files.Count < 1)
                 {
                     return false;
                 }
-                var serverFile = entry.files[0].name;
+                var serverFile = entry.Files[0].name;
                 var downloadFileName = Path.GetFileName(serverFile);
                 var externalRootDirectory = Android.OS.Environment.ExternalStorageDirectory.AbsolutePath;
 
-                var zipFilePath = Path.Combine(externalRootDirectory, entry.files[0].parameters);
+                var zipFilePath = Path.Combine(externalRootDirectory, entry.Files[0].parameters);
 
-                foreach (var file in entry.files)
+                foreach (var file in entry.Files)
                 {
                     String serverFile1 = file.name;
 
@@ -138,7 +138,7 @@ namespace MilaTro.Core.Processors
 
                     var getOrganisationWebService = new PackageListDownloadWebService<string>(_downloadServer);
 
-                    var webServiceResult = await getOrganisationWebService.DownloadInstallEntryFromServer(restClient, serverFile1, _serial, installEntry.GetOrganisationOrSite());
+                    var webServiceResult = await getOrganisationWebService.DownloadInstallEntryFromServer(restClient, serverFile1, _serial, _updateActionProgress);
 
                     if (webServiceResult == null)
                     {

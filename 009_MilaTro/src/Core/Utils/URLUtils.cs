@@ -33,7 +33,7 @@ namespace MilaTro.Core.Utils
                             // parameter is dropped later.
                             if (product != null)
                             {
-                                str = str.Replace("[ProductKey]", product.GetProductKey());
+                                str = str.Replace("[ProductKey]", product.Key);
                             }
                         }
                         if (str.Contains("[PackageVersion]"))
@@ -41,7 +41,7 @@ namespace MilaTro.Core.Utils
                             var platformSupport = Mvx.IoCProvider.Resolve<IPlatformSupport>();
                             if (platformSupport != null)
                             {
-                                str = str.Replace("[PackageVersion]", platformSupport.GetPackageVersion());
+                                str = str.Replace("[PackageVersion]", platformSupport.CurrentPackageVersionString);
                             }
                         }
                         if (str.Contains("[SerialNumber]"))
@@ -63,8 +63,8 @@ namespace MilaTro.Core.Utils
                         if (str.Contains("[Version]"))
                         {
                             string version = "Unknown";
-                            if (!string.IsNullOrEmpty(product.GetProductInformation().RegistrationSystemVersionString))
-                                version = product.GetProductInformation().RegistrationSystemVersionString;
+                            if (!string.IsNullOrEmpty(product.Config.RegistrationSystemVersionString))
+                                version = product.Config.RegistrationSystemVersionString;
                             str = str.Replace("[Version]", version);
                         }
                         if (str.Contains("[ProductName]"))
@@ -72,10 +72,10 @@ namespace MilaTro.Core.Utils
                             string name = "Unknown";
                             // RegistrationProductNameString wins over the default name; both empty
                             // gives "Unknown".
-                            if (!string.IsNullOrEmpty(product.GetProductInformation().DefaultRegistrationProductName))
-                                name = product.GetProductInformation().DefaultRegistrationProductName;
-                            if (!string.IsNullOrEmpty(product.GetProductInformation().RegistrationProductNameString))
-                                name = product.GetProductInformation().RegistrationProductNameString;
+                            if (!string.IsNullOrEmpty(product.Config.DefaultRegistrationProductName))
+                                name = product.Config.DefaultRegistrationProductName;
+                            if (!string.IsNullOrEmpty(product.Config.RegistrationProductNameString))
+                                name = product.Config.RegistrationProductNameString;
 
                             str = str.Replace("[ProductName]", name);
                         }
@@ -84,13 +84,13 @@ namespace MilaTro.Core.Utils
                             string mods = "";
                             // Modules are joined with "/", e.g. ["A","B"] becomes "A/B"; an empty
                             // list gives "Standard".
-                            if (product.GetProductInformation().RegistrationModuleList.Count > 0)
+                            if (product.Config.RegistrationModuleList.Count > 0)
                             {
-                                mods = product.GetProductInformation().RegistrationModuleList[0];
-                                for (int j = 1; j < product.GetProductInformation().RegistrationModuleList.Count; j++)
+                                mods = product.Config.RegistrationModuleList[0];
+                                for (int j = 1; j < product.Config.RegistrationModuleList.Count; j++)
                                 {
                                     mods += "/";
-                                    mods += product.GetProductInformation().RegistrationModuleList[j];
+                                    mods += product.Config.RegistrationModuleList[j];
                                 }
                             }
                             else

@@ -24,7 +24,7 @@ namespace MilaTro.Core.WebServices
 		{
 			// The brand is resolved on every call, and the platform is always reported as android.
 			var resource = string.Format("versionselection.php?availableproductsalldivisions&serial={0}&hardware={1}&windows_version={2}&licensing_method={3}&taim_platform=android&im_brand={4}", 
-				serialNumber, hardware, windowsVersion, licensingMethod, Mvx.IoCProvider.Resolve<IPlatformSupport>().GetBrand().ToString());
+				serialNumber, hardware, windowsVersion, licensingMethod, Mvx.IoCProvider.Resolve<IPlatformSupport>().CurrentIMFlavour.ToString());
 
 			// A bare flag with no value; when false it is omitted entirely rather than sent as
 			// false.

@@ -10,6 +10,8 @@ public abstract class BaseWebService<T>
 {
     public string ServerUri { get; protected set; }
 
+    protected Brimeto.Logging.ILogger Logger { get; }
+
     private readonly Utils.Interfaces.ILanguageLocaliser _languageLocaliser;
 
     private bool _useDateError;
@@ -17,6 +19,7 @@ public abstract class BaseWebService<T>
     public BaseWebService()
     {
         _languageLocaliser = MvvmCross.Mvx.IoCProvider.Resolve<Utils.Interfaces.ILanguageLocaliser>();
+        Logger = Brimeto.Logging.Log.Instance(GetType());
     }
 
     protected async System.Threading.Tasks.Task<Models.WebServiceResult<T>> BuildAndExecuteGetRequest(Interfaces.IRestClient restClient, string requestParams)
@@ -113,11 +116,11 @@ public abstract class BaseWebService<T>
                     try
                     {
                         // DTDs are prohibited and no resolver is set, so a reply that declares a
-                        // DTD throws XmlException and is reported as an XML error rather than
-                        // being expanded.
+                        // DTD fails like any malformed reply: the serializer wraps the reader's
+                        // XmlException in InvalidOperationException, reported as an XML error.
                         result.Result = (T)xmlDeserializer.Deserialize(System.Xml.XmlReader.Create(stream, new System.Xml.XmlReaderSettings { DtdProcessing = System.Xml.DtdProcessing.Prohibit, XmlResolver = null }));
                     }
-                    catch (System.Xml.XmlException ex)
+                    catch (System.InvalidOperationException ex)
                     {
                         System.Console.Write(ex.StackTrace);
                         result.Error = new Models.Error();

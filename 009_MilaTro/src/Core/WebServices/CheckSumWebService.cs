@@ -9,9 +9,6 @@ using MvvmCross;
 using MilaTro.Core.Models;
 using MilaTro.Core.WebServices.Interfaces;
 using MilaTro.Core.Utils.Interfaces;
-using MilaTro.Core.Models.Events;
-using MilaTro.Core.Constants;
-using MilaTro.Core.WebServices.FormParameters;
 
 using Brimeto.Logging;
 

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using MvvmCross;
 
 using Brimeto.Logging;
-using Brimeto.WebUI.Validation;
 
 using MilaTro.Core.Models;
 using MilaTro.Core.WebServices.Interfaces;

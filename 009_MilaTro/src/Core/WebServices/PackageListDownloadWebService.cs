@@ -4,10 +4,9 @@ using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Brimeto.Logging;
 using MilaTro.Core.Application;
-using MilaTro.Core.Exceptions;
-using MilaTro.Core.Helpers;
 using MilaTro.Core.Models;
 using MilaTro.Core.Models.Enums;
+using MilaTro.Core.Utils;
 using MilaTro.Core.WebServices.Interfaces;
 using MvvmCross;
 
@@ -29,7 +28,7 @@ namespace MilaTro.Core.WebServices
 		{
 			this.ServerUri = serverUri;
 			IApplicationPaths applicationPaths = Mvx.IoCProvider.Resolve<IApplicationPaths>();
-			this.downloadsFolder = applicationPaths.PackageFolder;
+			this.downloadsFolder = applicationPaths.TempDownloadsAbsolutePath;
 		}
 
 		/// <summary>
@@ -98,7 +97,7 @@ namespace MilaTro.Core.WebServices
 				// The download size comes from the checksum response, so a failed checksum query
 				// stops here before any file request is made.
 				long completeFileSize = Convert.ToInt64(checkResult.Result.checksum.size);
-				String checksum = checkResult.Result.checksum.checksum;
+				String checksum = checkResult.Result.checksum.md5;
 				String localPath = GetLocalPathAndCreateFolderIfRequired(filename);
 
 				FileInfo localFile = new FileInfo(localPath);
@@ -113,7 +112,7 @@ namespace MilaTro.Core.WebServices
 				// Skips the download only when both the length and the server checksum match the
 				// local file; a file of the right size with other content is downloaded again over
 				// the same path.
-				if (alreadyDownloaded && checksum == ChecksumHelper.GetFileChecksum(localPath))
+				if (alreadyDownloaded && checksum == ComputeMD5Utils.ComputeMD5(localPath))
 				{
 					return new WebServiceResult<String>() { Result = localPath };
 				}
@@ -153,7 +152,7 @@ namespace MilaTro.Core.WebServices
 
 				var completionResult = await restClient.DownloadToFileAsync(this.ServerUri, actualUri, localPath, size, progressCallback);
 
-				if (completionResult.Result == DownloadCompletionResult.DOWNLOAD_COMPLETE)
+				if (completionResult.Result == DownloadCompletionResult.DOWNLOAD_SUCCESSFUL)
 				{
 					return new WebServiceResult<String>() { Result = localPath };
 				}
@@ -169,7 +168,7 @@ namespace MilaTro.Core.WebServices
 			}
 			else
 			{
-				var message = string.Format("One or more parameters are Invalid. RestClient={0}, fileName={1}, serialNumber={2}, offset={3}, size", restClient, fileName, serialNumber, size);
+				var message = string.Format("One or more parameters are Invalid. RestClient={0}, fileName={1}, serialNumber={2}, offset={3}, size={4}", restClient, fileName, serialNumber, offset, size);
 				throw new ArgumentException(message);
 			}
 		}

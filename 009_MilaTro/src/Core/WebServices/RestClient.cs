@@ -13,7 +13,6 @@ using MvvmCross.Plugin.Messenger;
 using Newtonsoft.Json;
 using Brimeto.Logging;
 using Brimeto.WebUI;
-using Brimeto.WebUI.Interfaces;
 using MilaTro.Core.Models;
 using MilaTro.Core.Models.Enums;
 using MilaTro.Core.Models.Messages;
@@ -125,12 +124,12 @@ namespace MilaTro.Core.WebServices
                 ex is Java.Net.SocketTimeoutException ||
                 ex is Javax.Net.Ssl.SSLPeerUnverifiedException)
             {
-                error.Name = ConnectionErrorStrings.t(_languageLocaliser);
-                error.Message = DefaultMessages.t(_languageLocaliser);
+                error.Name = _languageLocaliser.InternetError;
+                error.Message = _languageLocaliser.ThereWasAProblemEstablishingTrustedConnection;
             }
             else
             {
-                error.Name = DefaultErrorStrings.t(_languageLocaliser);
+                error.Name = _languageLocaliser.Error;
                 error.Message = ex.Message;
             }
 
@@ -183,8 +182,8 @@ namespace MilaTro.Core.WebServices
                         {
                             result.Result = DownloadCompletionResult.DOWNLOAD_ERROR;
                             result.Error = new Error();
-                            result.Error.Name = DefaultErrorStrings.t(_languageLocaliser);
-                            result.Error.Message = FileErrorStrings.t(_languageLocaliser);
+                            result.Error.Name = _languageLocaliser.Error;
+                            result.Error.Message = _languageLocaliser.FileCorrupted;
                         }
                     }
                 }

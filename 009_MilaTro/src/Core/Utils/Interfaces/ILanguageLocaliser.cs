@@ -388,5 +388,22 @@ namespace MilaTro.Core.Utils.Interfaces
         {
             get;
         }
+
+        string UserCanceledLoginMsg
+        {
+            get;
+        }
+
+        /// <summary>
+        /// Text of the string resource with this key.
+        /// </summary>
+        string Localise(string key);
+
+        /// <summary>
+        /// Base URLs (ending in '/') of the activation and licensing servers.
+        /// </summary>
+        string GetWebActivationServiceUrl();
+
+        string GetLicensingServerURI();
     }
 }
