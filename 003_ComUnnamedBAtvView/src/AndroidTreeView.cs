@@ -111,7 +111,7 @@ namespace Com.Unnamed.B.Atv.View
             }
         }
 
-        public virtual global::System.Collections.Generic.IList<global::Com.Unnamed.B.Atv.Model.TreeNode> Selected
+        public virtual unsafe global::System.Collections.Generic.IList<global::Com.Unnamed.B.Atv.Model.TreeNode> Selected
         {
             // Metadata.xml XPath method reference: path="/api/package[@name='com.unnamed.b.atv.view']/class[@name='AndroidTreeView']/method[@name='getSelected' and count(parameter)=0]"
             [global::Android.Runtime.Register("getSelected", "()Ljava/util/List;", "GetGetSelectedHandler")]
