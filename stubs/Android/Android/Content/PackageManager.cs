@@ -1,0 +1,105 @@
+// Stand-in of Android.Content.PM (PackageManager over the device's package list, the package installer) and Android.Content.Res.Resources.
+using System;
+using Process = System.Diagnostics.Process;
+using ProcessStartInfo = System.Diagnostics.ProcessStartInfo;
+using System.Text.RegularExpressions;
+using Android.App;
+using Android.OS;
+
+namespace Android.Content.PM
+{
+    [Flags]
+    public enum PackageInfoFlags { Configurations = 16384 }
+
+    public enum Permission { Granted = 0, Denied = -1 }
+
+    [Flags]
+    public enum ConfigChanges { Locale = 4 }
+
+    public class PackageInfo : Java.Lang.Object
+    {
+        public string PackageName { get; set; }
+        public int VersionCode { get; set; }
+        public string VersionName { get; set; }
+    }
+
+    public class PackageManager : Java.Lang.Object
+    {
+        internal static readonly PackageManager Instance = new PackageManager();
+
+        PackageManager() { }
+
+        // The app itself is installed with its manifest's version unless a newer one was installed over it.
+        public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
+        {
+            var found = Device.Packages().TryGetValue(packageName, out var p);
+            if (packageName == Device.Package && (!found || p.code < Device.VersionCode)) (found, p) = (true, (Device.VersionCode, Device.VersionName));
+            return found ? new PackageInfo { PackageName = packageName, VersionCode = p.code, VersionName = p.name } : throw new NameNotFoundException(packageName);
+        }
+
+        // The system's package installer: covers the caller, installs the APK as aapt reads it and answers Ok, or Canceled when that fails.
+        internal static void Install(Activity caller, Android.Net.Uri apk, int requestCode)
+        {
+            var main = Looper.MainLooper;
+            main.Post(() =>
+            {
+                caller?.Cover();
+                main.Post(() =>
+                {
+                    var ok = InstallApk(apk?.FilePath);
+                    if (caller == null) return;
+                    if (requestCode >= 0) caller.AddResult(requestCode, ok ? Result.Ok : Result.Canceled, null);
+                    caller.Uncover();
+                });
+            });
+        }
+
+        static bool InstallApk(string path)
+        {
+            try
+            {
+                var info = new ProcessStartInfo("aapt") { RedirectStandardOutput = true, RedirectStandardError = true };
+                foreach (var a in new[] { "dump", "badging", path }) info.ArgumentList.Add(a);
+                using var aapt = Process.Start(info);
+                var errors = aapt.StandardError.ReadToEndAsync();
+                var m = Regex.Match(aapt.StandardOutput.ReadToEnd(), @"^package: name='([^']+)' versionCode='(\d*)' versionName='([^']*)'", RegexOptions.Multiline);
+                aapt.WaitForExit();
+                if (aapt.ExitCode != 0 || !m.Success) return false;
+                int code = m.Groups[2].Value.Length > 0 ? int.Parse(m.Groups[2].Value) : 0;
+                try
+                {
+                    if (Instance.GetPackageInfo(m.Groups[1].Value, 0).VersionCode > code) return false;
+                }
+                catch (NameNotFoundException) { }
+                Device.Install(m.Groups[1].Value, code, m.Groups[3].Value);
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        public class NameNotFoundException : Java.Lang.Exception
+        {
+            public NameNotFoundException(string name) : base(name) { }
+        }
+    }
+}
+
+namespace Android.Content.Res
+{
+    public class Resources : Java.Lang.Object
+    {
+        internal static readonly Resources Instance = new Resources();
+
+        Resources() { }
+
+        public string GetString(int id) => AppResources.String(id);
+
+        public class NotFoundException : Java.Lang.Exception
+        {
+            public NotFoundException(string name) : base(name) { }
+        }
+    }
+}
