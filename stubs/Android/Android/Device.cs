@@ -60,18 +60,21 @@ namespace Android.Content.Res
 
         static void Load()
         {
-            if (names != null) return;
-            var n = new Dictionary<int, (string, string)>();
-            ids = new Dictionary<(string, string), int>();
-            var file = Device.AppFile("R.txt");
-            if (File.Exists(file))
-                foreach (var p in File.ReadLines(file).Select(l => l.Split(' ')).Where(p => p.Length == 4 && p[0] == "int"))
-                {
-                    int id = Convert.ToInt32(p[3], 16);
-                    n[id] = (p[1], p[2]);
-                    ids[(p[1], p[2])] = id;
-                }
-            names = n;
+            lock (typeof(AppResources))
+            {
+                if (names != null) return;
+                var n = new Dictionary<int, (string, string)>();
+                ids = new Dictionary<(string, string), int>();
+                var file = Device.AppFile("R.txt");
+                if (File.Exists(file))
+                    foreach (var p in File.ReadLines(file).Select(l => l.Split(' ')).Where(p => p.Length == 4 && p[0] == "int"))
+                    {
+                        int id = Convert.ToInt32(p[3], 16);
+                        n[id] = (p[1], p[2]);
+                        ids[(p[1], p[2])] = id;
+                    }
+                names = n;
+            }
         }
 
         internal static string Name(int id, params string[] types)

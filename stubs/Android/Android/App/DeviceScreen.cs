@@ -253,17 +253,17 @@ namespace Android.App
 
         static string Line(View view)
         {
-            var id = AppResources.IdName(view.Id);
+            var id = AppResources.IdName(view.Id) is string name ? name + " " : "";
             switch (view)
             {
-                case CompoundButton c: return $"[{(c.Checked ? "x" : " ")}] {id} \"{c.Text}\"";
-                case Button b: return $"button {id} \"{b.Text}\"";
-                case TextView t: return t.Text.Length == 0 ? null : $"{id}: \"{t.Text}\"";
-                case ImageView i: return i.HasClick ? $"image button {id}" : null;
+                case CompoundButton c: return $"[{(c.Checked ? "x" : " ")}] {id}\"{c.Text}\"";
+                case Button b: return $"button {id}\"{b.Text}\"";
+                case TextView t: return t.Text.Length == 0 ? null : $"{id}\"{t.Text}\"";
+                case ImageView i: return i.HasClick ? $"image button {id}".TrimEnd() : null;
                 case WebView w: return $"web page {w.Url}";
                 case ProgressBar p: return p.Indeterminate ? "progress ..." : $"progress {p.Progress}/{p.Max}";
-                case TabLayout tabs: return $"tabs {id}: " + string.Join(" | ", Enumerable.Range(0, tabs.TabCount).Select(tabs.GetTabAt).Select(t => $"{t.Position} {t.Text}{(t.IsSelected ? " *" : "")}"));
-                case AdapterView list: return $"list {id} ({list.ChildCount} items)";
+                case TabLayout tabs: return $"tabs {id}" + string.Join(" ", Enumerable.Range(0, tabs.TabCount).Select(tabs.GetTabAt).Select(t => $"[{t.Position} {t.Text}{(t.IsSelected ? " *" : "")}]"));
+                case AdapterView list: return $"list {id}({list.ChildCount} items)";
                 default: return null;
             }
         }
