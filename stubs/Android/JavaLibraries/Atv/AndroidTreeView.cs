@@ -1,9 +1,11 @@
-// Stand-in of the Java side of the AndroidTreeView library's view: com.unnamed.b.atv.view.AndroidTreeView (expand state,
-// selection, saved state; node views come from each node's view holder).
+// Stand-in of the Java side of the AndroidTreeView library's view: com.unnamed.b.atv.view.AndroidTreeView (the tree's views,
+// expand state, selection, saved state; node views come from each node's view holder).
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Android.Content;
+using Android.Views;
+using Android.Widget;
 using Java.Interop;
 
 namespace JavaLibraries.Atv
@@ -17,6 +19,8 @@ namespace JavaLibraries.Atv
         object nodeClickListener, nodeLongClickListener;
         int containerStyle;
         bool customContainerStyle, animation, use2dScroll, autoToggle = true, selectionMode;
+        // The container of each built node's children (the root's: the top-level list).
+        readonly Dictionary<TreeNode, ViewGroup> containers = new Dictionary<TreeNode, ViewGroup>();
 
         public AndroidTreeView(Context context) { mContext = context; }
 
@@ -44,11 +48,48 @@ namespace JavaLibraries.Atv
         public void setUseAutoToggle(bool use) => autoToggle = use;
         public bool isAutoToggleEnabled() => autoToggle;
 
-        // TODO(views): builds a container holding each node's view (from its holder: tView set, createNodeView through Jvm.Call,
-        // getContainerStyle) with child containers shown when expanded, clicks calling the listeners and toggling (auto toggle).
-        // It needs the Android views stand-in (LinearLayout, View.Visibility, ViewGroup.AddView), which is not there yet.
-        public object getView(int style) => throw new NotImplementedException("needs Android views");
-        public object getView() => getView(-1);
+        // A scrolling list of the top-level nodes; each node's view (made once by its holder) is followed by a container of its
+        // children, shown only while the node is expanded. A tap on a node's view raises the click listener and toggles the node.
+        public View getView(int style)
+        {
+            var items = new LinearLayout(mContext);
+            containers.Clear();
+            containers[mRoot] = items;
+            mRoot.children.ForEach(node => items.AddView(nodeView(node)));
+            var scroll = new ScrollView(mContext);
+            scroll.AddView(items);
+            return scroll;
+        }
+
+        public View getView() => getView(-1);
+
+        View nodeView(TreeNode node)
+        {
+            var holder = node.mViewHolder ?? throw new Java.Lang.Throwable($"tree node {node.getPath()} has no view holder");
+            holder.tView = this;
+            holder.mNode = node;
+            if (holder.mView == null)
+            {
+                holder.mView = (View)Jvm.Call(holder, "createNodeView", "(Lcom/unnamed/b/atv/model/TreeNode;Ljava/lang/Object;)Landroid/view/View;", node, node.mValue);
+                holder.mView.Click += (sender, e) =>
+                {
+                    if (nodeClickListener != null)
+                        Jvm.Call(nodeClickListener, "onClick", "(Lcom/unnamed/b/atv/model/TreeNode;Ljava/lang/Object;)V", node, node.mValue);
+                    if (autoToggle)
+                        toggleNode(node);
+                };
+            }
+            holder.mView.Parent?.RemoveView(holder.mView);
+            var wrapper = new LinearLayout(mContext);
+            wrapper.AddView(holder.mView);
+            if (selectionMode)
+                updateSelection(node);
+            var children = containers[node] = new LinearLayout(mContext) { Visibility = node.mExpanded ? ViewStates.Visible : ViewStates.Gone };
+            node.children.ForEach(child => children.AddView(nodeView(child)));
+            wrapper.AddView(children);
+            return wrapper;
+        }
+
 
         // Expand state.
         public void expandNode(TreeNode node) => setExpanded(node, true, false);
@@ -66,6 +107,8 @@ namespace JavaLibraries.Atv
         void setExpanded(TreeNode node, bool expanded, bool includeSubnodes)
         {
             node.mExpanded = expanded;
+            if (containers.TryGetValue(node, out var children))
+                children.Visibility = expanded ? ViewStates.Visible : ViewStates.Gone;
             if (node.mViewHolder?.mView != null)
                 Jvm.Call(node.mViewHolder, "toggle", "(Z)V", expanded);
             if (includeSubnodes)
@@ -82,8 +125,19 @@ namespace JavaLibraries.Atv
                 setExpanded(node, expanded.Contains(node.getPath()), false);
         }
 
-        public void addNode(TreeNode parent, TreeNode node) => parent.addChild(node);
-        public void removeNode(TreeNode node) => node.mParent?.deleteChild(node);
+        public void addNode(TreeNode parent, TreeNode node)
+        {
+            parent.addChild(node);
+            if (containers.TryGetValue(parent, out var children))
+                children.AddView(nodeView(node));
+        }
+
+        public void removeNode(TreeNode node)
+        {
+            node.mParent?.deleteChild(node);
+            if (node.mViewHolder?.mView?.Parent is ViewGroup wrapper)
+                wrapper.Parent?.RemoveView(wrapper);
+        }
 
         // Selection: only in selection mode; selecting a node selects the nodes below it.
         public bool isSelectionModeEnabled() => selectionMode;

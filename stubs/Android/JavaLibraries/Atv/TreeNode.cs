@@ -69,7 +69,7 @@ namespace JavaLibraries.Atv
         internal Context context;
         internal TreeNode mNode;
         internal AndroidTreeView tView;
-        internal object mView;
+        internal Android.Views.View mView;
         internal int containerStyle;
 
         public BaseNodeViewHolder(Context context) { this.context = context; }
