@@ -90,7 +90,6 @@ namespace JavaLibraries.Atv
             return wrapper;
         }
 
-
         // Expand state.
         public void expandNode(TreeNode node) => setExpanded(node, true, false);
         public void collapseNode(TreeNode node) => setExpanded(node, false, false);
