@@ -5,8 +5,6 @@ using System.Threading.Tasks;
 using Android.Content;
 using Android.Content.PM;
 using MvvmCross;
-using MvvmCross.Binding.Attributes;
-using MvvmCross.Logging;
 using MvvmCross.Platforms.Android;
 using MilaTro.Core.Models;
 using MilaTro.Core.Models.Enums;
