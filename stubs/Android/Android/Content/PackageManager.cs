@@ -96,6 +96,7 @@ namespace Android.Content.Res
         Resources() { }
 
         public string GetString(int id) => AppResources.String(id);
+        public int GetIdentifier(string name, string defType, string defPackage) => AppResources.Id(defType, name);
 
         public class NotFoundException : Java.Lang.Exception
         {

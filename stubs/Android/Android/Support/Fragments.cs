@@ -28,7 +28,12 @@ namespace Android.Support.V4.App
     {
         // 0 initializing, 1 created, 2 activity created (view made), 3 started, 4 resumed
         internal int state, containerId;
-        internal FragmentManager manager, child;
+        internal FragmentManager manager;
+        // Made with the fragment, so a fragment added to it at any time follows this one's state.
+        internal readonly FragmentManager child;
+
+        public Fragment() { child = new FragmentManager(null, this); }
+        protected Fragment(System.IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { child = new FragmentManager(null, this); }
 
         public FragmentActivity Activity => manager?.Activity;
         public Context Context => Activity;
@@ -40,7 +45,7 @@ namespace Android.Support.V4.App
         public int Id => containerId;
         public bool IsAdded => manager?.added.Contains(this) == true;
         public FragmentManager FragmentManager => manager;
-        public FragmentManager ChildFragmentManager => child ??= new FragmentManager(null, this);
+        public FragmentManager ChildFragmentManager => child;
         public Fragment ParentFragment => manager?.parent;
 
         public void StartActivity(Intent intent) => Activity.StartActivity(intent);
@@ -268,6 +273,9 @@ namespace Android.Support.V4.App
     public class DialogFragment : Fragment
     {
         bool cancelable = true, dismissed;
+
+        public DialogFragment() { }
+        protected DialogFragment(System.IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public Dialog Dialog { get; internal set; }
 

@@ -210,11 +210,18 @@ namespace Android.Views
         {
             var name = element.Name.LocalName;
             var attrs = new XmlAttributeSet(element);
-            var view = Factory?.OnCreateView(name, Context, attrs)
-                ?? (Views.TryGetValue(name, out var create) ? create(Context, attrs) : throw new InflateException("Binary XML file: Error inflating class " + name));
+            var view = Factory?.OnCreateView(name, Context, attrs) ?? CreateView(name, null, attrs);
             if (view is ViewGroup group)
                 foreach (var child in element.Elements()) group.AddView(Create(child));
             return view;
+        }
+
+        // A framework view by its tag, else an app or library view by its class name (Java names have the namespace in lower case).
+        public View CreateView(string name, string prefix, IAttributeSet attrs)
+        {
+            if (Views.TryGetValue(prefix + name, out var create)) return create(Context, attrs);
+            var type = name.Contains('.') ? AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name, false, true)).FirstOrDefault(t => typeof(View).IsAssignableFrom(t)) : null;
+            return type != null ? (View)Activator.CreateInstance(type, Context, attrs) : throw new InflateException("Binary XML file: Error inflating class " + name);
         }
 
         public interface IFactory
