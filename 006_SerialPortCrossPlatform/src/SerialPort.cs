@@ -69,7 +69,9 @@ namespace SerialPortCrossPlatform
             Unknown = 0,
             Serial = 1,
             Bluetooth = 2,
-            USB = 3
+            USB = 3,
+            // The receiver's own USB virtual COM port; the platform layer names no device so.
+            USB_VCP_BRIMETO = 4,
         }
 
 

@@ -63,7 +63,17 @@ namespace SerialPortPlatform
         public int WriteTimeout { get { return port.WriteTimeout; } set { port.WriteTimeout = value; } }
         public bool IsOpen { get { return port.IsOpen; } }
 
-        public void Open() { port.Open(); }
+        public void Open()
+        {
+            try { port.Open(); }
+            // A line without modem-control signals (a pseudo-terminal) refuses RTS: it opens without.
+            catch (IOException) when (port.RtsEnable)
+            {
+                port.RtsEnable = false;
+                port.Open();
+            }
+        }
+
         public void Close() { port.Close(); }
         public string ReadExisting() { return port.ReadExisting(); }
         public int ReadByte() { return port.ReadByte(); }

@@ -464,7 +464,7 @@ namespace CommonLoader
                 timer_upgrade = new System.Timers.Timer(4000) { Enabled = true };
                 timer_upgrade.Elapsed += timer_upgrade_Elapsed;
                 timer_upgrade.Start();
-                if (Communication.MySerialPortType == SerialPort.SerialPortTypesEnum.Standard)
+                if (Communication.MySerialPortType == SerialPort.SerialPortTypesEnum.Serial)
                 {
                     System.Threading.Thread.Sleep(180000);
                 }
@@ -524,7 +524,7 @@ namespace CommonLoader
                         timer_upgrade.Start();
                         if (Communication.MyDetectingSettings.ModelName == Receiver.ProductTypesEnum.MBTwo)
                         {
-                            if (Communication.MySerialPortType == SerialPort.SerialPortTypesEnum.Standard)
+                            if (Communication.MySerialPortType == SerialPort.SerialPortTypesEnum.Serial)
                             {
                                 System.Threading.Thread.Sleep(100000);
                             }
@@ -580,7 +580,7 @@ namespace CommonLoader
                         timer_upgrade = new System.Timers.Timer(4000) { Enabled = true };
                         timer_upgrade.Elapsed += timer_upgrade_Elapsed;
                         timer_upgrade.Start();
-                        if (Communication.MySerialPortType == SerialPort.SerialPortTypesEnum.Standard)
+                        if (Communication.MySerialPortType == SerialPort.SerialPortTypesEnum.Serial)
                         {
                             System.Threading.Thread.Sleep(180000);
                         }
@@ -694,7 +694,7 @@ namespace CommonLoader
 
                 // Case of BlueM. 
                 // It takes few seconds after rebooting to opening the port.
-                if (Communication.MySerialPortType == SerialPort.SerialPortTypesEnum.Standard || Communication.MyDetectingSettings.ModelName == Receiver.ProductTypesEnum.SP80)
+                if (Communication.MySerialPortType == SerialPort.SerialPortTypesEnum.Serial || Communication.MyDetectingSettings.ModelName == Receiver.ProductTypesEnum.SP80)
                 {
                     System.Threading.Thread.Sleep(15000);
                 }
@@ -1347,7 +1347,7 @@ namespace CommonLoader
                 myProgress = myProgressStart + (myProgressEnd - myProgressStart) * e.Percent / 100;
                 if (myProgress < 100)
                 {
-                    OnReportProgress(myProgress);
+                    OnReportProgress?.Invoke(myProgress);
                 }
             }
         }
@@ -1363,7 +1363,7 @@ namespace CommonLoader
             myProgress++;
             if (myProgress < 100)
             {
-                OnReportProgress(myProgress);
+                OnReportProgress?.Invoke(myProgress);
             }
 
             // The upgrade wait ends once ticks times interval goes past the duration. With a 4 s

@@ -14,7 +14,7 @@ namespace RentaDex
 {
     public class RentaDexOperations
     {
-        const string MyWorkingFolderPath = @"\Brimeto\RentaDexTIM";
+        const string MyWorkingFolderPath = "/Brimeto/RentaDexTIM";
         const string MyLogUpgradeFileName = "RentaDex";
 
         public event ProgressCallback OnReportProgress;
@@ -42,8 +42,9 @@ namespace RentaDex
         public RentaDexOperations()
         {
             // These serial settings are shared through Communication, so every instance
-            // reconfigures the same port. Each construction adds another DataReceived
-            // subscription.
+            // reconfigures the same port; a port open for a running operation keeps its settings
+            // and its one DataReceived subscription.
+            if (Communication.MySerialPort.IsOpen) return;
             Communication.MySerialPort.DataBits = 8;
             Communication.MySerialPort.BaudRate = 115200;
             Communication.MySerialPort.RtsEnable = true;
@@ -51,6 +52,7 @@ namespace RentaDex
             Communication.MySerialPort.NewLine = "\r\n";
             Communication.MySerialPort.StopBits = SerialPort.StopBitsEnum.One;
             Communication.MySerialPort.Parity = SerialPort.ParityEnum.None;
+            Communication.MySerialPort.OnDataReceived -= Communication.MySerialPorts_DataReceived;
             Communication.MySerialPort.OnDataReceived += Communication.MySerialPorts_DataReceived;
         }
 
@@ -1637,9 +1639,7 @@ namespace RentaDex
                         myError = true;
                         Communication.MyLog.WriteLine(myMessage);
                         CloseAll();
-                        // This path reports a SystemInformation document rather than an
-                        // OperationResults one, unlike the other failures in this method.
-                        ReportResult(FillXMLSystemInformation(RentaDexDefinitions.TIMErrorCodeEnum.TIMErrorCommunication, myMessage, myPowerType).ToString());
+                        ReportResult(FillXMLResult(RentaDexDefinitions.TIMErrorCodeEnum.TIMErrorCommunication, myMessage, myTrace, xmlResult).ToString());
                         return false;
                     }
                     string answer = System.Text.Encoding.UTF8.GetString(Communication.MyPASHCommands.MyAnswer);
@@ -1781,8 +1781,7 @@ namespace RentaDex
                     }
                     else
                     {
-                        system.Add(new XElement("FirmwareVersion", string.Format("{0}.{1}",
-                        Communication.MyDetectingSettings.FirmwareVersion, Communication.MyDetectingSettings.FirmwareVersion)));
+                        system.Add(new XElement("FirmwareVersion", Communication.MyDetectingSettings.FirmwareVersion));
                     }
                     // Dates are written day/month/year with two-digit padding. The year is not
                     // truncated, so 2024 stays 2024.
@@ -1945,7 +1944,7 @@ namespace RentaDex
                 {
                     // On full Windows, logs go to the shared application-data folder; on other
                     // platforms they go to the user's documents folder.
-                    if (SerialPort.Platform == SerialPort.PlatformTypesEnum.WindowsFull)
+                    if (SerialPort.Platform == SerialPort.PlatformTypesEnum.WindowsDesktop)
                     {
                         logFilePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData) + MyWorkingFolderPath;
                     }

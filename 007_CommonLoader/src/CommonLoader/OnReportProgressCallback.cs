@@ -1,0 +1,4 @@
+namespace CommonLoader
+{
+    public delegate void OnReportProgressCallback(int progress);
+}
