@@ -3,6 +3,7 @@ using System.Globalization;
 using System.IO;
 using System.Text;
 using System.Threading;
+using FileTransfer;
 
 namespace CommonLoader
 {
@@ -40,8 +41,16 @@ namespace CommonLoader
                     MyMessage = MyCancel ? "Detection cancelled." : "";
                     return;
                 }
+                // Checked like the file transfer's identification (Sp4Device.CheckResponse).
                 string answer = Encoding.UTF8.GetString(Communication.MyPASHCommands.MyAnswer);
-                string[] rid = answer.Substring(answer.IndexOf("$PASHR,RID")).Split(',', '*');
+                string sentence = Sp4Device.CheckResponse(answer.Substring(answer.IndexOf("$PASHR,RID")));
+                if (sentence == null)
+                {
+                    MyError = true;
+                    MyMessage = "Answer RID with a bad checksum.";
+                    return;
+                }
+                string[] rid = sentence.Split(',');
                 if (rid.Length < 9)
                 {
                     MyError = true;

@@ -1,0 +1,25 @@
+// Starts the receiver stand-in at $MILATRO_RECEIVER_PORT (default /dev/ttyHSL1) until stopped.
+using System;
+using System.Runtime.InteropServices;
+using System.Threading;
+
+namespace GnssReceiver
+{
+    public static class Program
+    {
+        public static void Main()
+        {
+            string port = Environment.GetEnvironmentVariable("MILATRO_RECEIVER_PORT");
+            if (string.IsNullOrEmpty(port)) port = Receiver.DefaultPort;
+            var stop = new ManualResetEventSlim();
+            using var interrupt = PosixSignalRegistration.Create(PosixSignal.SIGINT, context => { context.Cancel = true; stop.Set(); });
+            using var terminate = PosixSignalRegistration.Create(PosixSignal.SIGTERM, context => { context.Cancel = true; stop.Set(); });
+            using (var receiver = new Receiver { Log = Console.Out })
+            {
+                receiver.Start(port);
+                Console.WriteLine("Receiver {0} {1} serial {2} firmware {3} on {4}", receiver.Name, receiver.PartNumber, receiver.SerialNumber, receiver.Firmware, port);
+                stop.Wait();
+            }
+        }
+    }
+}
