@@ -1,4 +1,5 @@
-// Starts the receiver stand-in at $MILATRO_RECEIVER_PORT (default /dev/ttyHSL1) until stopped.
+// Stands in for the receiver being switched on: serves the GNSS receiver stand-in at
+// $MILATRO_RECEIVER_PORT (default /dev/ttyHSL1) until SIGINT or SIGTERM.
 using System;
 using System.Runtime.InteropServices;
 using System.Threading;
