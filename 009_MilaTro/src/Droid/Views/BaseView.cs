@@ -41,7 +41,7 @@ namespace MilaTro.Droid.Views
             );
             Log.Instance<BaseView>(this).Debug(
                 string.Format("Application Version Number {0} - {1}",
-                    Mvx.IoCProvider.Resolve<IPackageManager>().GetPackageVersionName(Mvx.IoCProvider.Resolve<IPlatformSupport>().AppContext), desc
+                    Mvx.IoCProvider.Resolve<IPackageManager>().GetPackageVersionName(Mvx.IoCProvider.Resolve<IPlatformSupport>().PackageName), desc
                 )
             );
 
