@@ -1,9 +1,19 @@
-// Stand-in of Java.Lang.ICharSequence, Java.IO.File, the Java.Net and Javax.Net.Ssl exceptions the app tests for, and Java.Text.NumberFormat.
+// Stand-in of Java.Lang.ICharSequence and String, Java.IO.File, the Java.Net and Javax.Net.Ssl exceptions the app tests for, and Java.Text.NumberFormat.
 namespace Java.Lang
 {
     public interface ICharSequence
     {
         int Length();
+    }
+
+    public sealed class String : Object, ICharSequence
+    {
+        readonly string text;
+
+        public String(string text) { this.text = text ?? ""; }
+
+        public int Length() => text.Length;
+        public override string ToString() => text;
     }
 }
 

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using MilaTro.Core.Utils.Interfaces;
@@ -30,8 +29,9 @@ namespace MilaTro.Core.WebServices
             if (settings == null)
             {
                 var read = new Dictionary<string, string>();
-                // LEAD: read from the folder; the Android stand-in has no AssetManager yet.
-                foreach (var line in System.IO.File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Assets", "servers.properties")))
+                string line;
+                using var reader = new StreamReader(Android.App.Application.Context.Assets.Open("servers.properties"));
+                while ((line = reader.ReadLine()) != null)
                 {
                     int separator = line.IndexOf('=');
                     if (separator > 0 && !line.StartsWith("#"))

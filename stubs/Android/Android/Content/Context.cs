@@ -21,6 +21,7 @@ namespace Android.Content
 
         public virtual Context ApplicationContext => Application.Context;
         public Resources Resources => Resources.Instance;
+        public AssetManager Assets => AssetManager.Instance;
         public PackageManager PackageManager => PackageManager.Instance;
         public string PackageName => Device.Package;
 

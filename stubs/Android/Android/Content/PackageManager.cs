@@ -1,4 +1,4 @@
-// Stand-in of Android.Content.PM (PackageManager over the device's package list, the package installer) and Android.Content.Res.Resources.
+// Stand-in of Android.Content.PM (PackageManager over the device's package list, the package installer) and Android.Content.Res (Resources, AssetManager).
 using System;
 using Process = System.Diagnostics.Process;
 using ProcessStartInfo = System.Diagnostics.ProcessStartInfo;
@@ -102,5 +102,16 @@ namespace Android.Content.Res
         {
             public NotFoundException(string name) : base(name) { }
         }
+    }
+
+    // The app's assets: the Assets folder beside the app assembly.
+    public class AssetManager : Java.Lang.Object
+    {
+        internal static readonly AssetManager Instance = new AssetManager();
+
+        AssetManager() { }
+
+        public System.IO.Stream Open(string fileName) => System.IO.File.Exists(Device.AppFile("Assets", fileName)) ? System.IO.File.OpenRead(Device.AppFile("Assets", fileName))
+            : throw new Java.Lang.Exception("java.io.FileNotFoundException: " + fileName);
     }
 }

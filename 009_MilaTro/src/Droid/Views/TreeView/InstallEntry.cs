@@ -14,7 +14,6 @@ using Android.Util;
 using Android.Graphics;
 using MilaTro.Core.Models.Enums;
 using MvvmCross;
-using MilaTro.Core.Interfaces;
 using MilaTro.Core.Utils.Interfaces;
 
 namespace MilaTro.Droid.Views.TreeView

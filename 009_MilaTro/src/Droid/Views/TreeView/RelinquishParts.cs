@@ -10,7 +10,6 @@ using Com.Unnamed.B.Atv.Model;
 using Com.Unnamed.B.Atv.View;
 using Android.Util;
 using MvvmCross;
-using MilaTro.Core.Interfaces;
 
 namespace MilaTro.Droid.Views.TreeView
 {

@@ -222,9 +222,9 @@ namespace MilaTro.Droid.Views.Utils
                 if (string.Compare(serialNumber, "UNKNOWN", true) == 0 ||
                     string.Compare(serialNumber, "UKNW", true) == 0)
                 {
-                    // Above API 28 a placeholder falls back to the stored serial, but only when
-                    // DeviceSerialGate allows it. Otherwise "UNKNOWN" is returned.
-                    if ((int) Build.VERSION.SdkInt > 28 && DeviceSerialGate.t())
+                    // Above API 28 a placeholder falls back to the stored serial, but only on a
+                    // device with a built-in MB-2 receiver. Otherwise "UNKNOWN" is returned.
+                    if ((int) Build.VERSION.SdkInt > 28 && HasBuiltInMB2Receiver)
                     {
                         serialNumber = ReadSerialNumberFromSharedPreference();
                     }
@@ -419,7 +419,7 @@ namespace MilaTro.Droid.Views.Utils
                 // "chinese." before the link.
                 return prefs.GetBoolean(
                     CurrentIMFlavour.ToString()
-                    + "." + LanguageKeyProvider.t(Mvx.IoCProvider.Resolve<ILanguageLocaliser>()) 
+                    + "." + Mvx.IoCProvider.Resolve<ILanguageLocaliser>().EulaVersion 
                     + "." + CultureEULAOverrideKey 
                     + Android.App.Application.Context.Resources.GetString(Resource.String.eula_link), wasShown);
             }
@@ -430,7 +430,7 @@ namespace MilaTro.Droid.Views.Utils
                 //set the value
                 editor.PutBoolean(
                     CurrentIMFlavour.ToString() 
-                    + "." + LanguageKeyProvider.t(Mvx.IoCProvider.Resolve<ILanguageLocaliser>()) 
+                    + "." + Mvx.IoCProvider.Resolve<ILanguageLocaliser>().EulaVersion 
                     + "." + CultureEULAOverrideKey 
                     + Android.App.Application.Context.Resources.GetString(Resource.String.eula_link), value);
                 //now persist it
@@ -782,7 +782,7 @@ namespace MilaTro.Droid.Views.Utils
                     try
                     {
                         _currentIMFlavour = (Brand)Enum.Parse(typeof(Brand), 
-                                                               BrandNameParser.t(Mvx.IoCProvider.Resolve<ILanguageLocaliser>()), true);
+                                                               Mvx.IoCProvider.Resolve<ILanguageLocaliser>().AppFlavour, true);
                     }
                     catch
                     {
@@ -863,7 +863,7 @@ namespace MilaTro.Droid.Views.Utils
                 var prefs = PreferenceManager.GetDefaultSharedPreferences(Android.App.Application.Context);
                 // This always rereads the stored value. The static field only mirrors the last
                 // result.
-                _lastSelectedProductType = DeviceTypeParser.t(prefs.GetString("LastSelectedProductType", null));
+                _lastSelectedProductType = DeviceTypeEnumUtils.DeviceTypeStringToEnum(prefs.GetString("LastSelectedProductType", null));
 
                 return _lastSelectedProductType;
             }
@@ -873,7 +873,7 @@ namespace MilaTro.Droid.Views.Utils
 
                 var prefs = PreferenceManager.GetDefaultSharedPreferences(Android.App.Application.Context);
                 var editor = prefs.Edit();
-                editor.PutString("LastSelectedProductType", DeviceTypeFormatter.t(_lastSelectedProductType));
+                editor.PutString("LastSelectedProductType", DeviceTypeEnumUtils.DeviceTypeAsString(_lastSelectedProductType));
                 //now persist it
                 editor.Apply();
             }
