@@ -35,9 +35,19 @@ public sealed class CoreFixture : IDisposable
         Mvx.IoCProvider.RegisterSingleton<IApplicationPaths>(new Paths(Root));
         Mvx.IoCProvider.RegisterSingleton<IPackageManager>(Installed);
 
+        var bin = Path.GetDirectoryName(AppContext.BaseDirectory.TrimEnd('/'))!;
+        var solution = bin;
+        while (!File.Exists(Path.Combine(solution, "MilaTro.sln")))
+            solution = Path.GetDirectoryName(solution)!;
+        // The stand-in's own data (catalogue, package lists, files), and files of these tests.
         var data = Path.Combine(Root, "data");
-        Directory.CreateDirectory(Path.Combine(data, "files", "docs"));
-        File.WriteAllText(Path.Combine(data, "catalogue.xml"), "<catalogue />");
+        var shipped = Path.Combine(solution, "stubs", "Server", "data");
+        foreach (var file in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories))
+        {
+            var copy = Path.Combine(data, Path.GetRelativePath(shipped, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(copy)!);
+            File.Copy(file, copy);
+        }
         File.WriteAllText(Path.Combine(data, "files", "docs", "notes.txt"), "field notes");
         using (var zip = ZipFile.Open(Path.Combine(data, "files", "maps.zip"), ZipArchiveMode.Create))
             foreach (var name in new[] { "north/area.txt", "../outside.txt" })
@@ -46,10 +56,6 @@ public sealed class CoreFixture : IDisposable
 
         var port = new Uri(Url).Port;
         Assert.False(Listening(port), $"Port {port} is taken; the tests start their own server there.");
-        var bin = Path.GetDirectoryName(AppContext.BaseDirectory.TrimEnd('/'))!;
-        var solution = bin;
-        while (!File.Exists(Path.Combine(solution, "MilaTro.sln")))
-            solution = Path.GetDirectoryName(solution)!;
         var start = new ProcessStartInfo("dotnet", [Path.Combine(solution, "stubs", "Server", "bin", Path.GetFileName(bin), "net10.0", "Server.dll")])
             { RedirectStandardOutput = true };
         start.Environment["MILATRO_SERVER_PORT"] = port.ToString();

@@ -22,4 +22,9 @@ public class LatestAndroidLicensedVersion
     }
 
     public string jproxyserver { get; set; }
+
+    /// <summary>
+    /// Where the licensed build's package list is (a server base URL); empty when none is offered.
+    /// </summary>
+    public string VersionNumber { get; set; }
 }

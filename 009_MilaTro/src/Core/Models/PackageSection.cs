@@ -397,11 +397,11 @@ namespace MilaTro.Core.Models
             // InstallEntry, so only InstallEntry instances can be added.
             InstallEntry entry = (InstallEntry)installEntry;
 
-            string uid = entry.UID;
+            string uid = entry.Section;
             PackageSection parent = this;
             if (!string.IsNullOrEmpty(uid))
             {
-                // Each backslash-separated segment of the entry UID becomes one nested section
+                // Each backslash-separated segment of the entry's section becomes one nested section
                 // level; for "A\B" the entry ends up under section A, then under its child section
                 // B, creating either level only when missing.
                 string[] sections = uid.Split('\\');
@@ -423,9 +423,10 @@ namespace MilaTro.Core.Models
                 }
             }
 
-            // Only entries whose Children is null are attached; an entry carrying its own children
-            // is routed through the path loop but never added to any section.
-            if (entry.Children == null)
+            // Only entries without children are attached (the XML reader gives every entry a
+            // list); an entry carrying its own children is routed through the path loop but never
+            // added to any section.
+            if (entry.Children == null || !entry.Children.Any())
             {
                 ((List<IInstallEntry>)parent.Children).Add(entry);
                 entry.Parent = parent;

@@ -29,7 +29,7 @@ namespace MilaTro.Core.ViewModels
         /// </summary>
         public String SerialNumber
         {
-            get { return this.platformSupport.GetSerialNumber(); }
+            get { return this.platformSupport.SerialNumber; }
         }
 
         public String Version
@@ -37,7 +37,7 @@ namespace MilaTro.Core.ViewModels
             get
             {
                 // Version name of this app's own package, looked up on each read.
-                String version = this.packageManager.GetPackageVersionName(this.platformSupport.GetPackageName());
+                String version = this.packageManager.GetPackageVersionName(this.platformSupport.PackageName);
                 return version;
             }
         }
@@ -90,7 +90,7 @@ namespace MilaTro.Core.ViewModels
         {
             if(this.CopyToClipBoard != null)
             {
-                this.CopyToClipBoard(this.platformSupport.GetSerialNumber());
+                this.CopyToClipBoard(this.platformSupport.SerialNumber);
             }
         }
 

@@ -7,14 +7,15 @@ using MvvmCross.Navigation;
 using MvvmCross.Platforms.Android;
 using MvvmCross.Plugin.Messenger;
 using MvvmCross.ViewModels;
-using MilaTro.Core.Consts;
 using MilaTro.Core.Models;
+using Version = MilaTro.Core.Models.Version;
 using MilaTro.Core.Models.DeviceOperation;
 using MilaTro.Core.Models.Enums;
 using MilaTro.Core.Models.Messages;
 using MilaTro.Core.Utils;
 using MilaTro.Core.Utils.Interfaces;
 using MilaTro.Core.WebServices;
+using MilaTro.Droid.Utils;
 
 namespace MilaTro.Core.ViewModels
 {
@@ -37,7 +38,7 @@ namespace MilaTro.Core.ViewModels
 
         public Drawable ProductImage
         {
-            get { return _product.GetProductIcon(); }
+            get { return _product.ImageSrc; }
         }
 
         private string _hardware;
@@ -127,11 +128,11 @@ namespace MilaTro.Core.ViewModels
         {
             if (null != _product)
             {
-                if (null != _product.ProductConfiguration)
+                if (null != _product.Config)
                 {
-                    if (null != _product.ProductConfiguration.ReleaseNotesURL)
+                    if (null != _product.Config.ReleaseNotesURL)
                     {
-                        LoadReleaseNotesPage(Version.FormatReceiverVersionUrlWithHardwareAndOs(_serial, _hardware, _product, _product.ProductConfiguration.ReleaseNotesURL));
+                        LoadReleaseNotesPage(URLUtils.SubstituteURLMacros(_serial, _hardware, _product, _product.Config.ReleaseNotesURL));
                     }
                 }
             }
@@ -149,6 +150,8 @@ namespace MilaTro.Core.ViewModels
             _selectedProductVersionCommand = new MvxCommand<Version>(SelectedProductVersionCommandAction);
             base.Start();
         }
+
+        public void StartDataServices() => GetAvailableProductVersions();
 
         public IMvxCommand GetAvailableVersions
         {
@@ -190,7 +193,7 @@ namespace MilaTro.Core.ViewModels
         {
             if (null != _currentSelectedVersion)
             {
-                if (_currentSelectedVersion.GetReleaseDateWithVersionNumber().Equals(pVersion.GetReleaseDateWithVersionNumber()))
+                if (_currentSelectedVersion.Key.Equals(pVersion.Key))
                 {
                     if (_hasUserConfirmed)
                     {
@@ -209,11 +212,11 @@ namespace MilaTro.Core.ViewModels
             if (null != _product)
             {
                 bundle.Write("product", _product);
-                bundle.Write("productType", ProductKeyProvider.t(_product));
-                bundle.Write("productName", _product.GetProductName());
+                bundle.Write("productType", _product.Key);
+                bundle.Write("productName", _product.Display);
             }
             bundle.Write("deviceType", _deviceType);
-            bundle.Write("versionKey", pVersion.GetReleaseDateWithVersionNumber());
+            bundle.Write("versionKey", pVersion.Key);
 
             // The first selection navigates to the update page and every later one publishes a
             // reload message instead, so at most one update page is pushed from this screen.
@@ -230,7 +233,7 @@ namespace MilaTro.Core.ViewModels
             IPlatformSupport _mPlatformSupport = MvvmCross.Mvx.IoCProvider.Resolve<IPlatformSupport>();
             // Stores the choice under the product's repository name; GetAvailableProductVersions
             // reads it back under the same key to restore the selection.
-            _mPlatformSupport.WriteLastSelectedProductVersionToSharedPreference(_product.GetProductRepositoryName(), pVersion.GetReleaseDateWithVersionNumber());
+            _mPlatformSupport.WriteLastSelectedProductVersionToSharedPreference(_product.Key, pVersion.Key);
         }
 
         public bool isReceiverAttached
@@ -240,7 +243,7 @@ namespace MilaTro.Core.ViewModels
 
         private async Task<WebServiceResult<License>> GetDeviceLicense()
         {
-            PackageListDownloadWebService<License> _licenseFileDownloadWebServices = new PackageListDownloadWebService<License>(LicenseFolders.t(_languageLocaliser));
+            PackageListDownloadWebService<License> _licenseFileDownloadWebServices = new PackageListDownloadWebService<License>(LicenseFolders.serverUri(_languageLocaliser));
             return await _licenseFileDownloadWebServices.DownloadPackageXML(new RestClient(), _serial, "license.xml");
         }
 
@@ -249,20 +252,19 @@ namespace MilaTro.Core.ViewModels
         /// </summary>
         public async void GetAvailableProductVersions()
         {
-            ProgressDialogManager.t();
             TIMProgressDialogFragmentViewModel progressDialogFragmentViewModel = null;
             bool result = false;
 
             // The progress dialog is shown only when connectivity is available; without it the
             // fetches still run, and the null checks below skip the dialog updates.
-            if (ConnectivityChecker.t(_platformSupport))
+            if (_platformSupport.IsNetworkAvailable)
             {
                 progressDialogFragmentViewModel = new TIMProgressDialogFragmentViewModel();
                 MvxBundle progressParameters = new MvxBundle();
                 progressParameters.Write("isIndeterminate", true);
                 result = await _navService.Navigate<MvxBundle, bool>(progressDialogFragmentViewModel, progressParameters);
 
-                progressDialogFragmentViewModel.UpdateProgressDialog(string.Format(_languageLocaliser.GetString(StringIdForLocalizations.CHECKING_DEVICE)));
+                progressDialogFragmentViewModel.UpdateProgressDialog(string.Format(_languageLocaliser.GettingLicenseFile));
             }
 
             WebServiceResult<License> deviceLicenseResult = await GetDeviceLicense();
@@ -279,12 +281,12 @@ namespace MilaTro.Core.ViewModels
 
                     if (null != _product)
                     {
-                        if (null != _product.ProductConfiguration)
+                        if (null != _product.Config)
                         {
                             // A license found in this override list makes the screen query
                             // versions as "AndroidBYOD" hardware instead of the hardware passed
                             // in.
-                            if (_product.ProductConfiguration.LicensesToCheckForAndroidBYODDeviceOverride.Contains(StaticProductStateVars.CurrentDeviceLicense))
+                            if (LicenseUtils.LicensedForHardwareOverride(StaticProductStateVars.CurrentDeviceLicense, _product.Config.LicensesToCheckForAndroidBYODDeviceOverride))
                             {
                                 Hardware = "AndroidBYOD";
                             }
@@ -295,7 +297,7 @@ namespace MilaTro.Core.ViewModels
 
             if (null != progressDialogFragmentViewModel)
             {
-                progressDialogFragmentViewModel.UpdateProgressDialog(string.Format(_languageLocaliser.GetString(StringIdForLocalizations.CHECKING_AVAILABLE_SOFTWARE)));
+                progressDialogFragmentViewModel.UpdateProgressDialog(string.Format(_languageLocaliser.GettingListOfAvailableVersions));
             }
 
             string operatingSystem = "";
@@ -307,39 +309,38 @@ namespace MilaTro.Core.ViewModels
                 operatingSystem = "Android";
             }
 
-            AvailableProductVersionsWebService _webService = new AvailableProductVersionsWebService(_product.GetProductRepositoryName());
-            WebServiceResult<AvailableProductVersions> result2 = await _webService.FetchProductVersions(new RestClient(), Serial, _product.GetProductRepositoryName(), _hardware, operatingSystem);
+            AvailableProductVersionsWebService _webService = new AvailableProductVersionsWebService(_product.DivisionRootUrl);
+            WebServiceResult<AvailableProductVersions> result2 = await _webService.FetchProductVersions(new RestClient(), Serial, _product.Key, _hardware, operatingSystem);
 
             // The dialog is closed before the error alert is shown, so both are never open
             // together.
             if (null != progressDialogFragmentViewModel)
             {
                 progressDialogFragmentViewModel.DismissProgressDialog();
-                progressDialogFragmentViewModel.DisposeProgressDialog();
             }
 
             if (null == result2.Error)
             {
                 // The setter raises the change notification; the loop below then formats the
                 // display strings on the same list instances.
-                this.AvailableVersions = WebServiceDataHelper.GetVersions(result2.Result);
+                this.AvailableVersions = result2.Result.Versions;
 
                 foreach (var version in _versions)
                 {
-                    version.SetVersionStringForDisplay(_product.ProductConfiguration);
+                    version.SetVersionStringForDisplay(_product.Config);
                 }
 
                 string lastSelectedProductVersion = null;
 
                 IPlatformSupport _mPlatformSupport = MvvmCross.Mvx.IoCProvider.Resolve<IPlatformSupport>();
-                lastSelectedProductVersion = _mPlatformSupport.ReadLastSelectedProductVersionFromSharedPreference(_product.GetProductRepositoryName());
+                lastSelectedProductVersion = _mPlatformSupport.ReadLastSelectedProductVersionFromSharedPreference(_product.Key);
 
                 if (null != lastSelectedProductVersion)
                 {
                     // Matches on the release-date-with-version-number key, the same string written
                     // to preferences and sent as "versionKey"; a stored key no longer in the list
                     // leaves the current selection unchanged.
-                    int position = _versions.FindIndex(n => n.GetReleaseDateWithVersionNumber() == lastSelectedProductVersion);
+                    int position = _versions.FindIndex(n => n.Key == lastSelectedProductVersion);
 
                     if (position >= 0)
                     {
@@ -352,7 +353,7 @@ namespace MilaTro.Core.ViewModels
                 TIMAlertDialogFragmentViewModel alertDialogFragmentViewModel = new TIMAlertDialogFragmentViewModel();
                 result = await _navService.Navigate<AlertDialogTypes, bool>(alertDialogFragmentViewModel, AlertDialogTypes.DEFAULT_DIALOG);
 
-                alertDialogFragmentViewModel.SetMessage(result2.Error.title, result2.Error.description);
+                alertDialogFragmentViewModel.SetMessage(result2.Error.Name, result2.Error.Message);
             }
         }
 

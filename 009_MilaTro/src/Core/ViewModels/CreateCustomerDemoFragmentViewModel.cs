@@ -5,7 +5,7 @@ using MvvmCross.Commands;
 using Android.OS;
 using MilaTro.Core.Models.Enums;
 using MilaTro.Core.Models;
-using MilaTro.DataTypes;
+using MilaTro.Core.Utils;
 using MilaTro.Core.WebServices;
 using MilaTro.Core.IxlaDor;
 using MvvmCross.Navigation;
@@ -46,20 +46,25 @@ namespace MilaTro.Core.ViewModels
             {
                 // Each localised line receives the product name as format argument {0}. The blocks
                 // are separated by "\n\r\n\r".
-                var text = string.Format(_languageLocaliser[Strings.CREATE_CUSTOMER_DEMO_INSTRUCTIONS_1], _productName) + "\n\r\n\r" +
-                string.Format(_languageLocaliser[Strings.CREATE_CUSTOMER_DEMO_INSTRUCTIONS_2], _productName) + "\n\r\n\r" +
-                string.Format(_languageLocaliser[Strings.CREATE_CUSTOMER_DEMO_INSTRUCTIONS_3], _productName) + "\n\r\n\r" +
-                string.Format(_languageLocaliser[Strings.CREATE_CUSTOMER_DEMO_INSTRUCTIONS_4], _productName);
+                var text = string.Format(_languageLocaliser.ThisDeviceIsNotLicensedForProduct, _productName) + "\n\r\n\r" +
+                string.Format(_languageLocaliser.IfYouExpectThisDeviceToAlreadyBeLicensedForProductContactBrimetoDistributor, _productName) + "\n\r\n\r" +
+                string.Format(_languageLocaliser.IfYouWantToInstallADemonstrationVersionOfProduct, _productName) + "\n\r\n\r" +
+                string.Format(_languageLocaliser.OnceYouAreSignedInYouCanCreateADemoLicense, _productName);
                 // The check-email note is added only for these two product type values, which are
                 // compared exactly and case-sensitively.
                 if (productType == "brimetoaccess" || productType == "spectraorigin")
                 {
                     text += "\n\r\n\r" +
-                    _languageLocaliser[Strings.CREATE_CUSTOMER_DEMO_CHECK_EMAIL];
+                    _languageLocaliser.AndroidDemoLicensesAreFullyFunctional;
                 }
                 return text;
             }
         }
+
+        /// <summary>
+        /// The message for the button state: the sign-in prompt, else the current message.
+        /// </summary>
+        public string DemoButtonStateString => CreateCustomerDemoButtonState == CreateCustomerDemoButtonState.SIGNIN ? _languageLocaliser.TIDSignIn : Message;
 
         public string Message
         {
@@ -129,22 +134,22 @@ namespace MilaTro.Core.ViewModels
             TIMProgressDialogFragmentViewModel progressDialog = null;
             // When offline is enabled, no progress dialog is shown. The null checks before each
             // DismissProgress rely on progressDialog staying null in that case.
-            if (!_platformSupport.IsOfflineEnabled())
+            if (_platformSupport.IsNetworkAvailable)
             {
                 progressDialog = null;
                 progressDialog = new TIMProgressDialogFragmentViewModel();
                 var bundle = new MvxBundle();
-                bundle.Put("isIndeterminate", true);
+                bundle.Write("isIndeterminate", true);
                 // The progress dialog is opened before the token request and must be dismissed
                 // once it completes, including on error.
                 var result = await _navigationService.Navigate<MvxBundle, bool>(progressDialog, bundle);
 
-                progressDialog.UpdateProgressDialog(_languageLocaliser[Strings.DIALOGUE_TITLE_WAIT]);
+                progressDialog.UpdateProgressDialog(_languageLocaliser.SigningIn);
             }
             WebServiceResult<AuthenticationResult> serviceResult = await AuthenticationHelper.GetAccessTokenAsync(topActivity.Activity);
             if (progressDialog != null)
             {
-                progressDialog.DismissProgress();
+                progressDialog.DismissProgressDialog();
             }
             if (serviceResult.Error != null)
             {
@@ -154,12 +159,12 @@ namespace MilaTro.Core.ViewModels
                 // on a dialog that is already open.
                 var callback = await _navigationService.Navigate<AlertDialogTypes, bool>(errorDialogfrag, AlertDialogTypes.DEFAULT_DIALOG);
 
-                errorDialogfrag.SetMessage(serviceResult.Error.Title, serviceResult.Error.Message);
+                errorDialogfrag.SetMessage(serviceResult.Error.Name, serviceResult.Error.Message);
                 errorDialogfrag = null;
                 return;
             }
             _email = serviceResult.Result.UserInfo.Email;
-            if (!_platformSupport.IsOfflineEnabled())
+            if (_platformSupport.IsNetworkAvailable)
             {
                 // The unique id is stored only in online mode, so _uniqueId stays null for offline
                 // demo creation, while _email is always set.
@@ -167,10 +172,10 @@ namespace MilaTro.Core.ViewModels
                 progressDialog = null;
                 progressDialog = new TIMProgressDialogFragmentViewModel();
                 var bundle = new MvxBundle();
-                bundle.Put("isIndeterminate", true);
+                bundle.Write("isIndeterminate", true);
                 var result = await _navigationService.Navigate<MvxBundle, bool>(progressDialog, bundle);
 
-                progressDialog.UpdateProgress(_languageLocaliser[Strings.LOOKING_FOR_CUSTOMER_DEMO_PARTS]);
+                progressDialog.UpdateProgressDialog(_languageLocaliser.GettingListOfLicenses);
             }
 
             //get data
@@ -181,11 +186,11 @@ namespace MilaTro.Core.ViewModels
 
             if (progressDialog != null)
             {
-                progressDialog.DismissProgress();
+                progressDialog.DismissProgressDialog();
             }
-            if (webServiceResult.Result.Demos.Count > 0)
+            if (webServiceResult.Result.Demos.DemoList.Count > 0)
             {
-                CustomerDemoPartList = webServiceResult.Result.Demos;
+                CustomerDemoPartList = webServiceResult.Result.Demos.DemoList;
                 CreateCustomerDemo(CustomerDemoPartList);
             }
             else
@@ -193,22 +198,23 @@ namespace MilaTro.Core.ViewModels
                 Message = webServiceResult.Result.Message;
             }
             // BLANK is set after both branches, and SigninButtonClicked ignores it, so the button
-            // does nothing until CreateCustomerDemo fails and puts back SIGNIN. CreateCustomerDemo
-            // is async void and not awaited, so this line runs before the demo calls finish.
+            // does nothing until CreateCustomerDemo answers with FINISH, or fails and puts back
+            // SIGNIN. CreateCustomerDemo is async void and not awaited, so this line runs before
+            // the demo calls finish.
             CreateCustomerDemoButtonState = CreateCustomerDemoButtonState.BLANK;
         }
         public async void CreateCustomerDemo(List<string> demos)
         {
             TIMProgressDialogFragmentViewModel progressDialog = null;
-            if (!_platformSupport.IsOfflineEnabled())
+            if (_platformSupport.IsNetworkAvailable)
             {
                 progressDialog = null;
                 progressDialog = new TIMProgressDialogFragmentViewModel();
                 var bundle = new MvxBundle();
-                bundle.Put("isIndeterminate", true);
+                bundle.Write("isIndeterminate", true);
                 var result = await _navigationService.Navigate<MvxBundle, bool>(progressDialog, bundle);
 
-                progressDialog.UpdateProgressDialog(_languageLocaliser[Strings.DIALOGUE_TITLE_WAIT]);
+                progressDialog.UpdateProgressDialog(_languageLocaliser.CreatingLicenses);
             }
             CreateCustomerDemoWebService webService = new CreateCustomerDemoWebService();
             WebServiceResult<CreateCustomerDemoResult> result_1 = null;
@@ -224,7 +230,7 @@ namespace MilaTro.Core.ViewModels
             }
             if (progressDialog != null)
             {
-                progressDialog.DismissProgress();
+                progressDialog.DismissProgressDialog();
             }
 
             var errorDialogfrag = new TIMAlertDialogFragmentViewModel();
@@ -240,21 +246,22 @@ namespace MilaTro.Core.ViewModels
                 // flag is not set and CustomerDemoPartList is kept.
                 if (!string.IsNullOrEmpty(result_1.Result.Message)) //order has return message
                 {
-                    errorDialogfrag.SetMessage(_languageLocaliser[Strings.CUSTOMER_DEMO_CREATED_SUCCESSFULLY_TITLE], result_1.Result.Message);
+                    errorDialogfrag.SetMessage(_languageLocaliser.CreateDemoLicenses, result_1.Result.Message);
                 }
                 else
                 {
                     // Set only on the plain-success branch, so licence refresh is requested only
                     // when the server returned no message.
                     _platformSupport.RefreshRequiredAfterLicenseChanges = true;
-                    errorDialogfrag.SetMessage(_languageLocaliser[Strings.CUSTOMER_DEMO_CREATED_SUCCESSFULLY_TITLE], _languageLocaliser[Strings.CUSTOMER_DEMO_CREATED_SUCCESSFULLY]);
+                    errorDialogfrag.SetMessage(_languageLocaliser.CreateDemoLicenses, _languageLocaliser.LicenseCreationSucceeded);
                     CustomerDemoPartList = null;
                 }
+                CreateCustomerDemoButtonState = CreateCustomerDemoButtonState.FINISH;
 
             }
             else
             {
-                errorDialogfrag.SetMessage(result_1.Error.Title, result_1.Error.Message);
+                errorDialogfrag.SetMessage(result_1.Error.Name, result_1.Error.Message);
                 // Resetting to SIGNIN lets the same button start the whole sign-in and lookup flow
                 // again after a failure.
                 CreateCustomerDemoButtonState = CreateCustomerDemoButtonState.SIGNIN;
@@ -289,11 +296,11 @@ namespace MilaTro.Core.ViewModels
             // never pressed sign-in.
             if (AuthenticationHelper != null)
             {
-                AuthenticationHelper.RemoveDeviceAuthFragment();
+                AuthenticationHelper.LogOutFromTID();
             }
             // The product list is asked to reload only in online mode, so licence changes made
             // here appear on it.
-            if (!_platformSupport.IsOfflineEnabled())
+            if (_platformSupport.IsNetworkAvailable)
             {
                  messenger.Publish(new ProductListReloadMessage(this));
             }

@@ -17,6 +17,7 @@ using MilaTro.Core;
 using MilaTro.Core.Application;
 using MilaTro.Core.DeviceManagement;
 using MilaTro.Core.Models;
+using MilaTro.Core.Utils;
 using MilaTro.Core.Models.DeviceOperation;
 using MilaTro.Core.Models.Enums;
 using MilaTro.Core.Models.Interfaces;
@@ -83,7 +84,7 @@ namespace MilaTro.Core.ViewModels
 		#region properties
 
 		public bool isApplicationInForeground {
-			get { return _platformSupport.InForeground; }
+			get { return _platformSupport.isApplicationInTheForeground; }
 		}
 		#endregion
 
@@ -122,7 +123,7 @@ namespace MilaTro.Core.ViewModels
 			MvxBundle bundle = new MvxBundle();
 			// _rentadexSystemInfo is null until the receiver has been read, so the product list may
 			// receive no system information.
-			bundle.PutSerializableObject("systemInfo", _rentadexSystemInfo);
+			bundle.Write("systemInfo", _rentadexSystemInfo);
 			_mvxNavigationService.Navigate<ProductTypeSelectorFragmentViewModel, MvxBundle>(bundle);
 		}
 
@@ -131,30 +132,59 @@ namespace MilaTro.Core.ViewModels
 			_mvxNavigationService.Navigate<AboutPageViewModel>();
 		}
 
+		public void CheckForUpdates() => CheckEulaAndProceed();
+
+		public void NavigateToInstallFiles() => ShowProducts();
+
+		// The About page is the app's only settings screen.
+		public void NavigateToSettings() => ShowAboutDialogWindow();
+
+		public void ActivateEntitlementsFromDownloadLicense() => ActivateEntitlements();
+
+		public void GrantPermissionMSG() => RetryPermissionsCheck();
+
+		public void CloseApplication() => HandleResponseFromUpdateDialog?.Invoke(AlertBoxReturnMessageState.CLOSE_APPLICATION);
+
+		/// <summary>
+		/// The user goes on without the offered update: the product list opens.
+		/// </summary>
+		public void DisposePlatformSupportEvents() => ShowProducts();
+
+		/// <summary>
+		/// Starts the licence services: pending entitlements are activated and the licence is
+		/// downloaded.
+		/// </summary>
+		public bool CheckAndStartServices()
+		{
+			CheckAndActivateEntitlementsAndDownloadLicenses();
+			return true;
+		}
+
 		/// <summary>
 		/// Activates the unactivated entitlements.
 		/// </summary>
 		public async void ActivateEntitlements()
 		{
-			// The whole activation runs only when the entitlements mutex can be claimed. Otherwise
-			// only an error is logged.
-			if (Utils.TimAuthUtil.IsEntitlementsMutexClaimed())
+			// The whole activation runs only when the activation lock can be claimed; the
+			// entitlements mutex is already held by the check that asked. Otherwise only an error
+			// is logged.
+			if (Utils.EntitlementsMutexClass.ClaimActivationLock())
 			{
 				WebServiceResult<ActivateEntitlementsResult> result = await ActivateEntitlementsAsync();
 
 				// The mutex is released before any result dialog is shown, whatever the outcome of
 				// the activation.
-				Utils.TimAuthUtil.ReleaseEntitlementsMutex();
+				Utils.EntitlementsMutexClass.ReleaseEntitlementsMutex();
 
 				// A transport or server error takes precedence. Result is read only when Error is
 				// null.
 				if (result.Error != null)
 				{
 					TIMAlertDialogFragmentViewModel dialog = new TIMAlertDialogFragmentViewModel();
-					dialog.SetMessage(result.Error.GetErrorTitle(), result.Error.GetErrorMessage());
+					dialog.SetMessage(result.Error.Name, result.Error.Message);
 					await _mvxNavigationService.Navigate(dialog, AlertDialogTypes.DEFAULT_DIALOG);
 				}
-				else if (result.Result.Succeeded)
+				else if (result.Result.Success)
 				{
 					// download and validate the license for the activated entitlements
 					DownloadAndValidateLicense();
@@ -162,7 +192,7 @@ namespace MilaTro.Core.ViewModels
 				else
 				{
 					TIMAlertDialogFragmentViewModel dialog = new TIMAlertDialogFragmentViewModel();
-					dialog.SetMessage("Error", result.Result.ErrorMessage);
+					dialog.SetMessage("Error", result.Result.Message);
 					await _mvxNavigationService.Navigate(dialog, AlertDialogTypes.DEFAULT_DIALOG);
 				}
 			}
@@ -181,23 +211,23 @@ namespace MilaTro.Core.ViewModels
 			TIMProgressDialogFragmentViewModel progressDialog = null;
 			// The progress dialog is created only in the foreground and is dismissed only if it
 			// was created. The request itself runs either way.
-			if (_platformSupport.InForeground)
+			if (_platformSupport.isApplicationInTheForeground)
 			{
 				progressDialog = new TIMProgressDialogFragmentViewModel();
 				MvxBundle bundle = new MvxBundle();
-				bundle.PutSerializableObject("isIndeterminate", true);
+				bundle.Write("isIndeterminate", true);
 				bool navigateSuccess = await _mvxNavigationService.Navigate(progressDialog, bundle);
-				progressDialog.UpdateProgressDialog(_languageLocaliser.GetCheckingForUnactivatedEntitlementsMessageText());
+				progressDialog.UpdateProgressDialog(_languageLocaliser.GettingServerInformation);
 			}
 
 			var webService = new UnactivatedEntitlementsWebService();
 			var result = await webService.GetUnactivatedEntitlementsAsync(new RestClient(),
-				_platformSupport.GetSerialNumber(),
+				_platformSupport.SerialNumber,
 				"brimetoaccess",
 				DeviceType.DEVICE_TYPE_CONTROLLER.ToString());
 
 			if (progressDialog != null)
-				progressDialog.Dismiss();
+				progressDialog.DismissProgressDialog();
 
 			return result;
 		}
@@ -209,23 +239,23 @@ namespace MilaTro.Core.ViewModels
 		private async Task<WebServiceResult<ActivateEntitlementsResult>> ActivateEntitlementsAsync()
 		{
 			TIMProgressDialogFragmentViewModel progressDialog = null;
-			if (_platformSupport.InForeground)
+			if (_platformSupport.isApplicationInTheForeground)
 			{
 				progressDialog = new TIMProgressDialogFragmentViewModel();
 				MvxBundle bundle = new MvxBundle();
-				bundle.PutSerializableObject("isIndeterminate", true);
+				bundle.Write("isIndeterminate", true);
 				bool navigateSuccess = await _mvxNavigationService.Navigate(progressDialog, bundle);
-				progressDialog.UpdateProgressDialog(_languageLocaliser.GetActivatingEntitlementsMessageText());
+				progressDialog.UpdateProgressDialog(_languageLocaliser.ActivatingLicensesAndWarranties);
 			}
 
 			var webService = new ActivateEntitlementsWebService();
 			var result = await webService.ActivateEntitlementsAsync(new RestClient(),
-				_platformSupport.GetSerialNumber(),
+				_platformSupport.SerialNumber,
 				"brimetoaccess",
 				DeviceType.DEVICE_TYPE_CONTROLLER.ToString());
 
 			if (progressDialog != null)
-				progressDialog.Dismiss();
+				progressDialog.DismissProgressDialog();
 
 			return result;
 		}
@@ -235,37 +265,37 @@ namespace MilaTro.Core.ViewModels
 		/// </summary>
 		public async void CheckAndActivateEntitlementsAndDownloadLicenses()
 		{
-			if (Utils.TimAuthUtil.IsEntitlementsMutexClaimed())
+			if (Utils.EntitlementsMutexClass.ClaimEntitlementsMutex())
 			{
 				var result = await GetUnactivatedEntitlementsAsync();
 
 				// If the app went to the background during the request, stop without showing any
 				// dialog, but still release the mutex.
-				if (!_platformSupport.InForeground)
+				if (!_platformSupport.isApplicationInTheForeground)
 				{
-					Utils.TimAuthUtil.ReleaseEntitlementsMutex();
+					Utils.EntitlementsMutexClass.ReleaseEntitlementsMutex();
 					return;
 				}
 
 				if (result.Error != null)
 				{
-					Utils.TimAuthUtil.ReleaseEntitlementsMutex();
+					Utils.EntitlementsMutexClass.ReleaseEntitlementsMutex();
 
 					TIMAlertDialogFragmentViewModel dialog = new TIMAlertDialogFragmentViewModel();
-					dialog.SetMessage(result.Error.GetErrorTitle(), result.Error.GetErrorMessage());
+					dialog.SetMessage(result.Error.Name, result.Error.Message);
 
 					await _mvxNavigationService.Navigate(dialog, AlertDialogTypes.DEFAULT_DIALOG);
 					return;
 				}
 
-				if (!result.Result.Succeeded)
+				if (!result.Result.Success)
 				{
-					Utils.TimAuthUtil.ReleaseEntitlementsMutex();
+					Utils.EntitlementsMutexClass.ReleaseEntitlementsMutex();
 
 					TIMAlertDialogFragmentViewModel dialog = new TIMAlertDialogFragmentViewModel();
 					dialog.SetMessage(
-						MvvmCross.Mvx.IoCProvider.Resolve<ILanguageLocaliser>().GetInternetConnectionProblemTitleText(),
-						result.Result.ErrorMessage);
+						MvvmCross.Mvx.IoCProvider.Resolve<ILanguageLocaliser>().InternetError,
+						result.Result.Message);
 
 					await _mvxNavigationService.Navigate(dialog, AlertDialogTypes.DEFAULT_DIALOG);
 					return;
@@ -274,13 +304,13 @@ namespace MilaTro.Core.ViewModels
 				// On this branch the mutex stays claimed while the user is asked whether to
 				// activate the pending entitlements. With no pending entitlements, the license is
 				// downloaded directly.
-				if (result.Result.Entitlements.Count > 0)
+				if (result.Result.Entitlemenets.Count > 0)
 				{
 					TIMAlertDialogFragmentViewModel dialog = new TIMAlertDialogFragmentViewModel();
 
 					dialog.SetMessage(
-						MvvmCross.Mvx.IoCProvider.Resolve<ILanguageLocaliser>().GetSelectActionDlgTitleText(),
-						MvvmCross.Mvx.IoCProvider.Resolve<ILanguageLocaliser>().GetActivateEntitlementsMessageText());
+						MvvmCross.Mvx.IoCProvider.Resolve<ILanguageLocaliser>().Attention,
+						MvvmCross.Mvx.IoCProvider.Resolve<ILanguageLocaliser>().AboutToActivateWarrantiesWarning);
 
 					await _mvxNavigationService.Navigate(dialog, AlertDialogTypes.ACTIVATE_ENTITLEMENTS_FROM_DOWNLOAD_LICENSE_DIALOG);
 				}
@@ -303,7 +333,7 @@ namespace MilaTro.Core.ViewModels
 			// Every path that reaches here was entered with the entitlements mutex claimed. It is
 			// released before the license download, so the lock is not held while that download
 			// runs.
-			Utils.TimAuthUtil.ReleaseEntitlementsMutex();
+			Utils.EntitlementsMutexClass.ReleaseEntitlementsMutex();
 
 			InstallLicenseFileResult result = await DownloadAndInstallLicenseFileAsync();
 
@@ -313,16 +343,16 @@ namespace MilaTro.Core.ViewModels
 				// Validation uses the installed license path together with the device serial
 				// number. A missing path is reported with the same error dialog as a failed
 				// validation.
-				if (LicenseFileValidator.GetInstalledLicensePath(out licensePath))
+				if (LicenseUtils.GetDefaultSharedLicenseFilePath(out licensePath))
 				{
-					LicenseFileValidator validator = new LicenseFileValidator(_platformSupport, licensePath, _platformSupport.GetSerialNumber());
-					if (validator.Validate())
+					LicenseFileValidator validator = new LicenseFileValidator(_platformSupport, licensePath, _platformSupport.SerialNumber);
+					if (validator.IsValid())
 					{
 						// license install success dialog
 						TIMAlertDialogFragmentViewModel dialog = new TIMAlertDialogFragmentViewModel();
 						dialog.SetMessage(
-							MvvmCross.Mvx.IoCProvider.Resolve<ILanguageLocaliser>().GetLicenseInstalledTitleText(),
-							MvvmCross.Mvx.IoCProvider.Resolve<ILanguageLocaliser>().GetLicenseInstallFileSuccessMessage());
+							MvvmCross.Mvx.IoCProvider.Resolve<ILanguageLocaliser>().Success,
+							MvvmCross.Mvx.IoCProvider.Resolve<ILanguageLocaliser>().LicenseValidationSuccess);
 						await _mvxNavigationService.Navigate(dialog, AlertDialogTypes.DEFAULT_DIALOG);
 					}
 					else
@@ -330,8 +360,8 @@ namespace MilaTro.Core.ViewModels
 						// license install error dialog
 						TIMAlertDialogFragmentViewModel dialog = new TIMAlertDialogFragmentViewModel();
 						dialog.SetMessage(
-							MvvmCross.Mvx.IoCProvider.Resolve<ILanguageLocaliser>().GetInternetConnectionProblemTitleText(),
-							MvvmCross.Mvx.IoCProvider.Resolve<ILanguageLocaliser>().GetLicenseInstallFileErrorMessage());
+							MvvmCross.Mvx.IoCProvider.Resolve<ILanguageLocaliser>().InternetError,
+							MvvmCross.Mvx.IoCProvider.Resolve<ILanguageLocaliser>().UnableToGetValidLicenseFileForDevice);
 						await _mvxNavigationService.Navigate(dialog, AlertDialogTypes.DEFAULT_DIALOG);
 					}
 				}
@@ -340,8 +370,8 @@ namespace MilaTro.Core.ViewModels
 					// license install error dialog
 					TIMAlertDialogFragmentViewModel dialog = new TIMAlertDialogFragmentViewModel();
 					dialog.SetMessage(
-						MvvmCross.Mvx.IoCProvider.Resolve<ILanguageLocaliser>().GetInternetConnectionProblemTitleText(),
-						MvvmCross.Mvx.IoCProvider.Resolve<ILanguageLocaliser>().GetLicenseInstallFileErrorMessage());
+						MvvmCross.Mvx.IoCProvider.Resolve<ILanguageLocaliser>().InternetError,
+						MvvmCross.Mvx.IoCProvider.Resolve<ILanguageLocaliser>().UnableToGetValidLicenseFileForDevice);
 					await _mvxNavigationService.Navigate(dialog, AlertDialogTypes.DEFAULT_DIALOG);
 				}
 			}
@@ -349,16 +379,16 @@ namespace MilaTro.Core.ViewModels
 			{
 				TIMAlertDialogFragmentViewModel dialog = new TIMAlertDialogFragmentViewModel();
 				dialog.SetMessage(
-					MvvmCross.Mvx.IoCProvider.Resolve<ILanguageLocaliser>().GetSelectActionDlgTitleText(),
-					MvvmCross.Mvx.IoCProvider.Resolve<ILanguageLocaliser>().GetUnlicensedLicenseMessageText());
+					MvvmCross.Mvx.IoCProvider.Resolve<ILanguageLocaliser>().Attention,
+					MvvmCross.Mvx.IoCProvider.Resolve<ILanguageLocaliser>().DeviceIsNotLicensedForAnyProducts);
 				await _mvxNavigationService.Navigate(dialog, AlertDialogTypes.DEFAULT_DIALOG);
 			}
 			else
 			{
 				TIMAlertDialogFragmentViewModel dialog = new TIMAlertDialogFragmentViewModel();
 				dialog.SetMessage(
-					MvvmCross.Mvx.IoCProvider.Resolve<ILanguageLocaliser>().GetInternetConnectionProblemTitleText(),
-					MvvmCross.Mvx.IoCProvider.Resolve<ILanguageLocaliser>().GetLicenseFileNoInterneConnnectionMessageText());
+					MvvmCross.Mvx.IoCProvider.Resolve<ILanguageLocaliser>().InternetError,
+					MvvmCross.Mvx.IoCProvider.Resolve<ILanguageLocaliser>().UnableToRetrieveLicenseFile);
 				await _mvxNavigationService.Navigate(dialog, AlertDialogTypes.DEFAULT_DIALOG);
 			}
 		}
@@ -367,7 +397,7 @@ namespace MilaTro.Core.ViewModels
 		{
 			// The licence agreement must be completed before any version check. Otherwise the
 			// agreement dialog is shown and the flow stops here.
-			if (_platformSupport.HasCompletedEula() == false)
+			if (_platformSupport.WasEulaShown == false)
 			{
 				_mvxNavigationService.Navigate<EULADialogFragmentViewModel>();
 			}
@@ -384,22 +414,22 @@ namespace MilaTro.Core.ViewModels
 		private async Task<WebServiceResult<Downloads>> LoadInstallEntryFromServer(string filename)
 		{
 			TIMProgressDialogFragmentViewModel progressDialog = null;
-			if (_platformSupport.InForeground)
+			if (_platformSupport.isApplicationInTheForeground)
 			{
 				progressDialog = new TIMProgressDialogFragmentViewModel();
 				MvxBundle bundle = new MvxBundle();
-				bundle.PutSerializableObject("isIndeterminate", true);
+				bundle.Write("isIndeterminate", true);
 				bool navigateSuccess = await _mvxNavigationService.Navigate(progressDialog, bundle);
-				progressDialog.UpdateProgressDialog(_languageLocaliser.GetLookingForNewVersionMsgText());
+				progressDialog.UpdateProgressDialog(_languageLocaliser.EnsuringTAIMUpToDate);
 			}
 
 			var webService =
 				new PackageListDownloadWebService<Downloads>(filename);
 			RestClient restClient = new RestClient();
-			var result = await webService.DownloadPackageXML(restClient, _platformSupport.GetSerialNumber(), "xml/downloads.xml");
+			var result = await webService.DownloadPackageXML(restClient, _platformSupport.SerialNumber, "xml/downloads.xml");
 
 			if (progressDialog != null)
-				progressDialog.Dismiss();
+				progressDialog.DismissProgressDialog();
 
 			return result;
 		}
@@ -413,22 +443,22 @@ namespace MilaTro.Core.ViewModels
 			// Without them, only a toast is shown.
 			if (!_platformSupport.HasPermissions(new string[] { "android.permission.WRITE_EXTERNAL_STORAGE", "android.permission.READ_EXTERNAL_STORAGE" }))
 			{
-				Toast.MakeText(_topActivity.Activity, _languageLocaliser.GetStoragePermissionsRequiredMessageText(), ToastLength.Long).Show();
+				Toast.MakeText(_topActivity.Activity, _languageLocaliser.MissingPermission, ToastLength.Long).Show();
 				return;
 			}
 
 			Log.Instance<HomeViewModel>(this).Info(string.Format("Manufacturer: {0}", Build.Manufacturer));
 			Log.Instance<HomeViewModel>(this).Info(string.Format("Brand: {0}", Build.Brand));
 			Log.Instance<HomeViewModel>(this).Info(string.Format("Model: {0}", Build.Model));
-			Log.Instance<HomeViewModel>(this).Info(string.Format("Serial number: {0}", _platformSupport.GetSerialNumber()));
+			Log.Instance<HomeViewModel>(this).Info(string.Format("Serial number: {0}", _platformSupport.SerialNumber));
 
 			IApplicationPaths applicationPaths = MvvmCross.Mvx.IoCProvider.Resolve<IApplicationPaths>();
 			// Downloads older than 30 days are cleared before a new manifest is fetched, so the
 			// local download directory does not keep growing across launches.
-			FileUtils.DeleteFilesOlderThanDays(applicationPaths.LocalDownloadDirectory, 30);
+			FileUtils.RecursiveDeleteOlderFilesNotRecentlyDownloaded(applicationPaths.TempDownloadsAbsolutePath, 30);
 
 			WebServiceResult<Downloads> entryResult =
-				await LoadInstallEntryFromServer(_languageLocaliser.GetApplicationPackageManifestName());
+				await LoadInstallEntryFromServer(LicenseFolders.serverUri(_languageLocaliser));
 
 			// A null result ends the check with no dialog and no navigation, so the startup flow
 			// stops here.
@@ -442,25 +472,25 @@ namespace MilaTro.Core.ViewModels
 				// the same order is used by every alert below.
 				await _mvxNavigationService.Navigate(errorDialog, AlertDialogTypes.DEFAULT_DIALOG);
 
-				errorDialog.SetMessage(entryResult.Error.GetErrorTitle(), entryResult.Error.GetErrorMessage());
+				errorDialog.SetMessage(entryResult.Error.Name, entryResult.Error.Message);
 				return;
 			}
 
 			// A newer version is offered only when the manifest lists an application version, the
 			// build is not a Play Store build, and the installed version name is not up to date
 			// with the manifest's version name.
-			if (IInstallEntryManager.GetApplicationVersion(entryResult.Result) != null && !_platformSupport.IsPlayStoreBuild &&
-				!AppVersionComparer.IsUpToDate(_packageManager.GetPackageVersionName(_platformSupport.GetPackageName()),
-					IInstallEntryManager.GetApplicationVersion(entryResult.Result).VersionName,
-					_platformSupport.IsRunningOnDevBuild))
+			if (entryResult.Result.BestBrandedSelfUpdate() != null && !_platformSupport.IMSelfUpdateDisabledForDevice &&
+				!VersionComparer.CheckIfBrandedTIMVersionIsAlreadyInstalled(_packageManager.GetPackageVersionName(_platformSupport.PackageName),
+					entryResult.Result.BestBrandedSelfUpdate().Version,
+					_platformSupport.ShouldSwitchIMBrand))
 			{
 				// Kept so that UpdateApp installs this entry once the user accepts the dialog.
-				_newVersionEntry = IInstallEntryManager.GetApplicationVersion(entryResult.Result);
+				_newVersionEntry = entryResult.Result.BestBrandedSelfUpdate();
 
 				TIMAlertDialogFragmentViewModel dialog = new TIMAlertDialogFragmentViewModel();
 				await _mvxNavigationService.Navigate(dialog, AlertDialogTypes.PRODUCTION_VERSION_AVAILABLE_DIALOG);
 
-				dialog.SetMessage(_languageLocaliser.GetApplicationTitleText(), _languageLocaliser.GetNewProductionVersionAvailableContentText());
+				dialog.SetMessage(_languageLocaliser.ApplicationName, _languageLocaliser.IMNeedsUpdating);
 				return;
 			}
 
@@ -486,7 +516,7 @@ namespace MilaTro.Core.ViewModels
 			switch (returnState)
 			{
 				case AlertBoxReturnMessageState.DOWNLOAD_LATEST_PRODUCTION_VERSION:
-					UpdateApp(_languageLocaliser.GetApplicationPackageManifestName(), returnState);
+					UpdateApp(LicenseFolders.serverUri(_languageLocaliser), returnState);
 					break;
 
 				case AlertBoxReturnMessageState.DOWNLOAD_LATEST_LICENSED_VERSION:
@@ -503,16 +533,16 @@ namespace MilaTro.Core.ViewModels
 		private async void UpdateApp(string manifestName, AlertBoxReturnMessageState returnState)
 		{
 			// Nothing is downloaded while the app is in the background.
-			if (!_platformSupport.InForeground)
+			if (!_platformSupport.isApplicationInTheForeground)
 				return;
 
 			TIMProgressDialogFragmentViewModel progressDialog = new TIMProgressDialogFragmentViewModel();
 			MvxBundle bundle = new MvxBundle();
-			bundle.PutSerializableObject("isIndeterminate", false);
-			bundle.PutSerializableObject("isDownload", false);
+			bundle.Write("isIndeterminate", false);
+			bundle.Write("isDownload", false);
 			bool navigateSuccess = await _mvxNavigationService.Navigate(progressDialog, bundle);
 
-			var multiTypeInstallAction = new MultiTypeInstallAction(_packageManager, manifestName, _platformSupport.GetSerialNumber());
+			var multiTypeInstallAction = new MultiTypeInstallAction(_packageManager, manifestName, _platformSupport.SerialNumber);
 
 			string progressMsg = string.Format("Downloading new version....");
 			int progress = 0;
@@ -532,7 +562,7 @@ namespace MilaTro.Core.ViewModels
 				_topActivity.Activity.RunOnUiThread(() =>
 				{
 					progressDialog.UpdateProgressDialog(message);
-					progressDialog.Dismiss();
+					progressDialog.DismissProgressDialog();
 				});
 			}
 
@@ -569,10 +599,10 @@ namespace MilaTro.Core.ViewModels
 		/// </summary>
 		private void ContinueStartup()
 		{
-			_platformSupport.RefreshDeviceInfo();
+			_platformSupport.CheckForMB2Receiver();
 			// Devices with an integrated receiver read it first. Others look for a newer licensed
 			// version before the product list opens.
-			if (_platformSupport.HasIntegratedReceiver())
+			if (_platformSupport.HasBuiltInMB2Receiver)
 			{
 				ConnectToMB2Receiver(false);
 			}
@@ -585,7 +615,7 @@ namespace MilaTro.Core.ViewModels
 		private async void ShowLicensedVersionAvailableDialog()
 		{
 			AvailableLicensedAppVersionWebService webService = new AvailableLicensedAppVersionWebService();
-			WebServiceResult<LatestAndroidLicensedVersion> latestAndroidLicensedVersionResult = await webService.GetCurrentAvailableLicensedVersion(new RestClient(), _platformSupport.GetSerialNumber());
+			WebServiceResult<LatestAndroidLicensedVersion> latestAndroidLicensedVersionResult = await webService.GetCurrentAvailableLicensedVersion(new RestClient(), _platformSupport.SerialNumber);
 			// An empty or null version number means no licensed version is offered, so the product
 			// list opens directly.
 			if (String.IsNullOrEmpty(latestAndroidLicensedVersionResult.Result.VersionNumber))
@@ -597,7 +627,7 @@ namespace MilaTro.Core.ViewModels
 			_latestAppVersionName = latestAndroidLicensedVersionResult.Result.VersionNumber;
 			WebServiceResult<Downloads> entryResult = await LoadInstallEntryFromServer(latestAndroidLicensedVersionResult.Result.VersionNumber);
 			// A manifest error or a missing application entry also falls back to the product list.
-			if ((entryResult.Error != null) || (IInstallEntryManager.GetApplicationVersion(entryResult.Result) == null))
+			if ((entryResult.Error != null) || (entryResult.Result.BestBrandedSelfUpdate() == null))
 			{
 				ShowProducts();
 				return;
@@ -605,18 +635,18 @@ namespace MilaTro.Core.ViewModels
 
 			// The same update condition as the production check, minus the null check already done
 			// above.
-			if (!_platformSupport.IsPlayStoreBuild &&
-				!AppVersionComparer.IsUpToDate(_packageManager.GetPackageVersionName(_platformSupport.GetPackageName()),
-					IInstallEntryManager.GetApplicationVersion(entryResult.Result).VersionName,
-					_platformSupport.IsRunningOnDevBuild))
+			if (!_platformSupport.IMSelfUpdateDisabledForDevice &&
+				!VersionComparer.CheckIfBrandedTIMVersionIsAlreadyInstalled(_packageManager.GetPackageVersionName(_platformSupport.PackageName),
+					entryResult.Result.BestBrandedSelfUpdate().Version,
+					_platformSupport.ShouldSwitchIMBrand))
 			{
-				_newVersionEntry = IInstallEntryManager.GetApplicationVersion(entryResult.Result);
+				_newVersionEntry = entryResult.Result.BestBrandedSelfUpdate();
 
 				TIMAlertDialogFragmentViewModel dialog = new TIMAlertDialogFragmentViewModel();
 				await _mvxNavigationService.Navigate(dialog, AlertDialogTypes.LICENSED_VERSION_AVAILABLE_DIALOG);
 
-				dialog.SetMessage(_languageLocaliser.GetApplicationTitleText(), 
-					_languageLocaliser.GetNewLicensedVersionAvailableContentText());
+				dialog.SetMessage(_languageLocaliser.ApplicationName, 
+					_languageLocaliser.LicensedIMVersionAvailable);
 				return;
 			}
 
@@ -637,10 +667,10 @@ namespace MilaTro.Core.ViewModels
 
 				// A ResultCode other than "0" is treated as a failure. Its message is shown and
 				// the previously stored system information is left unchanged.
-				if (systemInfo != null && systemInfo.ResultCode != "0")
+				if (systemInfo != null && systemInfo.ErrorCode != "0")
 				{
 					TIMAlertDialogFragmentViewModel dialog = new TIMAlertDialogFragmentViewModel();
-					dialog.SetMessage("Error", systemInfo.ResultMessage);
+					dialog.SetMessage("Error", systemInfo.ErrorString);
 					await _mvxNavigationService.Navigate(dialog, AlertDialogTypes.DEFAULT_DIALOG);
 					return;
 				}
@@ -661,8 +691,8 @@ namespace MilaTro.Core.ViewModels
 
 			void ReleaseProgressDialog()
 			{
-				progressDialog.StopProgress();
-				progressDialog.Dismiss();
+				progressDialog.HideProgressDialog();
+				progressDialog.DismissProgressDialog();
 			}
 
 			if (!_connecting)
@@ -673,9 +703,9 @@ namespace MilaTro.Core.ViewModels
 
 				progressDialog = new TIMProgressDialogFragmentViewModel();
 				MvxBundle bundle = new MvxBundle();
-				bundle.PutSerializableObject("isIndeterminate", true);
+				bundle.Write("isIndeterminate", true);
 				bool navigateSuccess = await _mvxNavigationService.Navigate(progressDialog, bundle);
-				progressDialog.UpdateProgressDialog(_languageLocaliser.GetConnectingToReceiverMessageText());
+				progressDialog.UpdateProgressDialog(_languageLocaliser.ConnectingToReceiver);
 
 				RentaDexReceiverOperation<RentaDexStatusInfo, RentaDexSystemInfo> operation = 
 					new RentaDexReceiverOperation<RentaDexStatusInfo, RentaDexSystemInfo>();
@@ -683,7 +713,7 @@ namespace MilaTro.Core.ViewModels
 				IApplicationPaths applicationPaths = MvvmCross.Mvx.IoCProvider.Resolve<IApplicationPaths>();
 				// The receiver is read over the fixed serial device path. The result only decides
 				// whether to continue; the data itself arrives through HandleSystemInfo.
-				bool result = await operation.GetReceiverInfo("/dev/ttyHSL1", applicationPaths.ExternalRootDirectory);
+				bool result = await operation.GetReceiverInfo("/dev/ttyHSL1", applicationPaths.RentaDexLogDirectoryAbsolutePath);
 
 				if (result)
 				{
@@ -739,7 +769,7 @@ namespace MilaTro.Core.ViewModels
 			TIMAlertDialogFragmentViewModel dialog = new TIMAlertDialogFragmentViewModel();
 			await _mvxNavigationService.Navigate(dialog, AlertDialogTypes.PERMISSIONS_REQUIRED_DIALOG);
 
-			dialog.SetMessage(_languageLocaliser.GetApplicationTitleText(), _languageLocaliser.GetRequiredPermissionsMessageText());
+			dialog.SetMessage(_languageLocaliser.ApplicationName, _languageLocaliser.YouMustAllowTIMPhonePermissions);
 		}
 
 		/// <summary>
@@ -754,14 +784,14 @@ namespace MilaTro.Core.ViewModels
 			{
 				await _mvxNavigationService.Navigate(dialog, AlertDialogTypes.ROOTED_DEVICE_CONTINUE_DIALOG);
 
-				dialog.SetMessage(_languageLocaliser.GetApplicationTitleText(), 
+				dialog.SetMessage(_languageLocaliser.ApplicationName, 
 					"Your device is not supported. However, you can temporarily continue with this development version.");
 			}
 			else
 			{
 				await _mvxNavigationService.Navigate(dialog, AlertDialogTypes.ROOTED_DEVICE_EXIT_DIALOG);
 
-				dialog.SetMessage(_languageLocaliser.GetApplicationTitleText(), _languageLocaliser.GetRootedDeviceMessageText());
+				dialog.SetMessage(_languageLocaliser.ApplicationName, _languageLocaliser.YourDeviceIsNotSupportedThisApplicationWillNowClose);
 			}
 		}
 
@@ -773,7 +803,7 @@ namespace MilaTro.Core.ViewModels
 			TIMAlertDialogFragmentViewModel dialog = new TIMAlertDialogFragmentViewModel();
 			await _mvxNavigationService.Navigate(dialog, AlertDialogTypes.PERMISSIONS_REQUIRED_DIALOG);
 
-			dialog.SetMessage(_languageLocaliser.GetApplicationTitleText(), _languageLocaliser.GetStoragePermissionsRequiredMessageText());
+			dialog.SetMessage(_languageLocaliser.ApplicationName, _languageLocaliser.MissingPermission);
 		}
 
 		/// <summary>
@@ -784,7 +814,7 @@ namespace MilaTro.Core.ViewModels
 			TIMAlertDialogFragmentViewModel dialog = new TIMAlertDialogFragmentViewModel();
 			await _mvxNavigationService.Navigate(dialog, AlertDialogTypes.DEFAULT_DIALOG);
 
-			dialog.SetMessage(error.GetErrorTitle(), error.GetErrorMessage());
+			dialog.SetMessage(error.Name, error.Message);
 		}
 
 		/// <summary>
@@ -795,13 +825,13 @@ namespace MilaTro.Core.ViewModels
 			InstallLicenseFileResult licenseFileResult = new InstallLicenseFileResult();
 
 			TIMProgressDialogFragmentViewModel progressDialog = null;
-			if (_platformSupport.InForeground)
+			if (_platformSupport.isApplicationInTheForeground)
 			{
 				progressDialog = new TIMProgressDialogFragmentViewModel();
 				MvxBundle bundle = new MvxBundle();
-				bundle.PutSerializableObject("isIndeterminate", true);
+				bundle.Write("isIndeterminate", true);
 				bool navigateSuccess = await _mvxNavigationService.Navigate(progressDialog, bundle);
-				progressDialog.UpdateProgressDialog(_languageLocaliser.GetCheckingForUnactivatedEntitlementsMessageText());
+				progressDialog.UpdateProgressDialog(_languageLocaliser.GettingLicenseFile);
 			}
 
 			// The using block covers every return below, including the early ones. progressDialog
@@ -809,11 +839,11 @@ namespace MilaTro.Core.ViewModels
 			using (TIMProgressDialogFragmentViewModelDisposer progressDialogDisposer = new TIMProgressDialogFragmentViewModelDisposer(progressDialog))
 			{
 				PackageListDownloadWebService<bool> webService =
-				new PackageListDownloadWebService<bool>(_languageLocaliser.GetApplicationPackageManifestName());
+				new PackageListDownloadWebService<bool>(LicenseFolders.serverUri(_languageLocaliser));
 
 				var result = await webService.DownloadInstallEntryFromServer(new RestClient(),
 					"license.xml",
-					_platformSupport.GetSerialNumber(),
+					_platformSupport.SerialNumber,
 					null);
 
 				// A missing response and a missing local path both count as "not installed", and
@@ -835,9 +865,9 @@ namespace MilaTro.Core.ViewModels
 				string extractDir = null;
 				// If the extraction path cannot be resolved or the downloaded file is missing,
 				// control falls through to the "not installed" result at the end.
-				if (LicenseFileValidator.GetUnZippedLicensePath("license.xml", out extractDir) == true)
+				if (LicenseUtils.GetDestinationPathForSharedLicenseFile("license.xml", out extractDir) == true)
 				{
-					if (File.Exists(path))
+					if (System.IO.File.Exists(path))
 					{
 						try
 						{
@@ -849,7 +879,7 @@ namespace MilaTro.Core.ViewModels
 							}
 
 							// Unzip file
-							if (LicenseFileValidator.IsUnlicensedLicenseFile(path))
+							if (LicenseUtils.CheckForUnlicensedLicense(path))
 							{
 								licenseFileResult.LicenseFileInstalled = false;
 								licenseFileResult.IsUnlicensedLicense = true;

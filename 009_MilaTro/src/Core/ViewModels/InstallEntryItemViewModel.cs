@@ -20,7 +20,7 @@ namespace MilaTro.Core.ViewModels
 				SetProperty(ref _installEntry, value, "InstallEntry");
 				// Writes the field directly, so setting InstallEntry raises no change notice for
 				// HasSubEntries.
-				hasSubEntries = ChildEntriesOf.t(value).Any();
+				hasSubEntries = value.Children.Any();
 			}
 		}
 

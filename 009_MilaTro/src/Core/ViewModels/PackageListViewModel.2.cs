@@ -3,14 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using Android.OS;
 using MvvmCross.ViewModels;
-using MilaTro.Core.Interfaces;
-using MilaTro.Core.Misc;
 using MilaTro.Core.Models;
 using MilaTro.Core.Models.Enums;
 using MilaTro.Core.Models.Interfaces;
-using MilaTro.Services.Interfaces;
-using MilaTro.Services.Services;
-using MilaTro.Services;
+using MilaTro.Droid.Utils;
 
 namespace MilaTro.Core.ViewModels
 {
@@ -26,7 +22,7 @@ namespace MilaTro.Core.ViewModels
         {
             List<InstallEntry> firmwares = new List<InstallEntry>();
             PackageSection firmwareSection = null;
-            var isOverrideEnabled = LicenseFileLocator.t(currentLicense, installPath2);
+            var context = new ReloadContext { owner = this, isOverrideEnabled = LicenseUtils.LicensedForHardwareOverride(currentLicense, installPath2) };
             availablePackages = new PackageSection("Available Packages", false);
             InstallEntry.PackageContainsEnableSubscriptionParts = false ;
             InstallEntry.PackageContainsEnableSubscriptionBasePart = false;
@@ -43,10 +39,10 @@ namespace MilaTro.Core.ViewModels
             foreach (IInstallEntry p in pEntries)
             {
                 InstallEntry parentEntry = p as InstallEntry;
-                // Only target-hardware records whose computerName equals this device's
-                // COMPUTER_NAME are considered. A package with no such record is skipped entirely,
-                // together with its sub packages.
-                var filtered = TargetHardwareProvider.t(parentEntry).FindAll(i => i.computerName == Devices.COMPUTER_NAME);
+                // Only target-hardware records visible on this device (its hardware, the generic
+                // Android name or the licensed override) are considered. A package with no such
+                // record is skipped entirely, together with its sub packages.
+                var filtered = parentEntry.TargetHardwares.FindAll(context.IsVisibleTarget);
                 if (filtered.Count > 0)
                 {
                     bool canInclude = false;
@@ -56,14 +52,14 @@ namespace MilaTro.Core.ViewModels
                         // A 32-bit hardware record is accepted on a 64-bit OS only if it is also
                         // marked 64-bit, and on a 32-bit OS only if it is universal. Records that
                         // are not 32-bit are always accepted here.
-                        if (HardwareIs32Bit.t(targetHardware))
+                        if (targetHardware.TargetProcessorTypeSpecified)
                         {
-                            if (Environment.Is64BitOperatingSystem)
+                            if (System.Environment.Is64BitOperatingSystem)
                             {
-                                if (!HardwareIs64Bit.t(targetHardware))
+                                if (!targetHardware.TargetProcessor_x64)
                                     continue;
                             }
-                            else if (!HardwareIsUniversal.t(targetHardware))
+                            else if (!targetHardware.TargetProcessor_x32)
                             {
                                 continue;
                             }
@@ -72,10 +68,10 @@ namespace MilaTro.Core.ViewModels
                         // cleared when that record later fails the SDK range.
                         canInclude = true;
 
-                        if (HardwareHasMinSdk.t(targetHardware))
+                        if (targetHardware.APIVersionRestrictionSpecified)
                         {
-                            int? minimumVersion = MinimumSdkVersion.t(targetHardware);
-                            int? maximumVersion = MaximumSdkVersion.t(targetHardware);
+                            int? minimumVersion = targetHardware.MinimumAPIVersion;
+                            int? maximumVersion = targetHardware.MaximumAPIVersion;
 
                             // Both bounds are inclusive: a package is kept when min <= SdkInt <=
                             // max. A missing bound is open, so min 26 with no max accepts SDK 26
@@ -95,62 +91,62 @@ namespace MilaTro.Core.ViewModels
                     if (canInclude &&minAndroidVersion)
                     {
                         //Gets the out of date and compulsory packages so that users can install them at the start of the wizard.
-                        if (IsCompulsory.t(parentEntry) && InstallationStateOf.t(parentEntry) != InstallationState.UPTO_DATE && InstallationStateOf.t(parentEntry) != InstallationState.DOWNGRADE_NEWER_VERSION_ALREADY_INSTALLED)
+                        if (parentEntry.Compulsory && parentEntry.CurrentInstallEntryState != InstallationState.UPTO_DATE && parentEntry.CurrentInstallEntryState != InstallationState.DOWNGRADE_NEWER_VERSION_ALREADY_INSTALLED)
                             InstallEntry.TotalCompulsory++;
-                        else if (IsOutOfDate.t(parentEntry))
+                        else if (parentEntry.OutOfDate)
                             InstallEntry.TotalOutOfDate++;
 
-                        if (IsDowngrade.t(parentEntry))
+                        if (parentEntry.DowngradeVersionDetected)
                             InstallEntry.IsDowngradeDetected = true;
 
-                        if (RequiresOldVersionUninstall.t(parentEntry))
+                        if (parentEntry.UninstallOldApplicationVersionRequired)
                             InstallEntry.IsUninstallOldApplicationVersionRequired = true;
 
                         // Only the top-level package can set the base-part flag, and only when its
                         // compulsory text equals "True", ignoring case. Sub packages below set
                         // only the general subscription-parts flag.
-                        if (SubscriptionPartOf.t(parentEntry) != null && !string.IsNullOrEmpty(SubscriptionPartOf.t(parentEntry).Value))
+                        if (parentEntry.EnableSubscriptionPart != null && !string.IsNullOrEmpty(parentEntry.EnableSubscriptionPart.Value))
                         {
                             InstallEntry.PackageContainsEnableSubscriptionParts = true;
-                            if (!string.IsNullOrEmpty(SubscriptionPartOf.t(parentEntry).compulsory))
+                            if (!string.IsNullOrEmpty(parentEntry.EnableSubscriptionPart.compulsory))
                             {
-                                if (SubscriptionPartOf.t(parentEntry).compulsory.Equals(bool.TrueString, StringComparison.CurrentCultureIgnoreCase))
+                                if (parentEntry.EnableSubscriptionPart.compulsory.Equals(bool.TrueString, StringComparison.CurrentCultureIgnoreCase))
                                     InstallEntry.PackageContainsEnableSubscriptionBasePart = true;
                             }
                         }
 
                         //We need to do the same for the sub - packages
-                        foreach (IInstallEntry childEntry in ChildEntriesOf.t(p))
+                        foreach (IInstallEntry childEntry in p.Children)
                         {
                             // Each child is pointed back at its parent before the checks run. This
                             // back-reference is later cleared for entries moved to the language
                             // and help section.
                             childEntry.Parent = p;
                             InstallEntry subPackages = childEntry as InstallEntry;
-                            // Children are filtered by computer name only. The architecture and
+                            // Children are filtered by target hardware only. The architecture and
                             // SDK checks above do not apply to them.
-                            filtered = TargetHardwareProvider.t(subPackages).FindAll(i => i.computerName == Devices.COMPUTER_NAME);
+                            filtered = subPackages.TargetHardwares.FindAll(context.IsVisibleTarget);
                             if (filtered.Count > 0)
                             {
-                                if (IsCompulsory.t(subPackages) && InstallationStateOf.t(subPackages) != InstallationState.UPTO_DATE && InstallationStateOf.t(subPackages) != InstallationState.DOWNGRADE_NEWER_VERSION_ALREADY_INSTALLED)
+                                if (subPackages.Compulsory && subPackages.CurrentInstallEntryState != InstallationState.UPTO_DATE && subPackages.CurrentInstallEntryState != InstallationState.DOWNGRADE_NEWER_VERSION_ALREADY_INSTALLED)
                                     InstallEntry.TotalCompulsory++;
-                                else if (IsOutOfDate.t(subPackages))
+                                else if (subPackages.OutOfDate)
                                     InstallEntry.TotalOutOfDate++;
 
-                                if (IsDowngrade.t(subPackages))
+                                if (subPackages.DowngradeVersionDetected)
                                     InstallEntry.IsDowngradeDetected = true;
 
-                                if (RequiresOldVersionUninstall.t(subPackages))
+                                if (subPackages.UninstallOldApplicationVersionRequired)
                                     InstallEntry.IsUninstallOldApplicationVersionRequired = true;
 
-                                if (SubscriptionPartOf.t(subPackages) != null && !string.IsNullOrEmpty(SubscriptionPartOf.t(subPackages).Value))
+                                if (subPackages.EnableSubscriptionPart != null && !string.IsNullOrEmpty(subPackages.EnableSubscriptionPart.Value))
                                     InstallEntry.PackageContainsEnableSubscriptionParts = true;
                             }
                         }
 
                         // When EntryChecks fails for the package, AttachChildPackages receives the
                         // full pEntries, including entries that were filtered out above.
-                        if (!EntryChecks.t(p))
+                        if (p.EntryType == 0)
                         {
                             InstallEntry installEntry = p as InstallEntry;
                             AttachChildPackages(installEntry, pEntries);
@@ -178,7 +174,7 @@ namespace MilaTro.Core.ViewModels
             {
                 firmwareSection = new PackageSection("Language & Help Files", true);
                 AddEntriesWithDisplay(firmwareSection, firmwares);
-                (SectionEntries.t(availablePackages) as List<IInstallEntry>).Add(firmwareSection);
+                (availablePackages.Children as List<IInstallEntry>).Add(firmwareSection);
             }
 
             // Raised once, after all counters and sections are final, so the screen reads
@@ -196,28 +192,28 @@ namespace MilaTro.Core.ViewModels
             if (!InstallEntry.PackageContainsEnableSubscriptionParts)
                 return;
 
-            foreach (IInstallEntry parentEntry in SectionEntries.t(pSection))
+            foreach (IInstallEntry parentEntry in pSection.Children)
             {
-                foreach (IInstallEntry child in ChildEntriesOf.t(parentEntry))
+                foreach (IInstallEntry child in parentEntry.Children)
                 {
                     InstallEntry childEntry = child as InstallEntry;
                     if (childEntry == null)
                         continue;
 
-                    if (SubscriptionPartOf.t(childEntry) == null || string.IsNullOrEmpty(SubscriptionPartOf.t(childEntry).Value))
+                    if (childEntry.EnableSubscriptionPart == null || string.IsNullOrEmpty(childEntry.EnableSubscriptionPart.Value))
                         continue;
 
                     // Optional parts whose subscription is not supported are left out.
-                    if (!IsCompulsory.t(childEntry) && !IsSubscriptionSupported.t(childEntry))
+                    if (!childEntry.Compulsory && !childEntry.Selected)
                         continue;
 
-                    if (IsSubscriptionEnabled.t(SubscriptionPartOf.t(childEntry)))
+                    if (childEntry.EnableSubscriptionPart.ForceRestartAfterSubscriptionPartsAdded)
                         InstallEntry.ForceRestartAfterSubscriptionPartsAdded = true;
 
                     // Keeps EnableSubscriptionsParts free of duplicates. The comparison uses the
                     // list's default string equality, so it is case-sensitive.
-                    if (!InstallEntry.EnableSubscriptionsParts.Contains(SubscriptionPartOf.t(childEntry).Value))
-                        InstallEntry.EnableSubscriptionsParts.Add(SubscriptionPartOf.t(childEntry).Value);
+                    if (!InstallEntry.EnableSubscriptionsParts.Contains(childEntry.EnableSubscriptionPart.Value))
+                        InstallEntry.EnableSubscriptionsParts.Add(childEntry.EnableSubscriptionPart.Value);
                 }
             }
         }
@@ -228,19 +224,19 @@ namespace MilaTro.Core.ViewModels
         /// </summary>
         private void MarkSelectedLanguageNodes(PackageSection pSection)
         {
-            foreach (IInstallEntry parentEntry in SectionEntries.t(pSection))
+            foreach (IInstallEntry parentEntry in pSection.Children)
             {
-                foreach (IInstallEntry child in ChildEntriesOf.t(parentEntry))
+                foreach (IInstallEntry child in parentEntry.Children)
                 {
                     InstallEntry childEntry = child as InstallEntry;
                     // Children with no parent are skipped.
-                    if (childEntry == null || ParentEntryOf.t(childEntry) == null)
+                    if (childEntry == null || childEntry.Parent == null)
                         continue;
 
                     // A single qualifying child sets the flag; nothing here clears it again.
-                    if (IsCompulsory.t(childEntry) || IsSubscriptionSupported.t(childEntry)
-                        || InstallationStateOf.t(childEntry) == InstallationState.UPTO_DATE
-                        || InstallationStateOf.t(childEntry) == InstallationState.OUTOF_DATE)
+                    if (childEntry.Compulsory || childEntry.Selected
+                        || childEntry.CurrentInstallEntryState == InstallationState.UPTO_DATE
+                        || childEntry.CurrentInstallEntryState == InstallationState.OUTOF_DATE)
                     {
                         InstallEntry.PackageContainsSelectedLanguageNodes = true;
                     }
@@ -256,22 +252,22 @@ namespace MilaTro.Core.ViewModels
         {
             // Children are handled before their parent, so a parent left empty after its own
             // children are removed can itself be removed in the same pass.
-            if (ChildEntriesOf.t(pParentEntry) != null)
+            if (pParentEntry.Children != null)
             {
                 // ToList takes a snapshot because the recursive call removes entries from this
                 // same collection.
-                foreach (IInstallEntry childEntry in ChildEntriesOf.t(pParentEntry).ToList())
+                foreach (IInstallEntry childEntry in pParentEntry.Children.ToList())
                     RemoveEntryFromParent(childEntry);
             }
 
-            if (EntryChecks.t(pParentEntry))
+            if (pParentEntry.EntryType != 0)
             {
                 // The entry is removed only when it has no children left and PackageUnwrapper
                 // returns a container for it.
-                if (ChildEntriesOf.t(pParentEntry) == null || ChildEntriesOf.t(pParentEntry).ToList().Count == 0)
+                if (pParentEntry.Children == null || pParentEntry.Children.ToList().Count == 0)
                 {
-                    if (PackageUnwrapper.t(pParentEntry) != null)
-                        (ChildEntriesOf.t(PackageUnwrapper.t(pParentEntry)) as List<IInstallEntry>).Remove(pParentEntry);
+                    if (pParentEntry.Parent != null)
+                        (pParentEntry.Parent.Children as List<IInstallEntry>).Remove(pParentEntry);
                 }
             }
         }
@@ -285,19 +281,19 @@ namespace MilaTro.Core.ViewModels
 
             // Entries with a display name are collected and unhooked from their parent. Their
             // children are still searched either way.
-            if (EntryDisplayName.t(pEntry) != null)
+            if (pEntry.Language != null)
             {
                 list.Add(pEntry);
-                List<InstallEntry> current = ChildEntriesOf.t(EntryMatches.t(pEntry)) as List<InstallEntry>;
+                List<InstallEntry> current = pEntry.Parent?.Children as List<InstallEntry>;
                 current?.Remove(pEntry);
                 pEntry.Parent = null;
             }
 
-            if (EntryParents.t(pEntry) == null)
+            if (pEntry.InstallItems == null)
                 return list;
 
             //If there is a sub package this method will be called again and it will add those types to the list.
-            foreach (InstallEntry childEntry in EntryParents.t(pEntry).ToList())
+            foreach (InstallEntry childEntry in pEntry.InstallItems.ToList())
             {
                 List<InstallEntry> returnList = FlattenEntryTree(childEntry);
                 list.AddRange(returnList);
@@ -312,7 +308,7 @@ namespace MilaTro.Core.ViewModels
         {
             List<InstallEntryItemViewModel> viewmodels = new List<InstallEntryItemViewModel>();
 
-            foreach (IInstallEntry p in ChildEntriesOf.t(pEntry))
+            foreach (IInstallEntry p in pEntry.Children)
             {
                 viewmodels.Add(new InstallEntryItemViewModel(p));
             }
@@ -326,7 +322,7 @@ namespace MilaTro.Core.ViewModels
                 // This assumes every flattened entry has a display name. FlattenEntryTree only
                 // returns entries for which EntryDisplayName is not null, so the Value access is
                 // always on a non-null object.
-                informational.Display = EntryDisplayName.t(informational).Value;
+                informational.Display = informational.Language.Value;
                 pPackageSection.AddEntry(informational);
             }
         }

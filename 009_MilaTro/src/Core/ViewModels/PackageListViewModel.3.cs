@@ -15,7 +15,7 @@ namespace MilaTro.Core.ViewModels {
 			if (packages != null && packages.Count() > 0) {
 				// The first entry's parent is looked up twice, so this lands two levels above the
 				// shown items, not one; an empty list is ignored entirely.
-				var parentEntry = PackageUnwrapper.GetParent(PackageUnwrapper.GetParent(EntryItemUnwrapper.GetEntry(Packages.ElementAt(0))));
+				var parentEntry = Packages.ElementAt(0).InstallEntry.Parent.Parent;
 				if (parentEntry != null) {
 					CreateEntryItems(parentEntry);
 					PackageListReloaded?.Invoke(shouldTreeBeExpanded);
@@ -29,16 +29,16 @@ namespace MilaTro.Core.ViewModels {
 
 		public void PackageListButtonClick() {
 			var buttonState = PackageInstallationButtonState;
-			if (buttonState == PackageInstallationButtonState.INSTALLABLE) {
+			if (buttonState == PackageInstallationButtonState.INSTALL) {
 				// A passing license check skips installing and goes straight back; installation
 				// starts only when the check fails.
-				if (LicenseChecker.Check(platformSupport)) {
+				if (platformSupport.RefreshRequiredAfterLicenseChanges) {
 					HandleBackNavigation();
 				} else {
-					StartInstall();
+					DisplayPreInstallMessages();
 				}
 			} else if (buttonState == PackageInstallationButtonState.FINISH) {
-				// States other than INSTALLABLE and FINISH leave the button without effect.
+				// States other than INSTALL and FINISH leave the button without effect.
 				HandleBackNavigation();
 			}
 		}
@@ -107,7 +107,7 @@ namespace MilaTro.Core.ViewModels {
 				deviceId = parameter.GetString("hardware");
 				// This assumes "deviceTypeStr" is present whenever "versionKey" is, since the
 				// conversion is called on its value directly.
-				deviceType = parameter.GetString("deviceTypeStr").ConvertToDeviceType();
+				deviceType = DeviceTypeEnumUtils.DeviceTypeStringToEnum(parameter.GetString("deviceTypeStr"));
 			}
 			if (parameter.ContainsKey("productDemoLicense")) {
 				organisationUrl = parameter.GetString("productDemoLicense");
@@ -142,6 +142,7 @@ namespace MilaTro.Core.ViewModels {
 			if (parameter.ContainsKey("hardwareIsForProductAndroidBYODSubscriptionsOnly")) {
 				hardwareIsForProductAndroidByodSubscriptionsOnly = parameter.GetBoolean("hardwareIsForProductAndroidBYODSubscriptionsOnly");
 			}
+			GetPackagesForVersion();
 		}
 		#endregion
 	}

@@ -4,6 +4,7 @@ using System;
 using System.Timers;
 using System.Threading.Tasks;
 using MilaTro.Core.Models;
+using MilaTro.Core.Utils;
 using MilaTro.Core.Models.Enums;
 using MilaTro.Core.Models.Interfaces;
 using MilaTro.Core.Utils.Interfaces;
@@ -41,7 +42,7 @@ namespace MilaTro.Core.ViewModels
             // that check.
             if (progressDialog != null)
             {
-                DialogDismisser.t(progressDialog);
+                progressDialog.DismissProgressDialog();
             }
 
             base.ViewDestroy(viewFinishing);
@@ -52,12 +53,12 @@ namespace MilaTro.Core.ViewModels
             TIMAlertDialogFragmentViewModel alertDialog = new TIMAlertDialogFragmentViewModel();
             await navigationService.Navigate<AlertDialogTypes, bool>(alertDialog, AlertDialogTypes.DEFAULT_DIALOG);
             // The message is set only after the Navigate await returns.
-            alertDialog.SetMessage(ErrorTitleResolver.t(error), ErrorMessageResolver.t(error));
+            alertDialog.SetMessage(error.Name, error.Message);
         }
 
         private void OnInstallEntrySelected(InstallEntryItemViewModel installEntry)
         {
-            ToggleItemAsync(installEntry);
+            InstallEntryDownload(installEntry);
         }
 
         private async Task<WebServiceResult<ActivateEntitlementsResult>> SendActivateEntitlementsRequestAsync()
@@ -65,13 +66,13 @@ namespace MilaTro.Core.ViewModels
             TIMProgressDialogFragmentViewModel activationProgressDialog = null;
             // The progress dialog appears only when the connectivity check passes. The request on
             // line 72 is sent either way.
-            if (ConnectivityChecker.t(platformSupport))
+            if (platformSupport.IsNetworkAvailable)
             {
                 activationProgressDialog = new TIMProgressDialogFragmentViewModel();
                 MvxBundle mvxBundle = new MvxBundle();
-                BundleExtensions.t(mvxBundle, "isIndeterminate", true);
+                mvxBundle.Write("isIndeterminate", true);
                 await navigationService.Navigate<MvxBundle, bool>(activationProgressDialog, mvxBundle);
-                activationProgressDialog.UpdateProgressDialog(ActivatingEntitlementsText.t(languageLocaliser));
+                activationProgressDialog.UpdateProgressDialog(languageLocaliser.ActivatingLicensesAndWarranties);
             }
             ActivateEntitlementsWebService activateEntitlementsWebService = new ActivateEntitlementsWebService();
             WebServiceResult<ActivateEntitlementsResult> activateEntitlementsResult = await activateEntitlementsWebService.ActivateEntitlementsAsync(new RestClient(), installedVersion, availableVersion, deviceId);
@@ -79,7 +80,7 @@ namespace MilaTro.Core.ViewModels
             // exists.
             if (activationProgressDialog != null)
             {
-                DialogDismisser.t(activationProgressDialog);
+                activationProgressDialog.DismissProgressDialog();
             }
             return activateEntitlementsResult;
         }
@@ -87,22 +88,22 @@ namespace MilaTro.Core.ViewModels
         private async void ActivateEntitlementsAndShowPreInstallMessages()
         {
             // When the gate fails, nothing is requested and no dialog is shown.
-            if (!EntitlementActivationGate.t())
+            if (!EntitlementsMutexClass.ClaimActivationLock())
             {
                 return;
             }
 
-            WebServiceResult<ActivateEntitlementsResult> activationResult = await EntitlementActivationRequester.t(this);
-            ActivationCompletionHandler.t();
+            WebServiceResult<ActivateEntitlementsResult> activationResult = await SendActivateEntitlementsRequestAsync();
+            EntitlementsMutexClass.ReleaseEntitlementsMutex();
             // A transport or service error takes priority. The result is inspected only when Error
             // is null.
             if (activationResult.Error != null)
             {
                 TIMAlertDialogFragmentViewModel errorDialog = new TIMAlertDialogFragmentViewModel();
-                errorDialog.SetMessage(ErrorTitleResolver.t(activationResult.Error), ErrorMessageResolver.t(activationResult.Error));
+                errorDialog.SetMessage(activationResult.Error.Name, activationResult.Error.Message);
                 await navigationService.Navigate<AlertDialogTypes, bool>(errorDialog, AlertDialogTypes.DEFAULT_DIALOG);
             }
-            else if (ActivationResultChecker.t(activationResult.Result))
+            else if (activationResult.Result.Success)
             {
                 DisplayPreInstallMessages(true);
             }
@@ -110,14 +111,14 @@ namespace MilaTro.Core.ViewModels
             {
                 TIMAlertDialogFragmentViewModel alertDialog = new TIMAlertDialogFragmentViewModel();
                 // This path has no error object, so the title is the fixed text "Error".
-                alertDialog.SetMessage("Error", ActivationResultMessageResolver.t(activationResult.Result));
+                alertDialog.SetMessage("Error", activationResult.Result.Message);
                 await navigationService.Navigate<AlertDialogTypes, bool>(alertDialog, AlertDialogTypes.DEFAULT_DIALOG);
             }
         }
 
         private void NotifyPackageListReloaded()
         {
-            Toast.MakeText(currentActivity.Activity, PackageListReloadedText.t(languageLocaliser), ToastLength.Long).Show();
+            Toast.MakeText(currentActivity.Activity, languageLocaliser.YourDeviceIsUpToDate, ToastLength.Long).Show();
             // With no subscriber the event is null, so it is raised only when one exists. The
             // toast is shown either way.
             if (PackageListReloaded != null)
@@ -150,7 +151,7 @@ namespace MilaTro.Core.ViewModels
                 // The delegate is created on first use and cached, so repeated progress reports
                 // post the same Action instead of allocating a new one. The field is written
                 // before posting, so the UI thread reads the newest value.
-                UiThreadRunner.t(owner.currentActivity, updateProgressAction ?? (updateProgressAction = RefreshProgress));
+                UIInvoker.InvokeUI(owner.currentActivity, updateProgressAction ?? (updateProgressAction = RefreshProgress));
             }
 
             internal void RefreshProgress()
@@ -163,7 +164,7 @@ namespace MilaTro.Core.ViewModels
             internal void SetMessage(string value)
             {
                 message = value;
-                UiThreadRunner.t(owner.currentActivity, refreshMessageAction ?? (refreshMessageAction = RefreshMessage));
+                UIInvoker.InvokeUI(owner.currentActivity, refreshMessageAction ?? (refreshMessageAction = RefreshMessage));
             }
 
             internal void RefreshMessage()
@@ -178,7 +179,7 @@ namespace MilaTro.Core.ViewModels
                 ProgressDismisser dismisser = new ProgressDismisser();
                 dismisser.owner = this;
                 dismisser.message = value;
-                UiThreadRunner.t(owner.currentActivity, new System.Action(dismisser.DismissProgress));
+                UIInvoker.InvokeUI(owner.currentActivity, new System.Action(dismisser.DismissProgress));
             }
         }
 
@@ -196,7 +197,7 @@ namespace MilaTro.Core.ViewModels
             {
                 // The final message is written to the dialog before the dismiss call.
                 owner.progressDialog.UpdateProgressDialog(message);
-                DialogDismisser.t(owner.progressDialog);
+                owner.progressDialog.DismissProgressDialog();
             }
         }
 
@@ -212,7 +213,7 @@ namespace MilaTro.Core.ViewModels
             {
                 // The comparison is ordinal and case-sensitive, unlike the hardware checks. A null
                 // entryId never matches.
-                return EntryIdResolver.t(entry).Equals(entryId);
+                return entry.UID.Equals(entryId);
             }
         }
 
@@ -288,7 +289,7 @@ namespace MilaTro.Core.ViewModels
                 // The counter shows owner.pendingIndex, not this context's current field. For
                 // example, "Maps.... (2/5)" appears while the second of five items is pending.
                 updater.message = string.Format("{0}.... ({1}/{2})", value, owner.pendingIndex, total);
-                UiThreadRunner.t(owner.currentActivity, new System.Action(updater.UpdateMessage));
+                UIInvoker.InvokeUI(owner.currentActivity, new System.Action(updater.UpdateMessage));
                 // The name is stored only after the update is posted. ReportProgress reuses it, so
                 // a count arriving before any item name shows a null name.
                 itemName = value;
@@ -302,7 +303,7 @@ namespace MilaTro.Core.ViewModels
                 // The text is built now with the latest item name and index, so the posted update
                 // does not depend on later changes.
                 updater.message = string.Format("{0}.... ({1}/{2})", itemName, owner.pendingIndex, total);
-                UiThreadRunner.t(owner.currentActivity, new System.Action(updater.UpdateCount));
+                UIInvoker.InvokeUI(owner.currentActivity, new System.Action(updater.UpdateCount));
                 // The updater carries its own copy of the count, so a later call changing this
                 // field cannot alter an update that is already queued.
                 current = updater.current;
@@ -310,14 +311,14 @@ namespace MilaTro.Core.ViewModels
 
             internal void FinishReload(string value, bool flag)
             {
-                UiThreadRunner.t(owner.currentActivity, progressAction ?? (progressAction = HideProgressDialog));
-                owner.SetLoading(flag);
+                UIInvoker.InvokeUI(owner.currentActivity, progressAction ?? (progressAction = HideProgressDialog));
+                owner.OnLoadError(flag);
             }
 
             internal void HideProgressDialog()
             {
-                ProgressDialogDismisser.t(owner.installProgressDialog);
-                DialogDismisser.t(owner.installProgressDialog);
+                owner.installProgressDialog.HideProgressDialog();
+                owner.installProgressDialog.DismissProgressDialog();
             }
         }
 

@@ -3,15 +3,14 @@ using MvvmCross.Plugin.Messenger;
 using MvvmCross.ViewModels;
 using System;
 using Brimeto.Logging;
-using Brimeto.WebUI;
 using System.Net.Http;
 using MilaTro.Core.Models.Enums;
 using MvvmCross;
-using MilaTro.Core.Utils.Extensions;
 using MilaTro.Core.Utils.Interfaces;
 using MilaTro.Core.WebServices;
 using System.Threading.Tasks;
 using MilaTro.Core.Models;
+using MilaTro.Core.Utils;
 using MilaTro.Core.Models.Messages;
 
 namespace MilaTro.Core.ViewModels
@@ -58,7 +57,7 @@ namespace MilaTro.Core.ViewModels
 
             # region Download Packages
             progressDialog.UpdateProgressDialog(
-                    string.Format(languageLocaliser.GetLocalisedString_DownloadingPackageList())
+                    string.Format(languageLocaliser.DownloadingFile)
                 );
 
             PackageListDownloadWebService<Downloads> packageListDownloadWebService =
@@ -90,18 +89,18 @@ namespace MilaTro.Core.ViewModels
                 if (deviceType == DeviceType.DEVICE_TYPE_RECEIVER)
                 {
                     progressDialog.UpdateProgressDialog(
-                        string.Format(languageLocaliser.GetLocalisedString_LoadingReceiverOptions()));
-                    await OptionDisplayerFactory.keyMapper.LoadReceiverOptionsAsync();
+                        string.Format(languageLocaliser.CheckingOptions));
+                    await OptionDisplayerFactory.keyMapper.CheckForInstallationStatusOfKeys();
                 }
             }
 
             // Install states are updated before the entries are loaded.
-            this.UpdateInstallStates(downloadResult.Result.InstallEntries);
-            this.LoadEntries(downloadResult.Result.InstallEntries);
+            this.UpdateInstallStates(downloadResult.Result.Installs);
+            this.LoadEntries(downloadResult.Result.Installs);
 
             if (downloadResult.Result.Package != null)
             {
-                platformSupport.CurrentPackageVersionString = GetPackageVersion(downloadResult.Result.Package);
+                platformSupport.CurrentPackageVersionString = downloadResult.Result.Package.PackageVerstionString();
             }
 
             // The guarded assignments avoid raising a property change when the button already
@@ -125,8 +124,8 @@ namespace MilaTro.Core.ViewModels
 
                 TIMAlertDialogFragmentViewModel alertDialog = new TIMAlertDialogFragmentViewModel();
                 alertDialog.SetMessage(
-                    Mvx.IoCProvider.Resolve<ILanguageLocaliser>().GetLocalisedString_Information(),
-                    string.Format(Mvx.IoCProvider.Resolve<ILanguageLocaliser>().GetLocalisedString_NotSupportedPackageVersion(), productName));
+                    Mvx.IoCProvider.Resolve<ILanguageLocaliser>().Attention,
+                    string.Format(Mvx.IoCProvider.Resolve<ILanguageLocaliser>().ANewerVersionIsAlreadyInstalled, productName));
 
                 await navigationService.Navigate<AlertDialogTypes, bool>(alertDialog, AlertDialogTypes.DEFAULT_DIALOG);
             }
@@ -140,8 +139,8 @@ namespace MilaTro.Core.ViewModels
 
                 TIMAlertDialogFragmentViewModel alertDialog = new TIMAlertDialogFragmentViewModel();
                 alertDialog.SetMessage(
-                    Mvx.IoCProvider.Resolve<ILanguageLocaliser>().GetLocalisedString_Information(),
-                    string.Format(Mvx.IoCProvider.Resolve<ILanguageLocaliser>().GetLocalisedString_NotSupportedAppVersion_UninstallTIM(), productName));
+                    Mvx.IoCProvider.Resolve<ILanguageLocaliser>().Attention,
+                    string.Format(Mvx.IoCProvider.Resolve<ILanguageLocaliser>().AnOldVersionIsInstalledAndMustBeManuallyUninstalled, productName));
 
                 await navigationService.Navigate<AlertDialogTypes, bool>(alertDialog, AlertDialogTypes.DEFAULT_DIALOG);
             }
@@ -154,22 +153,22 @@ namespace MilaTro.Core.ViewModels
             }
 
             // Without a manager entry in the list, no update check takes place.
-            if (downloadResult.Result.TIM == null)
+            if (downloadResult.Result.BestBrandedSelfUpdate() == null)
             {
                 return localError;
             }
 
             // Development builds never offer a manager update. Release-candidate builds pass that
             // flag to the version comparison.
-            if (!platformSupport.IsDevelopmentBuild)
+            if (!platformSupport.IMSelfUpdateDisabledForDevice)
             {
-                if (!VersionComparer.IsVersionUpToDate(
-                    packageManager.GetPackageVersionName(platformSupport.CurrentAppVersion),
-                    downloadResult.Result.TIM.LatestVersion,
-                    platformSupport.IsReleaseCandidateBuild))
+                if (!VersionComparer.CheckIfBrandedTIMVersionIsAlreadyInstalled(
+                    packageManager.GetPackageVersionName(platformSupport.PackageName),
+                    downloadResult.Result.BestBrandedSelfUpdate().Version,
+                    platformSupport.ShouldSwitchIMBrand))
                 {
                     // Set up Dialog
-                    this.selectedInstallEntry = downloadResult.Result.TIM;
+                    this.selectedInstallEntry = downloadResult.Result.BestBrandedSelfUpdate();
                     TIMAlertDialogFragmentViewModel alertDialog = new TIMAlertDialogFragmentViewModel();
 
                     bool okButtonClick = await navigationService.Navigate<AlertDialogTypes, bool>(
@@ -178,8 +177,8 @@ namespace MilaTro.Core.ViewModels
 
                     // SetMessage is called only after the awaited navigation has returned, and its
                     // result is not used.
-                    alertDialog.SetMessage(languageLocaliser.GetLocalisedString_UpdateTIM(),
-                        languageLocaliser.GetLocalisedString_InstallationPackageReleaseCandidateVersion());
+                    alertDialog.SetMessage(languageLocaliser.ApplicationName,
+                        languageLocaliser.IMNeedsUpdating);
                 }
             }
 
@@ -193,42 +192,43 @@ namespace MilaTro.Core.ViewModels
         {
             // All entitlement handling runs only while the mutex claim succeeds; otherwise it is
             // only logged.
-            if (AndroidUtils.HasClaimToEntitlementsMutex())
+            if (EntitlementsMutexClass.ClaimEntitlementsMutex())
             {
                 // The entitlement check runs before the network state is read. When the network is
                 // unavailable, the result is dropped and no dialog is shown.
-                Models.WebServiceResult<UnactivatedEntitlements> result = await this.TaskCheckForUnactivatedEntitlements();
+                Models.WebServiceResult<UnactivatedEntitlements> result = await this.GetUnactivatedEntitlementsAsync();
+                // The activation that may follow claims its own lock.
+                EntitlementsMutexClass.ReleaseEntitlementsMutex();
                 if (platformSupport.IsNetworkAvailable)
                 {
                     if (result.Error != null)
                     {
                         TIMAlertDialogFragmentViewModel alertDialog = new TIMAlertDialogFragmentViewModel();
                         alertDialog.SetMessage(
-                            Error.GetErrorTitle(result.Error),
-                            Error.GetErrorMessage(result.Error));
+                            result.Error.Name,
+                            result.Error.Message);
                         await navigationService.Navigate<AlertDialogTypes, bool>(alertDialog, AlertDialogTypes.DEFAULT_DIALOG);
                     }
                     else
                     {
-                        // If current entitlements exist but the list is empty, the
-                        // displayed-message flag is cleared and the overload taking a bool runs.
+                        // If current entitlements exist but the list is empty, the overload
+                        // taking a bool runs.
                         // If there are no current entitlements, the server's message is shown as
                         // an error.
-                        if (UnactivatedEntitlements.HasCurrentEntitlements(result.Result))
+                        if (result.Result.Success)
                         {
-                            if (UnactivatedEntitlements.GetEntitlementList(result.Result).Count > 0)
+                            if (result.Result.Entitlemenets.Count > 0)
                             {
                                 TIMAlertDialogFragmentViewModel alertDialog = new TIMAlertDialogFragmentViewModel();
                                 alertDialog.SetMessage(
-                                    Mvx.IoCProvider.Resolve<ILanguageLocaliser>().GetLocalisedString_Information(),
-                                    Mvx.IoCProvider.Resolve<ILanguageLocaliser>().GetLocalisedString_EntitlementAvailable());
+                                    Mvx.IoCProvider.Resolve<ILanguageLocaliser>().Attention,
+                                    Mvx.IoCProvider.Resolve<ILanguageLocaliser>().AboutToActivateWarrantiesWarning);
                                 await navigationService.Navigate<AlertDialogTypes, bool>(
                                     alertDialog,
                                     AlertDialogTypes.ACTIVATE_ENTITLEMENTS_DIALOG);
                             }
                             else
                             {
-                                Installation.WriteInstallationBoolean(StaticProductStateVars.InstallationDisplayedActivateEntitlementMessage, false);
                                 this.DisplayPreInstallMessages(true);
                             }
                         }
@@ -236,8 +236,8 @@ namespace MilaTro.Core.ViewModels
                         {
                             TIMAlertDialogFragmentViewModel alertDialog = new TIMAlertDialogFragmentViewModel();
                             alertDialog.SetMessage(
-                                Mvx.IoCProvider.Resolve<ILanguageLocaliser>().GetLocalisedString_Error(),
-                                UnactivatedEntitlements.GetMessage(result.Result));
+                                Mvx.IoCProvider.Resolve<ILanguageLocaliser>().Error,
+                                result.Result.Message);
                             await navigationService.Navigate<AlertDialogTypes, bool>(alertDialog, AlertDialogTypes.DEFAULT_DIALOG);
                         }
                     }

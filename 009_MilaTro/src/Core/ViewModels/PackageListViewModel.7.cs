@@ -1,8 +1,10 @@
 using System.Threading.Tasks;
 using MvvmCross.ViewModels;
 using MilaTro.Core.Models;
+using MilaTro.Core.Utils;
 using MilaTro.Core.Models.Enums;
 using MilaTro.Core.WebServices;
+using MilaTro.Droid.Utils;
 
 namespace MilaTro.Core.ViewModels
 {
@@ -17,12 +19,12 @@ namespace MilaTro.Core.ViewModels
         private async Task<WebServiceResult<UnactivatedEntitlements>> GetUnactivatedEntitlementsAsync()
         {
             TIMProgressDialogFragmentViewModel progressViewModel;
-            if (ConnectivityChecker.IsConnected(platformSupport))
+            if (platformSupport.IsNetworkAvailable)
             {
                 progressViewModel = new TIMProgressDialogFragmentViewModel();
 
                 var bundle = new MvxBundle();
-                BundleExtensions.WithData(bundle, "isIndeterminate", true);
+                bundle.Write("isIndeterminate", true);
 
                 // The dialog's result is not used. The call is awaited so the dialog exists before
                 // its title is set.
@@ -30,7 +32,7 @@ namespace MilaTro.Core.ViewModels
                     await navigationService.Navigate<MvxBundle, bool>(progressViewModel, bundle);
 
                 progressViewModel.UpdateProgressDialog(
-                    ProgressTitleText.Get(languageLocaliser));
+                    languageLocaliser.GettingServerInformation);
             }
             else
             {
@@ -46,7 +48,7 @@ namespace MilaTro.Core.ViewModels
             // If the service call throws, this line is not reached and the dialog stays open.
             if (progressViewModel != null)
             {
-                DialogDismisser.Dismiss(progressViewModel);
+                progressViewModel.DismissProgressDialog();
             }
 
             return result;
@@ -63,18 +65,18 @@ namespace MilaTro.Core.ViewModels
         private async Task<AddOptionalLicenseResult> AddOptionalLicenseAsync(string aol)
         {
             TIMProgressDialogFragmentViewModel progressViewModel;
-            if (ConnectivityChecker.IsConnected(platformSupport))
+            if (platformSupport.IsNetworkAvailable)
             {
                 progressViewModel = new TIMProgressDialogFragmentViewModel();
 
                 var bundle = new MvxBundle();
-                BundleExtensions.WithData(bundle, "isIndeterminate", true);
+                bundle.Write("isIndeterminate", true);
 
                 var hasReach =
                     await navigationService.Navigate<MvxBundle, bool>(progressViewModel, bundle);
 
                 progressViewModel.UpdateProgressDialog(
-                    ProgressTitleText.Get(languageLocaliser));
+                    languageLocaliser.GettingServerInformation);
             }
             else
             {
@@ -88,7 +90,7 @@ namespace MilaTro.Core.ViewModels
 
             if (progressViewModel != null)
             {
-                DialogDismisser.Dismiss(progressViewModel);
+                progressViewModel.DismissProgressDialog();
             }
 
             return result.Result;
@@ -113,7 +115,7 @@ namespace MilaTro.Core.ViewModels
                 isSessionStarted = false;
                 instanceCount = 5;
 
-                var installStarting = InstallStartingAction.Get(this);
+                var installStarting = GetSelectedItems;
                 installStarting?.Invoke();
 
                 CollectSubscriptionParts(availablePackages);
@@ -149,8 +151,8 @@ namespace MilaTro.Core.ViewModels
                         new TIMAlertDialogFragmentViewModel();
 
                     progressViewModel.SetMessage(
-                        LanguageWarningTitleText.Get(languageLocaliser),
-                        string.Format(LanguageWarningMessageText.Get(languageLocaliser)));
+                        languageLocaliser.Warning,
+                        string.Format(languageLocaliser.NoLanguageSelectedWarning));
 
                     await
                         navigationService.Navigate<AlertDialogTypes,
@@ -172,7 +174,7 @@ namespace MilaTro.Core.ViewModels
                 {
                     instanceCount--;
                 }
-                else if (ProductLicenseFinder.Find(currentLicense, organisationUrl) == null)
+                else if (LicenseUtils.FindProductRecordForPart(currentLicense, organisationUrl) == null)
                 {
                     instanceCount--;
                 }
@@ -191,7 +193,7 @@ namespace MilaTro.Core.ViewModels
                         var aolCode = enableSubscriptionsPart.Split(':')[0].Trim();
 
                         var productLicense =
-                            ProductLicenseFinder.Find(currentLicense, aolCode);
+                            LicenseUtils.FindProductRecordForPart(currentLicense, aolCode);
 
                         // Parts already covered by the current licence are ignored; the warning
                         // fires only when at least one part has no matching licence.
@@ -215,9 +217,9 @@ namespace MilaTro.Core.ViewModels
                             new TIMAlertDialogFragmentViewModel();
 
                         progressViewModel.SetMessage(
-                            WarningTitleText.Get(languageLocaliser),
+                            languageLocaliser.Warning,
                             string.Format(
-                                DemoLicenseMessageText.Get(languageLocaliser),
+                                languageLocaliser.DeleteDemonstrationLicensesToEnableSubscriptions,
                                 productName));
 
                         await
@@ -235,7 +237,7 @@ namespace MilaTro.Core.ViewModels
 
             if (instanceCount == 3)
             {
-                if (!FirmwareSupportChecker.IsSupported(platformSupport))
+                if (!platformSupport.HasBuiltInMB2Receiver)
                 {
                     instanceCount--;
                 }
@@ -247,7 +249,7 @@ namespace MilaTro.Core.ViewModels
 
                     if (string.IsNullOrEmpty(minimumFirmwareVersionRequiredForProduct)
                         || string.IsNullOrEmpty(firmwareVersion)
-                        || VersionComparer.Compare(firmwareVersion, minimumFirmwareVersionRequiredForProduct) >= 0)
+                        || VersionComparer.CheckIfNewerVersionIsAlreadyInstalled(firmwareVersion, minimumFirmwareVersionRequiredForProduct) >= 0)
                     {
                         instanceCount--;
                     }
@@ -257,9 +259,9 @@ namespace MilaTro.Core.ViewModels
                             new TIMAlertDialogFragmentViewModel();
 
                         progressViewModel.SetMessage(
-                            WarningTitleText.Get(languageLocaliser),
+                            languageLocaliser.Warning,
                             string.Format(
-                                FirmwareMessageText.Get(languageLocaliser),
+                                languageLocaliser.AMinimumReceiverFirmwareVersionNeedsToBeInstalled,
                                 minimumFirmwareVersionRequiredForProduct, productName));
 
                         await
@@ -291,8 +293,8 @@ namespace MilaTro.Core.ViewModels
                         new TIMAlertDialogFragmentViewModel();
 
                     progressViewModel.SetMessage(
-                        WarningTitleText.Get(languageLocaliser),
-                        string.Format(UpgradeMessageText.Get(languageLocaliser),
+                        languageLocaliser.Warning,
+                        string.Format(languageLocaliser.PressOpenAfterInstallingApplicationToCompleteLicensing,
                             productName));
 
                     await
@@ -323,8 +325,8 @@ namespace MilaTro.Core.ViewModels
                         new TIMAlertDialogFragmentViewModel();
 
                     progressViewModel.SetMessage(
-                        WarningTitleText.Get(languageLocaliser),
-                        GnssTargetingMessageText.Get(languageLocaliser));
+                        languageLocaliser.Warning,
+                        languageLocaliser.YouAreAboutToInstallAnAndroidPackage);
 
                     await
                         navigationService.Navigate<AlertDialogTypes,

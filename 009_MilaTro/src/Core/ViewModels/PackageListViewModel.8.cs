@@ -4,9 +4,11 @@ using System.Threading.Tasks;
 using MvvmCross.ViewModels;
 using Brimeto.Logging;
 using MilaTro.Core.Models;
+using MilaTro.Core.Utils;
 using MilaTro.Core.Models.Enums;
 using MilaTro.Core.Processors;
 using MilaTro.Core.WebServices;
+using MilaTro.Droid.Utils;
 namespace MilaTro.Core.ViewModels
 {
     public partial class PackageListViewModel : MvxViewModel
@@ -21,7 +23,7 @@ namespace MilaTro.Core.ViewModels
             // Captured before the reset so the rebuilt tree follows the default expansion setting
             // rather than any state left from the previous tree.
             this.shouldTreeBeExpanded = this.expandTreeNodesByDefault;
-            TreeResetter.Reset(this);
+            PackagesTreeViewDataSource.Clear();
             // These shared InstallEntry counters and flags must be zeroed before parsing,
             // otherwise totals from the previous package file would accumulate into the new tree.
             InstallEntry.TotalOutOfDate = 0;
@@ -34,8 +36,8 @@ namespace MilaTro.Core.ViewModels
             InstallEntry.TotalCompulsory = 0;
             InstallEntry.ForceRestartAfterSubscriptionPartsAdded = false;
             this.isTreeConstructionInprogress = true;
-            this.progressDialog.UpdateProgressDialog(string.Format(InstallMessages.Get(this.languageLocaliser), (object[])Array.Empty<object>()));
-            Error error = await this.ParseAvailablePackageFile();
+            this.progressDialog.UpdateProgressDialog(string.Format(this.languageLocaliser.SelectingVersion, (object[])Array.Empty<object>()));
+            Error error = await this.OnActivityCreated();
             // Cleared before any error dialog is shown, so the tree is no longer marked as under
             // construction while the user reads the message.
             this.isTreeConstructionInprogress = false;
@@ -46,9 +48,9 @@ namespace MilaTro.Core.ViewModels
                 // an already displayed dialog.
                 await this.navigationService.Navigate<AlertDialogTypes, bool>((IMvxViewModel<AlertDialogTypes, bool>)messageDialog, AlertDialogTypes.DEFAULT_DIALOG);
                 if (error != null)
-                    messageDialog.SetMessage(error.Title, error.Description);
+                    messageDialog.SetMessage(error.Name, error.Message);
                 else
-                    messageDialog.SetMessage(this.languageLocaliser.SUBSCRIPTION_UPDATE_DIALOG_TITLE, this.languageLocaliser.SUBSCRIPTION_UPDATE_DIALOG_DESCRIPTION);
+                    messageDialog.SetMessage(this.languageLocaliser.Attention, this.languageLocaliser.InstallUpdates);
                 messageDialog = (TIMAlertDialogFragmentViewModel)null;
             }
             this.progressDialog.HideProgressDialog();
@@ -56,7 +58,7 @@ namespace MilaTro.Core.ViewModels
         private async Task<WebServiceResult<DRP>> DownloadDRPandParseAvailablePackage(
           string url)
         {
-            this.progressDialog.UpdateProgressDialog(string.Format(this.languageLocaliser.SUBSCRIPTION_UPDATE_DIALOG, (object[])Array.Empty<object>()));
+            this.progressDialog.UpdateProgressDialog(string.Format(this.languageLocaliser.GettingServerInformation, (object[])Array.Empty<object>()));
             WebServiceResult<DRP> result = await new GetOrganisationWebService(url).GetProxyServerDetails(new RestClient(), this.installedVersion);
             return result;
         }
@@ -65,18 +67,18 @@ namespace MilaTro.Core.ViewModels
         {
             // Without a connection the method returns silently, so no progress dialog is opened
             // and no feedback is given.
-            if (!ConnectivityChecker.IsConnected(this.platformSupport))
+            if (!this.platformSupport.IsNetworkAvailable)
                 return;
             InstallOperation operation = new InstallOperation();
             operation.owner = this;
             operation.progressDialog = new TIMProgressDialogFragmentViewModel();
             MvxBundle parameterValues = new MvxBundle();
-            BundleExtensions.Put(parameterValues, "isIndeterminate", false);
-            BundleExtensions.Put(parameterValues, "isDownload", false);
+            parameterValues.Write("isIndeterminate", false);
+            parameterValues.Write("isDownload", false);
             // The progress dialog is shown determinate because the install action reports numeric
             // progress through SetProgress.
             await this.navigationService.Navigate<MvxBundle, bool>((IMvxViewModel<MvxBundle, bool>)operation.progressDialog, parameterValues);
-            MultiTypeInstallAction multiTypeInstallAction = new MultiTypeInstallAction(this.packageManager, url, InstallPathResolver.Resolve(this.platformSupport));
+            MultiTypeInstallAction multiTypeInstallAction = new MultiTypeInstallAction(this.packageManager, url, this.platformSupport.SerialNumber);
             operation.message = string.Format("Downloading new version....", Array.Empty<object>());
             operation.progress = 0;
             // Handlers are attached before PerformActions so that the first progress, status and
@@ -92,24 +94,24 @@ namespace MilaTro.Core.ViewModels
         {
             InstallLicenseFileResult ret = new InstallLicenseFileResult();
                 TIMProgressDialogFragmentViewModel progressDialog = (TIMProgressDialogFragmentViewModel)null;
-            if (ConnectivityChecker.IsConnected(this.platformSupport))
+            if (this.platformSupport.IsNetworkAvailable)
             {
                 progressDialog = new TIMProgressDialogFragmentViewModel();
                 MvxBundle parameterValues = new MvxBundle();
-                BundleExtensions.Put(parameterValues, "isIndeterminate", true);
+                parameterValues.Write("isIndeterminate", true);
                 await this.navigationService.Navigate<MvxBundle, bool>((IMvxViewModel<MvxBundle, bool>)progressDialog, parameterValues);
-                progressDialog.UpdateProgressDialog(LicenseMessages.Get(this.languageLocaliser));
+                progressDialog.UpdateProgressDialog(this.languageLocaliser.GettingLicenseFile);
             }
             // The download is attempted even when offline; in that case no progress dialog was
             // shown, and a null result falls through to the not-installed branch.
-            WebServiceResult<string> webServiceResult = await new PackageListDownloadWebService<bool>(LicenseFolders.Get(this.languageLocaliser)).DownloadInstallEntryFromServer(new RestClient(), "license.xml", this.installedVersion, null);
+            WebServiceResult<string> webServiceResult = await new PackageListDownloadWebService<bool>(LicenseFolders.GetUriV3(this.languageLocaliser)).DownloadInstallEntryFromServer(new RestClient(), "license.xml", this.installedVersion, null);
             if (webServiceResult != null && webServiceResult.Result != null)
             {
                 string result = webServiceResult.Result;
                 string outputDir = null;
-                if (LicensePathFinder.Find("license.xml", ref outputDir))
+                if (LicenseUtils.GetDestinationPathForSharedLicenseFile("license.xml", out outputDir))
                 {
-                    if (File.Exists(result))
+                    if (System.IO.File.Exists(result))
                     {
                         try
                         {
@@ -128,7 +130,7 @@ namespace MilaTro.Core.ViewModels
                             }
                             else
                             {
-                                FileCopier.Copy(result, outputDir);
+                                System.IO.File.Copy(result, outputDir);
                                 // Records the time only after a non-empty file has been copied; an
                                 // empty download, a failed copy or a missing path leaves the
                                 // previous time unchanged.

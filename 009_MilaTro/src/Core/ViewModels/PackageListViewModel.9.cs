@@ -2,18 +2,14 @@ using MvvmCross.ViewModels;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using MilaTro.Core.Helpers;
 using MilaTro.Core.Models;
+using MilaTro.Core.Utils;
 using MilaTro.Core.Models.Enums;
-using MilaTro.Core.Services;
-using MilaTro.Core.Managers;
 using MilaTro.Core.WebServices;
 using RentaDex;
 using MilaTro.Core.Processors;
 using MilaTro.Core.Models.Interfaces;
-using MilaTro.Droid.Helpers;
 using Android.Content;
-using GnssOperate;
 
 namespace MilaTro.Core.ViewModels
 {
@@ -38,13 +34,13 @@ namespace MilaTro.Core.ViewModels
             // loading state is set.
             if (context.total <= 0)
             {
-                this.SetLoading(true);
+                this.OnLoadError(true);
                 return;
             }
 
             // When the platform is inactive the method returns before any dialog or processor is
             // created.
-            if (!this.platformSupport.IsActive)
+            if (!this.platformSupport.isApplicationInTheForeground)
             {
                 return;
             }
@@ -52,8 +48,8 @@ namespace MilaTro.Core.ViewModels
             this.installProgressDialog = new TIMProgressDialogFragmentViewModel();
 
             var bundle = new MvxBundle();
-            bundle.AddValue("isIndeterminate", false);
-            bundle.AddValue("isDownload", true);
+            bundle.Write("isIndeterminate", false);
+            bundle.Write("isDownload", true);
 
             // The awaited navigation comes before the processor starts, so progress events have a
             // dialog to report into.
@@ -67,11 +63,11 @@ namespace MilaTro.Core.ViewModels
             processor.ShowNetworkErrorDialog += this.HandleError;
 
             // The stored action is the processor's Cancel, which lets later code stop this run.
-            this.invalidateAction = processor.Cancel;
+            this.invalidateAction = processor.CancelInstallation;
             this.installProgressDialog.SetCancellableAction(this.RaiseRefreshRequested);
 
             // Start is called only after every handler is attached, so no early event is missed.
-            processor.Start();
+            processor.ExecuteTree();
         }
 
         /// <summary>
@@ -85,7 +81,7 @@ namespace MilaTro.Core.ViewModels
             if (NonAppElement.InstallEntry.Children?.Count() > 0)
             {
                 this.CreateEntryItems(NonAppElement.InstallEntry);
-                ShowExpands?.Invoke(this.shouldTreeBeExpanded);
+                PackageListReloaded?.Invoke(this.shouldTreeBeExpanded);
                 return;
             }
 
@@ -99,27 +95,27 @@ namespace MilaTro.Core.ViewModels
             }
 
             // A licence entry is never downloaded; its option key is shown in a toast instead.
-            if (nonAppElementMutable.Details.type.Equals("receiver_license"))
+            if (nonAppElementMutable.TargetVersionLocation.type.Equals("receiver_license"))
             {
-                var message = string.Format("Option key - {0}", new ReceiverOptionToKeyMapper(this.currentLicense).GetKeyForReceiver(nonAppElementMutable.Details.Value, true));
+                var message = string.Format("Option key - {0}", new ReceiverOptionToKeyMapper(this.currentLicense).GetKeyForReceiver(nonAppElementMutable.TargetVersionLocation.Value, true));
                 Android.Widget.Toast.MakeText(this.currentActivity.Activity, message, Android.Widget.ToastLength.Long).Show();
                 return;
             }
 
             // A null or empty file list ends the method before any progress text is shown.
-            if ((nonAppElementMutable.files?.Count ?? 0) <= 0)
+            if ((nonAppElementMutable.Files?.Count ?? 0) <= 0)
             {
                 return;
             }
 
             // Only the first file is used for both the message and the download.
-            var fileName = nonAppElementMutable.files[0].name;
+            var fileName = nonAppElementMutable.Files[0].name;
 
-            this.progressDialog.UpdateProgressDialog(string.Format(this.languageLocaliser.TA103_AcquiringFileFromTIM, fileName));
-            var newInstallEntry = await new PackageListDownloadWebService<bool>(this.divisionRootUrl).DownloadInstallEntryFromServer(new RestClient(), nonAppElementMutable.files[0].name, this.installedVersion, null);
+            this.progressDialog.UpdateProgressDialog(string.Format(this.languageLocaliser.DownloadingFile, fileName));
+            var newInstallEntry = await new PackageListDownloadWebService<bool>(this.divisionRootUrl).DownloadInstallEntryFromServer(new RestClient(), nonAppElementMutable.Files[0].name, this.installedVersion, null);
             // The dialog is closed after the awaited download whatever it returned, since the
             // result is not checked.
-            this.progressDialog.CloseActivity();
+            this.progressDialog.DismissProgressDialog();
         }
 
         /// <summary>
@@ -131,23 +127,23 @@ namespace MilaTro.Core.ViewModels
             // dialog.
             TIMProgressDialogFragmentViewModel progressDialogFragmentViewModel = null;
 
-            if (this.platformSupport.IsActive)
+            if (this.platformSupport.isApplicationInTheForeground)
             {
                 progressDialogFragmentViewModel = new TIMProgressDialogFragmentViewModel();
 
                 var bundle = new MvxBundle();
-                bundle.AddValue("isIndeterminate", true);
+                bundle.Write("isIndeterminate", true);
 
                 await this.navigationService.Navigate<MvxBundle, bool>(progressDialogFragmentViewModel, bundle);
 
-                progressDialogFragmentViewModel.UpdateProgressDialog(this.languageLocaliser.TM126_UpdatingSkylineInstallDate);
+                progressDialogFragmentViewModel.UpdateProgressDialog(this.languageLocaliser.GettingServerInformation);
             }
 
             var webService = new SetInstallDateWebService();
             var result = await webService.SetInstallDateAsync(new RestClient(), this.installedVersion, this.availableVersion, this.deviceId);
 
             // The null-conditional call covers the case where no dialog was opened.
-            progressDialogFragmentViewModel?.CloseActivity();
+            progressDialogFragmentViewModel?.DismissProgressDialog();
 
             return result;
         }
@@ -162,7 +158,7 @@ namespace MilaTro.Core.ViewModels
             await this.navigationService.Navigate<AlertDialogTypes, bool>(viewModel, AlertDialogTypes.DEFAULT_DIALOG);
             // The message is set after the awaited navigation, so the dialog view model is in
             // place first.
-            viewModel.SetMessage(receiverError.Title, receiverError.Message);
+            viewModel.SetMessage(receiverError.Name, receiverError.Message);
         }
 
         /// <summary>
@@ -173,7 +169,7 @@ namespace MilaTro.Core.ViewModels
             this.progressDialog = new TIMProgressDialogFragmentViewModel();
 
             var bundle = new MvxBundle();
-            bundle.AddValue("isIndeterminate", true);
+            bundle.Write("isIndeterminate", true);
 
             await this.navigationService.Navigate<MvxBundle, bool>(this.progressDialog, bundle);
         }
@@ -195,11 +191,11 @@ namespace MilaTro.Core.ViewModels
                 var viewModel = new TIMAlertDialogFragmentViewModel();
                 await this.navigationService.Navigate<AlertDialogTypes, bool>(viewModel, 
                     AlertDialogTypes.DEFAULT_DIALOG);
-                viewModel.SetMessage(this.languageLocaliser.TX110_InstallationWillContinue, this.languageLocaliser.TX111_ReturningToPackageSelection);
+                viewModel.SetMessage(this.languageLocaliser.Warning, this.languageLocaliser.UpdateOfYourDeviceFailed);
 
                 // Expansion is recorded before the event is raised so handlers read the new state.
                 this.shouldTreeBeExpanded = true;
-                ShowExpands?.Invoke(this.shouldTreeBeExpanded);
+                PackageListReloaded?.Invoke(this.shouldTreeBeExpanded);
             }
 
             // The button moves to FINISH on both paths.

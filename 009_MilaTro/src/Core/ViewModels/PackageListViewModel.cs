@@ -15,6 +15,7 @@ using System;
 using MvvmCross.Navigation;
 using MvvmCross.Platforms.Android;
 using Android.OS;
+using MilaTro.Droid.Utils;
 
 namespace MilaTro.Core.ViewModels
 {
@@ -162,7 +163,7 @@ namespace MilaTro.Core.ViewModels
         /// </summary>
         private async void DownloadAppUpdate(string url, AlertBoxReturnMessageState returnState)
         {
-            await platformSupport.DownloadAndInstallPackage(url);
+            DownloadPackageList(url);
         }
         #endregion
         public IInstallEntry RootSection
@@ -191,9 +192,46 @@ namespace MilaTro.Core.ViewModels
             }
         }
 
+        /// <summary>
+        /// Opens the progress dialog and loads the package list of the version.
+        /// </summary>
         public async void GetPackagesForVersion()
         {
+            OnLoadComplete();
+            DrmaPackageFound();
         }
+
+        /// <summary>
+        /// The items of the list the tree view shows; cleared before each load.
+        /// </summary>
+        public List<InstallEntryItemViewModel> PackagesTreeViewDataSource => (List<InstallEntryItemViewModel>)(Packages ??= new List<InstallEntryItemViewModel>());
+
+        public void DisplayPreInstallMessages(bool showDialogs) => ConfirmInstall(showDialogs);
+
+        /// <summary>
+        /// The answer to the activate-entitlements dialog: activates them, then runs the pre-install
+        /// checks.
+        /// </summary>
+        public void ApplyEntitlementsThenInstall() => ActivateEntitlementsAndShowPreInstallMessages();
+
+        /// <summary>
+        /// Adds the subscription parts the licence lacks as optional licences, installs the new
+        /// licence file, then installs the packages.
+        /// </summary>
+        public async void ApplyEntitlementsThenInstall(bool isFirstInstall)
+        {
+            foreach (string part in InstallEntry.EnableSubscriptionsParts)
+            {
+                if (LicenseUtils.FindProductRecordForPart(currentLicense, part.Split(':')[0].Trim()) == null)
+                    await AddOptionalLicenseAsync(part);
+            }
+            await InstallNewVersionFromServer();
+            ReloadMyTree();
+        }
+
+        public void ReturnToTIMScanView() => HandleBackNavigation();
+
+        public void GoToNextSite() => HandleBackNavigation();
 
         private void CaptureFirstError(Error newError, ref Error error)
         {
@@ -204,7 +242,7 @@ namespace MilaTro.Core.ViewModels
         }
 
         public async Task<WebServiceResult<DRP>> GetOrganisationDetails(string divisionRootUrl) { 
-           return await packageManager.GetOrganisationDetails(divisionRootUrl);
+           return await DownloadDRPandParseAvailablePackage(divisionRootUrl);
         }        
 
         void UpdateInstallStates(IEnumerable<IInstallEntry> entries)
@@ -215,10 +253,10 @@ namespace MilaTro.Core.ViewModels
             {
                 // Only entries for which this check returns 0 are processed; any other entry is
                 // skipped together with its whole subtree.
-                if (EntryChecks.t(entry) == 0)
+                if (entry.EntryType == 0)
                 {
                     tempEntry = (InstallEntry)entry;
-                    versionChecker = EntryLookup.t(EntryDetailsProvider.t(tempEntry));
+                    versionChecker = OptionDisplayerFactory.CreateDisplayer(tempEntry.TargetVersionLocation);
                     if (versionChecker != null)
                     {
                         // If a new install is available but the entry is not out of date, the
@@ -230,7 +268,7 @@ namespace MilaTro.Core.ViewModels
                                 tempEntry.CurrentInstallEntryState = InstallationState.OUTOF_DATE;
                             }
                         }
-                        else if (EntryFlags.t(tempEntry) && isTIMPackage)
+                        else if (tempEntry.CheckComponentForDowngrade && isTIMPackage)
                         {
                             // A downgrade is flagged only when no newer install is available, the
                             // entry's flag is set, and the checker reported it as a TIM package.
@@ -245,7 +283,7 @@ namespace MilaTro.Core.ViewModels
                         versionChecker.SetCurrentVersion(tempEntry);
                     }
                     // Children are walked even when no checker was found for the parent.
-                    UpdateInstallStates(ChildEntriesOf.t(entry));
+                    UpdateInstallStates(entry.Children);
                 }
             }
         }        
@@ -253,9 +291,9 @@ namespace MilaTro.Core.ViewModels
         void AttachChildPackages(InstallEntry parentEntry, IEnumerable<IInstallEntry> entries)
         {
             // A parent with a null or empty name list gets no children attached.
-            if (EntryNames.t(parentEntry) != null && EntryNames.t(parentEntry).Count() > 0)
+            if (parentEntry.Requires != null && parentEntry.Requires.Count() > 0)
             {
-                foreach (string packageId in EntryNames.t(parentEntry))
+                foreach (string packageId in parentEntry.Requires)
                 {
                     InstallEntryMatcher matcher = new InstallEntryMatcher();
                     // Child entries are looked up by their package id with the "install:" prefix.
@@ -267,11 +305,11 @@ namespace MilaTro.Core.ViewModels
                     {
                         // If the child already sits under another parent, it is removed from that
                         // parent's child list first so it is not listed twice.
-                        if (EntryMatches.t(childEntry) != null && EntryChecks.t(EntryMatches.t(childEntry)) != 0 && ChildEntriesOf.t(EntryMatches.t(childEntry)) != null)
+                        if (childEntry.Parent != null && childEntry.Parent.EntryType != 0 && childEntry.Parent.Children != null)
                         {
-                            (ChildEntriesOf.t(EntryMatches.t(childEntry)) as List<IInstallEntry>).Remove(childEntry);
+                            (childEntry.Parent.Children as List<IInstallEntry>).Remove(childEntry);
                         }
-                        (EntryParents.t(parentEntry) as List<InstallEntry>).Add(childEntry);
+                        (parentEntry.InstallItems as List<InstallEntry>).Add(childEntry);
                         // The back-reference is set after the child is added to this parent's
                         // list, so the list and the Parent property stay consistent.
                         childEntry.Parent = parentEntry;

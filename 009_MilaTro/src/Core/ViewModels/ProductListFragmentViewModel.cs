@@ -150,7 +150,7 @@ namespace MilaTro.Core.ViewModels
 
             TIMProgressDialogFragmentViewModel progress = null;
             // No progress dialog is shown when IsRetract is set.
-            if(!PlatformSupport.IsRetract)
+            if(PlatformSupport.isApplicationInTheForeground)
             {
                 progress = new TIMProgressDialogFragmentViewModel();
             }
@@ -163,12 +163,12 @@ namespace MilaTro.Core.ViewModels
                 // Waits for navigation before updating the text so the dialog exists when its
                 // message is set.
                 await NavigationService.Navigate<MvxBundle, bool>(progress, bundle);
-                progress.UpdateProgressDialog(string.Format(LocalisedTextResolver.Resolve(Localiser)));
+                progress.UpdateProgressDialog(string.Format(Localiser.GettingListOfAvailableProducts));
             }
 
             WebServiceResult<AvailableProducts> result;
 
-            if (mDeviceType == DeviceType.DEVICE_TYPE_INVALID)
+            if (mDeviceType == DeviceType.DEVICE_TYPE_CONTROLLER)
             {
                 result = await service.GetAvailableProductsAsync(new RestClient(), mSerial, "0.0.0.0", mHardware, "standard", showOnlyNotArchivedVersions);
             }
@@ -185,22 +185,21 @@ namespace MilaTro.Core.ViewModels
             // shown together.
             if(progress != null)
             {
-                progress.Close();
-                progress.Dispose();
+                progress.DismissProgressDialog();
             }
 
             // Only the handheld and receiver types above set a result; any other device type
             // leaves it null here.
             if (result.Error == null)
             {
-                AvailableProducts = result.Result.products;
+                AvailableProducts = result.Result.Products;
             }
             else
             {
                 TIMAlertDialogFragmentViewModel dialog = new TIMAlertDialogFragmentViewModel();
                 await NavigationService.Navigate<AlertDialogTypes, bool>(dialog, AlertDialogTypes.DEFAULT_DIALOG);
 
-                dialog.SetMessage(result.Error.description, result.Error.errorId);
+                dialog.SetMessage(result.Error.Name, result.Error.Message);
             }
 
             // If there are none available, fall back to showing all versions, including the archived versions.
@@ -209,7 +208,7 @@ namespace MilaTro.Core.ViewModels
                 // The fall-back is skipped for the Debranded brand and once archived versions are
                 // already included, and the recursive call passes false so it retries at most
                 // once.
-                if(showOnlyNotArchivedVersions && Mvx.IoCProvider.Resolve<IPlatformSupport>().GetBrandInstance() != Brand.Debranded)
+                if(showOnlyNotArchivedVersions && Mvx.IoCProvider.Resolve<IPlatformSupport>().CurrentIMFlavour != Brand.Debranded)
                 {
                     showOnlyNotArchivedVersions = false;
                     GetAvailableProducts(false);
@@ -245,10 +244,10 @@ namespace MilaTro.Core.ViewModels
             {
                 mDeviceType = parameters.Read<DeviceType>("deviceType");
 
-                if (mDeviceType == DeviceType.DEVICE_TYPE_INVALID)
+                if (mDeviceType == DeviceType.DEVICE_TYPE_CONTROLLER)
                 {
-                    mHardware = Mvx.IoCProvider.Resolve<IPlatformSupport>().GetHardwareName();
-                    mSerial = Mvx.IoCProvider.Resolve<IPlatformSupport>().GetSerialNumber();
+                    mHardware = Mvx.IoCProvider.Resolve<IPlatformSupport>().HardwareModel;
+                    mSerial = Mvx.IoCProvider.Resolve<IPlatformSupport>().SerialNumber;
                 }
                 else if(mDeviceType == DeviceType.DEVICE_TYPE_RECEIVER)
                 {

@@ -7,7 +7,6 @@ using MilaTro.Core.Models.Enums;
 using MilaTro.Core.Models.Messages;
 using MvvmCross.Plugin.Messenger;
 using MilaTro.Core.Utils;
-using MilaTro.Core.RestApi.Utils;
 using MilaTro.Core.Models.DeviceOperation;
 using MvvmCross.Base;
 
@@ -65,7 +64,7 @@ namespace MilaTro.Core.ViewModels
 
         public bool DoesDeviceSupportConnectionToReceiver
         {
-            get { return _platformSupport.SupportsConnectionToReceiverViaDevice; }
+            get { return _platformSupport.DeviceSupportsConnectionsToReceiver; }
         }
         #endregion
         public ProductTypeSelectorFragmentViewModel(MvvmCross.Platforms.Android.IMvxAndroidCurrentTopActivity topActivity, IMvxNavigationService mvxNavigationService, IMvxMessenger mvxMessenger, IPlatformSupport platformSupport)
@@ -160,13 +159,13 @@ namespace MilaTro.Core.ViewModels
             }
             
             MvxBundle bundle = new MvxBundle();
-            bundle.AddToBundle("deviceType", deviceType);
+            bundle.Write("deviceType", deviceType);
 
             // The "systemInfo" key is added only when info exists; the product list has to allow
             // for it being absent.
             if(_SystemInfo != null)
             {
-                bundle.AddToBundle("systemInfo", _SystemInfo);
+                bundle.Write("systemInfo", _SystemInfo);
             }
 
             _mvxNavigationService.Navigate<ProductListFragmentViewModel, MvxBundle>(bundle);

@@ -11,11 +11,13 @@ using MvvmCross.Platforms.Android;
 using MvvmCross.Plugin.Messenger;
 using MvvmCross.Navigation;
 using MilaTro.Core.IxlaDor;
+using MilaTro.Core.Utils;
 using MilaTro.Core.Utils.Interfaces;
 using Brimeto.Logging;
 using MilaTro.Core.WebServices;
 using MilaTro.Droid.Utils;
 using System.IO;
+using File = System.IO.File;
 
 namespace MilaTro.Core.ViewModels
 {
@@ -58,7 +60,7 @@ namespace MilaTro.Core.ViewModels
             RelinquishLicenseButtonState = RelinquishLicenseButtonState.SIGNIN;
             _languageLocaliser = languageLocaliser;
             _messenger = messenger;
-            Message = _languageLocaliser.relinquishLicenseWarningMessage;
+            Message = _languageLocaliser.LoginToListLicensesToRelinquish;
             _mvxNavigationService = navigationService;
         }
         private string _message;
@@ -135,13 +137,13 @@ namespace MilaTro.Core.ViewModels
 
                 var res = await _mvxNavigationService.Navigate<MvxBundle, bool>(_progressBar, new MvxBundle(new Dictionary<string, string> { { "isIndeterminate", "true" } }));
 
-                _progressBar.UpdateProgressDialog(_languageLocaliser.progressMessageDownloadingLicenseFiles);
+                _progressBar.UpdateProgressDialog(_languageLocaliser.GettingLicenseFile);
             }
 
-            var relinquishProductsLicenseWebService = new PackageListDownloadWebService<bool>(_languageLocaliser);
+            var relinquishProductsLicenseWebService = new PackageListDownloadWebService<bool>(LicenseFolders.serverUri(_languageLocaliser));
             // The download targets license.xml for the current serial. A null response or result
             // skips installation and returns a result marked not installed.
-            var responseData = await relinquishProductsLicenseWebService.DownloadInstallEntryFromServer(new RestClient(), "license.xml", _serial);
+            var responseData = await relinquishProductsLicenseWebService.DownloadInstallEntryFromServer(new RestClient(), "license.xml", _serial, null);
 
 
             if (responseData != null)
@@ -154,7 +156,7 @@ namespace MilaTro.Core.ViewModels
 					// Both paths must resolve: the device target from IOUtils, and the downloaded
 					// file that responseData.Result names. Otherwise result keeps its defaults and
 					// counts as a failed install.
-					if (IOUtils.GetLicensePathOnDevice("license.xml", ref licenseLocationOnDevice) && File.Exists(webresponse))
+					if (LicenseUtils.GetDestinationPathForSharedLicenseFile("license.xml", out licenseLocationOnDevice) && File.Exists(webresponse))
 					{
 						try
 						{
@@ -167,7 +169,7 @@ namespace MilaTro.Core.ViewModels
 							// When this returns true, the downloaded file is not moved into place.
 							// Because the old file was already deleted above, the device then has
 							// no license.xml.
-							if (FileChecker.t(webresponse))
+							if (LicenseUtils.CheckForUnlicensedLicense(webresponse))
 							{
 								result.LicenseFileInstalled = false;
 								result.IsUnlicensedLicense = true;
@@ -189,7 +191,7 @@ namespace MilaTro.Core.ViewModels
                 }
             }
 
-            _progressBar?.DismissProgress();
+            _progressBar?.DismissProgressDialog();
 
             return result;
         }
@@ -223,12 +225,12 @@ namespace MilaTro.Core.ViewModels
 
                 var res = await _mvxNavigationService.Navigate<MvxBundle, bool>(_progressBar, new MvxBundle(new Dictionary<string, string> { { "isIndeterminate", "true" } }));
 
-                _progressBar.UpdateProgressDialog(_languageLocaliser.progressMessageValidating);
+                _progressBar.UpdateProgressDialog(_languageLocaliser.SigningIn);
             }
 
             var result = await _authenticationHelper.GetAccessTokenAsync(_mvxAndroidCurrentTopActivity.Activity);
             if (_progressBar != null)
-                _progressBar.DismissProgress();
+                _progressBar.DismissProgressDialog();
 
             // The progress dialog is dismissed before this check, so both the error alert and the
             // next progress dialog open with nothing stacked beneath them.
@@ -248,7 +250,7 @@ namespace MilaTro.Core.ViewModels
 
                     var res = await _mvxNavigationService.Navigate<MvxBundle, bool>(_progressBar, new MvxBundle(new Dictionary<string, string> { { "isIndeterminate", "true" } }));
 
-                    _progressBar.UpdateProgress(_languageLocaliser.progressMessageGettingPartsList);
+                    _progressBar.UpdateProgressDialog(_languageLocaliser.GettingListOfLicenses);
                 }
 
                 var wsGetRelinquishParts = new GetRelinquishListWebService();
@@ -260,20 +262,20 @@ namespace MilaTro.Core.ViewModels
                                                                               _uniqueId);
                 
                 if (_progressBar != null)
-                    _progressBar.DismissProgress();
+                    _progressBar.DismissProgressDialog();
 
                 // A non-empty list switches the screen from the message box to the parts list. An
                 // empty or null list shows the server's message instead. Either way the button
                 // moves to RELINQUISH.
-                if (webResult.Result.Parts != null && webResult.Result.Parts.Count > 0)
+                if (webResult.Result.Parts != null && webResult.Result.Parts.PartList.Count > 0)
                 {
                     TextBoxVisibility = false;
                     // The view may not have attached its handler yet. PartList is still stored so
                     // the parts can be read later.
                     if (LoadRelinquishParts != null)
-                        LoadRelinquishParts(webResult.Result.Parts);
+                        LoadRelinquishParts(webResult.Result.Parts.PartList);
 
-                    PartList = webResult.Result.Parts;
+                    PartList = webResult.Result.Parts.PartList;
                 }
                 else
                 {
@@ -289,7 +291,7 @@ namespace MilaTro.Core.ViewModels
                 // used for every alert in this class.
                 var alert = new TIMAlertDialogFragmentViewModel();
                 await _mvxNavigationService.Navigate<AlertDialogTypes, bool>(alert, AlertDialogTypes.DEFAULT_DIALOG);
-                alert.SetMessage(ErrorTitleResolver.t(result.Error), ErrorMessageResolver.t(result.Error));
+                alert.SetMessage(result.Error.Name, result.Error.Message);
             }
         }
 
@@ -307,12 +309,12 @@ namespace MilaTro.Core.ViewModels
 
                 await _mvxNavigationService.Navigate<MvxBundle, bool>(_progressBar, new MvxBundle(new Dictionary<string, string> { { "isIndeterminate", "true" } }));
 
-                _progressBar.UpdateProgressDialog(_languageLocaliser.progressMessageRelinquishingProduct);
+                _progressBar.UpdateProgressDialog(_languageLocaliser.RelinquishingLicenses);
             }
 
             // Delete generate license file from device before relinquishing.
             string licenseLocationOnDevice = null;
-            if (IOUtils.GetLicensePathOnDevice("license.xml", ref licenseLocationOnDevice))
+            if (LicenseUtils.GetDestinationPathForSharedLicenseFile("license.xml", out licenseLocationOnDevice))
             {
                 try
                 {
@@ -336,7 +338,7 @@ namespace MilaTro.Core.ViewModels
                                                                                        _uniqueId);
 
             if (_progressBar != null)
-                _progressBar.DismissProgress();
+                _progressBar.DismissProgressDialog();
 
 
             // The alert is opened before the outcome is known. One of the three branches below
@@ -349,20 +351,20 @@ namespace MilaTro.Core.ViewModels
             // Success path: the server accepted the release and has a new license file. Installing
             // it is attempted even though any earlier file was already deleted, so a failed
             // install leaves the device with no license file at all.
-            if (response.Error == null && response.Result != null && response.Result.LicenseFileAvailable)
+            if (response.Error == null && response.Result != null && response.Result.Success)
             {
                 var result = await InstallLicenseFile();
                 if (result.LicenseFileInstalled)
                 {
                     string licenseFilePath = null;
-                    if (IOUtils.GetLicenseFilePath(ref licenseFilePath))
+                    if (LicenseUtils.GetDefaultSharedLicenseFilePath(out licenseFilePath))
                     {
                         var licenseFileValidator = new LicenseFileValidator(_platformServices, licenseFilePath, _serial);
                         if (!licenseFileValidator.IsValid())
                         {
                             var validationFailedAlert = new TIMAlertDialogFragmentViewModel();
-                            validationFailedAlert.SetMessage(Mvx.IoCProvider.Resolve<ILanguageLocaliser>().titleErrorDialogHeader,
-                                                             Mvx.IoCProvider.Resolve<ILanguageLocaliser>().messageFailedInVerifyingIfRetainingLicensesExistInDevice);
+                            validationFailedAlert.SetMessage(Mvx.IoCProvider.Resolve<ILanguageLocaliser>().Error,
+                                                             Mvx.IoCProvider.Resolve<ILanguageLocaliser>().UnableToGetValidLicenseFileForDevice);
                             await _mvxNavigationService.Navigate<AlertDialogTypes, bool>(validationFailedAlert,
                                                                                          AlertDialogTypes.DEFAULT_DIALOG);
                         }
@@ -370,8 +372,8 @@ namespace MilaTro.Core.ViewModels
                     else
                     {
                         var licenseFileMissingAlert = new TIMAlertDialogFragmentViewModel();
-                        licenseFileMissingAlert.SetMessage(Mvx.IoCProvider.Resolve<ILanguageLocaliser>().titleErrorDialogHeader,
-                                                           Mvx.IoCProvider.Resolve<ILanguageLocaliser>().messageFailedInVerifyingIfRetainingLicensesExistInDevice);
+                        licenseFileMissingAlert.SetMessage(Mvx.IoCProvider.Resolve<ILanguageLocaliser>().Error,
+                                                           Mvx.IoCProvider.Resolve<ILanguageLocaliser>().UnableToGetValidLicenseFileForDevice);
                         await _mvxNavigationService.Navigate<AlertDialogTypes, bool>(licenseFileMissingAlert,
                                                                                      AlertDialogTypes.DEFAULT_DIALOG);
                     }
@@ -379,8 +381,8 @@ namespace MilaTro.Core.ViewModels
                 else if (!result.IsUnlicensedLicense)
                 {
                     var installFailedAlert = new TIMAlertDialogFragmentViewModel();
-                    installFailedAlert.SetMessage(Mvx.IoCProvider.Resolve<ILanguageLocaliser>().titleErrorDialogHeader,
-                                                  Mvx.IoCProvider.Resolve<ILanguageLocaliser>().messageReleaseLicenseFailure);
+                    installFailedAlert.SetMessage(Mvx.IoCProvider.Resolve<ILanguageLocaliser>().Error,
+                                                  Mvx.IoCProvider.Resolve<ILanguageLocaliser>().UnableToRetrieveLicenseFile);
                     await _mvxNavigationService.Navigate<AlertDialogTypes, bool>(installFailedAlert,
                                                                                  AlertDialogTypes.DEFAULT_DIALOG);
                 }
@@ -389,18 +391,18 @@ namespace MilaTro.Core.ViewModels
                 // follow any error dialog shown above, and PartList is cleared so stale parts
                 // cannot be released twice.
                 _platformServices.RefreshRequiredAfterLicenseChanges = true;
-                alert.SetMessage(_languageLocaliser.titleReleaseLicenseSuccess,
-                                 _languageLocaliser.notificationMessageLicenseFileReceived.Replace("{0}", _serial));
+                alert.SetMessage(_languageLocaliser.Success,
+                                 _languageLocaliser.SoftwareLicensesHaveBeenRelinquished.Replace("{0}", _serial));
                 RelinquishLicenseButtonState = RelinquishLicenseButtonState.FINISH;
                 PartList = null;
             }
-            else if (response.Error == null && response.Result != null && !response.Result.LicenseFileAvailable)
+            else if (response.Error == null && response.Result != null && !response.Result.Success)
             {
-                alert.SetMessage(_languageLocaliser.titleReleaseLicenseSuccess, response.Result.Message);
+                alert.SetMessage(_languageLocaliser.Success, response.Result.Message);
             }
             else
             {
-                alert.SetMessage(ErrorTitleResolver.t(response.Error), ErrorMessageResolver.t(response.Error));
+                alert.SetMessage(response.Error.Name, response.Error.Message);
             }
         }
         /// <summary>
@@ -432,7 +434,7 @@ namespace MilaTro.Core.ViewModels
         {
             if (_authenticationHelper != null)
             {
-                _authenticationHelper.Dispose();
+                _authenticationHelper.LogOutFromTID();
             }
             if (_platformServices != null) // platformservice will be null in iOS as we are sending this from android only.
             {

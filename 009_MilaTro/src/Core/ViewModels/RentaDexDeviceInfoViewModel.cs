@@ -27,16 +27,15 @@ namespace MilaTro.Core.ViewModels
             {
                 rentaDexSystemInfo = parameters.Read<RentaDexSystemInfo>("systemInfo");
             }
-            // Reads with the one-argument MvxBundle Read, not the keyed extension, so the product
-            // is expected at its default location.
-            _product = parameters.Read<Product>();
+            // The product was written as JSON under "product".
+            _product = parameters.Read<Product>("product");
         }
 
         public Android.Graphics.Drawables.Drawable ProductImage
         {
             get
             {
-                return _product.GetProductImage();
+                return _product.ImageSrc;
             }
         }
         public string ProductName

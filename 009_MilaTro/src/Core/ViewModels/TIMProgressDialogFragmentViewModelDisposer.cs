@@ -17,7 +17,7 @@ namespace MilaTro.Core.ViewModels
 
         public void Dispose()
         {
-            viewModel?.Close();
+            viewModel?.DismissProgressDialog();
         }
     }
 }

@@ -199,6 +199,17 @@ namespace MilaTro.Core.Utils.Interfaces
         /// configSetting key for a value to survive a restart.
         /// </summary>
         void RecordConfigUISettingSelected(string configSetting, bool selectedState);
+
+        /// <summary>
+        /// True for the licensed build of the app: startup then reads the integrated receiver, or
+        /// looks for a newer licensed build, before the product list opens.
+        /// </summary>
+        bool IsLicensedBuild { get; }
+
+        /// <summary>
+        /// True while the device has a network connection.
+        /// </summary>
+        bool IsNetworkAvailable { get; }
         #endregion
     }
 }
