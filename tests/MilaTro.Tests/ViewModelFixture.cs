@@ -14,9 +14,10 @@ using MvvmCross.ViewModels;
 namespace MilaTro.Tests;
 
 /// <summary>
-/// The app's setup over the core fixture's services, with test doubles for the platform (whose
-/// Droid implementation is not in the build yet) and for the views: a presenter that records what
-/// is shown and, like the dialog views, completes each dialog's close source.
+/// The app's setup over the core fixture's services, with test doubles for the platform and the
+/// localiser (their Droid implementations are not in this build yet) and for the views: a
+/// presenter that records what is shown and, like the dialog views, completes each dialog's close
+/// source.
 /// </summary>
 public sealed class ViewModelFixture
 {
@@ -32,8 +33,13 @@ public sealed class ViewModelFixture
         Platform["PackageName"] = "com.milatro.installationmanager";
         Platform["isApplicationInTheForeground"] = true;
         Platform["IsNetworkAvailable"] = true;
-        var services = new object[] { DispatchProxy.Create<ILanguageLocaliser, Texts>(), Mvx.IoCProvider.Resolve<IApplicationPaths>(), Mvx.IoCProvider.Resolve<IPackageManager>(), platform };
-        new Setup(Screens, services).Initialize();
+        var paths = Mvx.IoCProvider.Resolve<IApplicationPaths>();
+        var packages = Mvx.IoCProvider.Resolve<IPackageManager>();
+        new Setup(Screens).Initialize();
+        Mvx.IoCProvider.RegisterSingleton(DispatchProxy.Create<ILanguageLocaliser, Texts>());
+        Mvx.IoCProvider.RegisterSingleton(paths);
+        Mvx.IoCProvider.RegisterSingleton(packages);
+        Mvx.IoCProvider.RegisterSingleton(platform);
         if (DeviceScreen.TopActivity == null)
             DeviceScreen.Launch(typeof(Activity));
     }
@@ -52,19 +58,11 @@ public sealed class ViewModelFixture
         Assert.DoesNotContain("crash:", DeviceScreen.Describe());
     }
 
-    class Setup(Screens screens, object[] services) : MvxAndroidSetup
+    class Setup(Screens screens) : MvxAndroidSetup
     {
         protected override IMvxApplication CreateApp() => new App();
 
         protected override IMvxViewPresenter CreateViewPresenter() => screens;
-
-        protected override void InitializeFirstChance()
-        {
-            Mvx.IoCProvider.RegisterSingleton((ILanguageLocaliser)services[0]);
-            Mvx.IoCProvider.RegisterSingleton((IApplicationPaths)services[1]);
-            Mvx.IoCProvider.RegisterSingleton((IPackageManager)services[2]);
-            Mvx.IoCProvider.RegisterSingleton((IPlatformSupport)services[3]);
-        }
     }
 
     /// <summary>
