@@ -899,6 +899,13 @@ namespace MilaTro.Droid.Views.Utils
             //now persist it
             editor.Apply();
         }
+
+        // This build is the licensed one: startup reads the integrated receiver or looks for a
+        // newer licensed build.
+        public bool IsLicensedBuild => true;
+
+        public bool IsNetworkAvailable =>
+            ((Android.Net.ConnectivityManager)Android.App.Application.Context.GetSystemService(Context.ConnectivityService)).ActiveNetworkInfo?.IsConnected == true;
     }
 
 }
