@@ -134,7 +134,7 @@ class PackageListFragment : BaseFragment<PackageListViewModel>
             // A node whose value is not an InstallEntryItem passes null to SetEntrySelected.
             var nodeEntry = node.Value as InstallEntryItem;
 
-            SetEntrySelected(nodeEntry, vm.InstallEntry, node.Selected);
+            SetEntrySelected(nodeEntry, vm.RootSection, node.Selected);
 
             if (node.Children != null)
             {
@@ -160,7 +160,7 @@ class PackageListFragment : BaseFragment<PackageListViewModel>
         }
         else if (!vm.isTreeConstructionInprogress)
         {
-            if (vm.InstallEntry != null)
+            if (vm.RootSection != null)
             {
                 CreateAndUpdateTreeView(vm.shouldTreeBeExpanded);
             }
@@ -219,7 +219,7 @@ class PackageListFragment : BaseFragment<PackageListViewModel>
         var vm = ViewModel;
         // The model tree is rebuilt from the view model each time, so selections not yet copied
         // back through UpdateSelectionStates are lost.
-        modelnode = GetRootItem(vm.InstallEntry);
+        modelnode = GetRootItem(vm.RootSection);
 
         if (treeView != null)
         {
@@ -255,7 +255,7 @@ class PackageListFragment : BaseFragment<PackageListViewModel>
                     ExpandRecursively(treeView, child);
                 }
             }
-            // From here on, CreateAndReturnTreeNode uses the ShouldtobeChecked rules for rebuilds
+            // From here on, CreateAndReturnTreeNode uses the DefaultOff rules for rebuilds
             // until OnTreeConstructionStateChanged clears the flag.
             isTreeViewFullyConstructed = true;
         }
@@ -271,7 +271,7 @@ class PackageListFragment : BaseFragment<PackageListViewModel>
         foreach (TreeNode item in selectedItems)
         {
             InstallEntryItem id = item.Value as InstallEntryItem;
-            SetEntrySelected(id, vm.InstallEntry, true);
+            SetEntrySelected(id, vm.RootSection, true);
         }
     }
 
@@ -284,17 +284,17 @@ class PackageListFragment : BaseFragment<PackageListViewModel>
     /// <param name="currentSelectedState">If set to <c>true</c> current selected state of the entry.</param>
     public bool SetEntrySelected(InstallEntryItem entryToSelect, IInstallEntry rootEntry, bool currentSelectedState)
     {
-        if (InstallEntryStateChecks.t(entryToSelect))
+        if (entryToSelect.CurrentInstallEntryState is InstallationState.UPTO_DATE or InstallationState.DOWNGRADE_NEWER_VERSION_ALREADY_INSTALLED)
         {
-            if (!EntryEnabledChecker.t(entryToSelect))
+            if (!entryToSelect.AllowComponentReinstall)
             {
                 return false;
             }
 
-            // For an entry that matches InstallEntryStateChecks.t, the selection is copied only
+            // For an installed entry, the selection is copied only
             // when all three checks pass; otherwise the model is left unchanged and false comes
             // back.
-            if (ReinstallClickCounter.t(entryToSelect) < 2)
+            if (entryToSelect.ComponentReinstallClickCount < 2)
             {
                 return false;
             }
@@ -305,16 +305,16 @@ class PackageListFragment : BaseFragment<PackageListViewModel>
             }
         }
 
-        // Entries are matched by Index, not by reference, because tree nodes hold mapped
+        // Entries are matched by UID, not by reference, because tree nodes hold mapped
         // InstallEntryItem copies rather than the model entries.
-        if (rootEntry.Index.Equals(entryToSelect.Index))
+        if (rootEntry.UID.Equals(entryToSelect.UID))
         {
             rootEntry.CurrentInstallEntryState = entryToSelect.CurrentInstallEntryState;
             rootEntry.Selected = currentSelectedState;
             return true;
         }
         else {
-            foreach (var item in rootEntry.SubEntries)
+            foreach (var item in rootEntry.Children)
             {
                 bool isFound = SetEntrySelected(entryToSelect, item, currentSelectedState);
 
@@ -338,9 +338,9 @@ class PackageListFragment : BaseFragment<PackageListViewModel>
     {
         TreeNode treeNode = CreateAndReturnTreeNode(entry);
 
-        if (entry.SubEntries.Count() > 0)
+        if (entry.Children.Count() > 0)
         {
-            foreach (var item in entry.SubEntries)
+            foreach (var item in entry.Children)
             {
                 treeNode.AddChild(GetRootItem(item));
             }
@@ -360,9 +360,9 @@ class PackageListFragment : BaseFragment<PackageListViewModel>
         var node = new TreeNode(eachPackageState).SetViewHolder(new InstallEntryViewHolder(Android.App.Application.Context));
 
         //Here Setting Default Selection State Of TreeView(ON OR OFF)
-        if (entry.ShouldtobeChecked == false)
+        if (entry.DefaultOff == false)
         {
-            // Entries not marked ShouldtobeChecked are pre-selected only on the first build, while
+            // Entries not off by default are pre-selected only on the first build, while
             // isTreeViewFullyConstructed is false, and only if they are neither up to date nor
             // newer on the device.
             if (!isTreeViewFullyConstructed && (eachPackageState.CurrentInstallEntryState != InstallationState.UPTO_DATE) && (eachPackageState.CurrentInstallEntryState != InstallationState.DOWNGRADE_NEWER_VERSION_ALREADY_INSTALLED))
@@ -370,9 +370,9 @@ class PackageListFragment : BaseFragment<PackageListViewModel>
                 node.Selected = true;
             }
         }
-        else if (entry.ShouldtobeChecked == true)
+        else if (entry.DefaultOff == true)
         {
-            // Entries marked ShouldtobeChecked are selected only on rebuilds after a full
+            // Entries off by default are selected only on rebuilds after a full
             // construction, with the same two install states excluded.
             if (isTreeViewFullyConstructed && ((eachPackageState.CurrentInstallEntryState != InstallationState.UPTO_DATE) && (eachPackageState.CurrentInstallEntryState != InstallationState.DOWNGRADE_NEWER_VERSION_ALREADY_INSTALLED)))
             {

@@ -156,7 +156,7 @@ internal class RelinquishLicenseFragment : BaseFragment<RelinquishLicenseFragmen
         RelinquishLicenseFragmentViewModel viewModel = ViewModel;
         // Matches on part number and takes the first hit, so duplicate part numbers all follow the
         // first match only.
-        Part relinquishPart = viewModel.PartList.Where(partPartitem => partPartitem.PartNumber.Equals(parentPart.OraclePartNumber)).FirstOrDefault();
+        Part relinquishPart = viewModel.PartList.Where(partPartitem => partPartitem.OraclePartNumber.Equals(parentPart.OraclePartNumber)).FirstOrDefault();
         relinquishPart.Selected = selected;
     }
 
@@ -211,8 +211,8 @@ internal class RelinquishLicenseFragment : BaseFragment<RelinquishLicenseFragmen
 
         foreach (var part in parts)
         {
-            // Part numbers carrying a count are left out of the tree in both passes.
-            if (!QuantityParser.ContainsCount(part.PartNumber.Trim()))
+            // Parts without a part number are left out of the tree in both passes.
+            if (!string.IsNullOrEmpty(part.OraclePartNumber.Trim()))
             {
                 relinquishPartsNode.AddChild(GetNode(part));
             }
@@ -229,9 +229,9 @@ internal class RelinquishLicenseFragment : BaseFragment<RelinquishLicenseFragmen
 
         foreach (var part in parts)
         {
-            if (!QuantityParser.ContainsCount(part.PartNumber.Trim()))
+            if (!string.IsNullOrEmpty(part.OraclePartNumber.Trim()))
             {
-                if (!string.IsNullOrEmpty(part.ProductPart))
+                if (!string.IsNullOrEmpty(part.IsDependentOn))
                 {
                     if (lastChildNode != null)
                     {
@@ -264,7 +264,7 @@ internal class RelinquishLicenseFragment : BaseFragment<RelinquishLicenseFragmen
     {
         // Candidates are tried left to right, and the first one that matches any node in the tree
         // becomes the parent.
-        string[] productParts = part.ProductPart.Split('|');
+        string[] productParts = part.IsDependentOn.Split('|');
         TreeNode? node = null;
         string lastProductPart;
         int productIndex = 0;
@@ -319,8 +319,8 @@ internal class RelinquishLicenseFragment : BaseFragment<RelinquishLicenseFragmen
     {
         RelinquishPartsItem partItem = Mapper.Map<RelinquishPartsItem>(part);
         TreeNode node = new TreeNode(partItem).SetViewHolder(new RelinquishPartsViewHolder(Application.Context));
-        // Only the exact value "Y" preselects a node.
-        if (part.checked_flag == "Y")
+        // A part selected before (kept through a rotation) is selected again.
+        if (part.Selected)
         {
             node.Selected = true;
         }

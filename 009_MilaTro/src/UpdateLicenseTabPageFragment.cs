@@ -79,11 +79,11 @@ internal class UpdateLicenseTabPageFragment : BaseFragment<UpdateLicenseTabPageV
 	{
 		// Exactly one first tab: install, or recreate when install is disabled and the hardware
 		// supports customer demos. With neither, the pager starts empty.
-		if (!ViewModel._product.DisableInstallTabForClaimDemo)
+		if (!ViewModel._product.Config.DisableInstallTabForClaimDemo)
 		{
 			adapter.AddTab(updateLicenseTabView, Application.Context.Resources.GetString(Resource.String.tabItem_UpdateLicenses));
 		}
-		else if (ViewModel._product.CreateCustomerDemoSupportedForHardware(ViewModel._hardware))
+		else if (ViewModel._product.Config.CreateCustomerDemoSupportedForHardware(ViewModel._hardware))
 		{
 			adapter.AddTab(recreateLicensesTabView, Application.Context.Resources.GetString(Resource.String.tabItem_RecreateOrUpdateLicenses));
 		}
@@ -98,16 +98,16 @@ internal class UpdateLicenseTabPageFragment : BaseFragment<UpdateLicenseTabPageV
 	{
 		// When install is disabled, the recreate tab already came from SetupViewPager, so it is
 		// only added here alongside install.
-		if (!ViewModel._product.DisableInstallTabForClaimDemo)
+		if (!ViewModel._product.Config.DisableInstallTabForClaimDemo)
 		{
-			if (ViewModel._product.CreateCustomerDemoSupportedForHardware(ViewModel._hardware) && !ViewModel._product.AdditionalTabsHidden)
+			if (ViewModel._product.Config.CreateCustomerDemoSupportedForHardware(ViewModel._hardware) && !ViewModel._product.Config.AdditionalTabsHidden)
 			{
 				// AddTabIfMissing lets this handler run many times without duplicate tabs.
 				adapter.AddTabIfMissing(recreateLicensesTabView, Application.Context.Resources.GetString(Resource.String.tabItem_RecreateOrUpdateLicenses));
 			}
 		}
 
-		if (ViewModel._product.RelinquishLicensesSupported && !ViewModel._product.AdditionalTabsHidden && !ViewModel._product.RelinquishTabHidden)
+		if (ViewModel._product.Config.RelinquishLicensesSupported && !ViewModel._product.Config.AdditionalTabsHidden && !ViewModel._product.Config.RelinquishTabHidden)
 		{
 			adapter.AddTabIfMissing(resendLicensesTabView, Application.Context.Resources.GetString(Resource.String.tabItem_ResendLicenses));
 		}
@@ -138,38 +138,38 @@ internal class UpdateLicenseTabPageFragment : BaseFragment<UpdateLicenseTabPageV
 		var versionTabPageViewModelParameterMap = new Bundle();
 		versionTabPageViewModelParameterMap.PutString("versionKey", viewModel._versionKey);
 		versionTabPageViewModelParameterMap.PutString("serial", viewModel._serial);
-		versionTabPageViewModelParameterMap.PutString("productDemoLicense", viewModel._product.ProductDemoLicenseName);
+		versionTabPageViewModelParameterMap.PutString("productDemoLicense", viewModel._product.Config.ProductDemoLicenseName);
 		versionTabPageViewModelParameterMap.PutString("hardware", viewModel._hardware);
-		versionTabPageViewModelParameterMap.PutString("releaseNotesURL", viewModel._product.ReleaseNotesURL);
-		versionTabPageViewModelParameterMap.PutBoolean("issueAPKInstallWarningForProduct", viewModel._product.IssueAPKLoadWarning);
+		versionTabPageViewModelParameterMap.PutString("releaseNotesURL", viewModel._product.Config.ReleaseNotesURL);
+		versionTabPageViewModelParameterMap.PutBoolean("issueAPKInstallWarningForProduct", viewModel._product.Config.IssueAPKLoadWarning);
 
-		versionTabPageViewModelParameterMap.PutBoolean("issueAPKInstallWarningToCompleteLicensingForProduct", viewModel._product.IssueAPKLoadWarningToCompleteLicensing());
+		versionTabPageViewModelParameterMap.PutBoolean("issueAPKInstallWarningToCompleteLicensingForProduct", viewModel._product.Config.IsLicensedRequiringPreInstallCompleteLicensingMessage());
 
-		versionTabPageViewModelParameterMap.PutString("deviceTypeStr", viewModel._deviceType.ToShortString());
+		versionTabPageViewModelParameterMap.PutString("deviceTypeStr", MilaTro.Core.Models.Enums.DeviceTypeEnumUtils.DeviceTypeAsString(viewModel._deviceType));
 
-		// The minimum firmware key is set only on FieldLink platforms, so readers must allow it to
+		// The minimum firmware key is set only on devices that connect to a receiver, so readers must allow it to
 		// be absent.
-		if (Mvx.IoCProvider.Resolve<IPlatformSupport>().IsFieldLink)
+		if (Mvx.IoCProvider.Resolve<IPlatformSupport>().DeviceSupportsConnectionsToReceiver)
 		{
-			versionTabPageViewModelParameterMap.PutString("minimumFirmwareVersionRequiredForProduct", viewModel._product.MinimumMB2FirmwareVersionRequired);
+			versionTabPageViewModelParameterMap.PutString("minimumFirmwareVersionRequiredForProduct", viewModel._product.Config.MinimumMB2FirmwareVersionRequired);
 		}
 
-		versionTabPageViewModelParameterMap.PutBoolean("expandTreeNodesByDefault", viewModel._product.ExpandTreeNodesByDefault);
+		versionTabPageViewModelParameterMap.PutBoolean("expandTreeNodesByDefault", viewModel._product.Config.ExpandTreeNodesByDefault);
 
-		versionTabPageViewModelParameterMap.PutBoolean("isLicensedForProduct", viewModel._product.IsLicensedForProduct);
-		versionTabPageViewModelParameterMap.PutString("productType", viewModel._product.ToProductType());
-		versionTabPageViewModelParameterMap.PutString("productName", viewModel._product.ToProductName());
-		versionTabPageViewModelParameterMap.PutBoolean("doLanguagePackCheck", viewModel._product.DoLanguagePackCheck);
-		versionTabPageViewModelParameterMap.PutString("licensesToCheckForGenericAndroidHardwareOverride", viewModel._product.LicensesToCheckForGenericAndroidHardwareOverride);
-		versionTabPageViewModelParameterMap.PutString("divisionRootUrl", viewModel._product.ToDivisionRootUrl());
-		versionTabPageViewModelParameterMap.PutBoolean("hardwareIsForProductAndroidBYODSubscriptionsOnly", viewModel._product.HardwareIsForProductAndroidBYODSubscriptionsOnly(viewModel._hardware));
+		versionTabPageViewModelParameterMap.PutBoolean("isLicensedForProduct", viewModel._product.Config.IsLicensedForProduct);
+		versionTabPageViewModelParameterMap.PutString("productType", viewModel._product.Key);
+		versionTabPageViewModelParameterMap.PutString("productName", viewModel._product.Display);
+		versionTabPageViewModelParameterMap.PutBoolean("doLanguagePackCheck", viewModel._product.Config.DoLanguagePackCheck);
+		versionTabPageViewModelParameterMap.PutString("licensesToCheckForGenericAndroidHardwareOverride", viewModel._product.Config.LicensesToCheckForGenericAndroidHardwareOverride);
+		versionTabPageViewModelParameterMap.PutString("divisionRootUrl", viewModel._product.DivisionRootUrl);
+		versionTabPageViewModelParameterMap.PutBoolean("hardwareIsForProductAndroidBYODSubscriptionsOnly", viewModel._product.Config.HardwareIsForProductAndroidBYODSubscriptionsOnly(viewModel._hardware));
 
 		Bundle viewModelParameterMap2 = new Bundle();
 		viewModelParameterMap2.PutString("serial", viewModel._serial);
-		viewModelParameterMap2.PutString("productType", viewModel._product.ToProductType());
-		viewModelParameterMap2.PutString("productName", viewModel._product.ToProductName());
+		viewModelParameterMap2.PutString("productType", viewModel._product.Key);
+		viewModelParameterMap2.PutString("productName", viewModel._product.Display);
 		viewModelParameterMap2.PutString("hardware", viewModel._hardware);
-		viewModelParameterMap2.PutString("divisionRootUrl", viewModel._product.ToDivisionRootUrl());
+		viewModelParameterMap2.PutString("divisionRootUrl", viewModel._product.DivisionRootUrl);
 		// Arguments must be set before the fragments are attached to the manager, which happens
 		// once the adapter is given to the pager.
 		updateLicenseTabView.Arguments = versionTabPageViewModelParameterMap;
@@ -178,8 +178,8 @@ internal class UpdateLicenseTabPageFragment : BaseFragment<UpdateLicenseTabPageV
 		Bundle viewModelParameterMap3 = new Bundle();
 		viewModelParameterMap3.PutString("serial", viewModel._serial);
 		viewModelParameterMap3.PutString("hardware", viewModel._hardware);
-		viewModelParameterMap3.PutString("productType", viewModel._product.ToProductType());
-		viewModelParameterMap3.PutString("divisionRootUrl", viewModel._product.ToDivisionRootUrl());
+		viewModelParameterMap3.PutString("productType", viewModel._product.Key);
+		viewModelParameterMap3.PutString("divisionRootUrl", viewModel._product.DivisionRootUrl);
 		resendLicensesTabView.Arguments = viewModelParameterMap3;
 	}
 }

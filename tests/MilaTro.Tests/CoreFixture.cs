@@ -35,13 +35,9 @@ public sealed class CoreFixture : IDisposable
         Mvx.IoCProvider.RegisterSingleton<IApplicationPaths>(new Paths(Root));
         Mvx.IoCProvider.RegisterSingleton<IPackageManager>(Installed);
 
-        var bin = Path.GetDirectoryName(AppContext.BaseDirectory.TrimEnd('/'))!;
-        var solution = bin;
-        while (!File.Exists(Path.Combine(solution, "MilaTro.sln")))
-            solution = Path.GetDirectoryName(solution)!;
         // The stand-in's own data (catalogue, package lists, files), and files of these tests.
         var data = Path.Combine(Root, "data");
-        var shipped = Path.Combine(solution, "stubs", "Server", "data");
+        var shipped = Path.Combine(Path.GetDirectoryName(Program("Server"))!, "data");
         foreach (var file in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories))
         {
             var copy = Path.Combine(data, Path.GetRelativePath(shipped, file));
@@ -56,7 +52,7 @@ public sealed class CoreFixture : IDisposable
 
         var port = new Uri(Url).Port;
         Assert.False(Listening(port), $"Port {port} is taken; the tests start their own server there.");
-        var start = new ProcessStartInfo("dotnet", [Path.Combine(solution, "stubs", "Server", "bin", Path.GetFileName(bin), "net10.0", "Server.dll")])
+        var start = new ProcessStartInfo("dotnet", [Program("Server")])
             { RedirectStandardOutput = true };
         start.Environment["MILATRO_SERVER_PORT"] = port.ToString();
         start.Environment["MILATRO_SERVER_DATA"] = data;
@@ -67,6 +63,18 @@ public sealed class CoreFixture : IDisposable
             Assert.False(server.HasExited || wait > 300, "The server stand-in did not start.");
             Thread.Sleep(100);
         }
+    }
+
+    /// <summary>
+    /// The built program of a stand-in, in the configuration of these tests.
+    /// </summary>
+    public static string Program(string stub)
+    {
+        var bin = Path.GetDirectoryName(AppContext.BaseDirectory.TrimEnd('/'))!;
+        var solution = bin;
+        while (!File.Exists(Path.Combine(solution, "MilaTro.sln")))
+            solution = Path.GetDirectoryName(solution)!;
+        return Path.Combine(solution, "stubs", stub, "bin", Path.GetFileName(bin), "net10.0", stub + ".dll");
     }
 
     static bool Listening(int port)

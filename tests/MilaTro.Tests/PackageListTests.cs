@@ -13,18 +13,18 @@ namespace MilaTro.Tests;
 /// states, and the checks before installing.
 /// </summary>
 [Collection("core")]
-public class PackageListTests
+public class PackageListTests : IDisposable
 {
-    const string Im = "com.milatro.installationmanager";
     readonly CoreFixture core;
     readonly ViewModelFixture app = new();
 
     public PackageListTests(CoreFixture core)
     {
         this.core = core;
-        core.Installed.Clear();
-        core.Installed[Im] = (10804, "1.8.4");
+        ViewModelFixture.Installed();
     }
+
+    public void Dispose() => app.Platform.HasBuiltInMB2Receiver = false;
 
     PackageListViewModel Load(string version, string hardware = "TDC600_2", Action<Bundle> more = null)
     {
@@ -61,7 +61,7 @@ public class PackageListTests
     [Fact]
     public void InstalledVersionsGiveTheStatesAndOutOfDatePackagesArePreselected()
     {
-        core.Installed["com.milatro.fieldnotes"] = (10300, "1.3.0");
+        ViewModelFixture.Installed(("com.milatro.fieldnotes", 10300, "1.3.0"));
         var vm = Load("20250210_2025.02");
         Assert.Equal(InstallationState.OUTOF_DATE, State(vm, "Applications/Installation Manager"));
         Assert.Equal(InstallationState.UPTO_DATE, State(vm, "Applications/Field Notes"));
@@ -71,7 +71,7 @@ public class PackageListTests
         var older = Load("20230612_2023.06");
         Assert.Equal(InstallationState.DOWNGRADE_NEWER_VERSION_ALREADY_INSTALLED, State(older, "Applications/Installation Manager"));
         Assert.Equal(PackageInstallationButtonState.FINISH, older.PackageInstallationButtonState);
-        Assert.Equal("ANewerVersionIsAlreadyInstalled", app.Screens.Alerts.Last()._message);
+        Assert.Equal(ViewModelFixture.Text("ANewerVersionIsAlreadyInstalled"), app.Screens.Alerts.Last()._message);
     }
 
     [Theory]
@@ -79,8 +79,8 @@ public class PackageListTests
     [InlineData("20250210_2025.02", "AMinimumReceiverFirmwareVersionNeedsToBeInstalled|PressOpenAfterInstallingApplicationToCompleteLicensing|YouAreAboutToInstallAnAndroidPackage")]
     public void EachPreInstallWarningWaitsForItsAnswerInTurn(string version, string warnings)
     {
-        app.Platform["HasBuiltInMB2Receiver"] = true;
-        app.Platform["ReadFirmwareVersionFromSharedPreference"] = "5.44";
+        app.Platform.HasBuiltInMB2Receiver = true;
+        app.Platform.WriteFirmwareVersionToSharedPreference("MB2", "5.44");
         var vm = Load(version, more: args =>
         {
             args.PutBoolean("doLanguagePackCheck", true);
@@ -95,7 +95,7 @@ public class PackageListTests
             ViewModelFixture.Run(() => vm.DisplayPreInstallMessages(first), () => app.Screens.Alerts.Count > seen);
             shown.Add(app.Screens.Alerts.Last()._message);
         }
-        Assert.Equal(warnings.Split('|'), shown);
+        Assert.Equal(warnings.Split('|').Select(ViewModelFixture.Text), shown);
     }
 
     [Fact]

@@ -31,7 +31,7 @@ public class SignInScreenTests : IDisposable
 
     [Theory]
     [InlineData("tech@example.com,u-17", "BLANK FINISH", "Demo BAW-DEMO-90D cannot be claimed")]
-    [InlineData(null, "", "UserCanceledLoginMsg")]
+    [InlineData(null, "", "Sign-in was cancelled.")]
     public void DemoButtonGoesFromSignInToFinishOnceTheServerAnswers(string account, string states, string message)
     {
         Environment.SetEnvironmentVariable("MILATRO_SIGNIN_ACCOUNT", account);

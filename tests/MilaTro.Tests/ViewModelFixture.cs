@@ -1,11 +1,11 @@
-using System.Reflection;
 using Android.App;
 using MilaTro.Core;
 using MilaTro.Core.Application;
 using MilaTro.Core.Models.Interfaces;
 using MilaTro.Core.Utils.Interfaces;
 using MilaTro.Core.ViewModels;
-using MilaTro.Core.WebServices;
+using MilaTro.Droid;
+using MilaTro.Droid.Views.Utils;
 using MvvmCross;
 using MvvmCross.Platforms.Android.Core;
 using MvvmCross.Presenters;
@@ -14,35 +14,38 @@ using MvvmCross.ViewModels;
 namespace MilaTro.Tests;
 
 /// <summary>
-/// The app's setup over the core fixture's services, with test doubles for the platform and the
-/// localiser (their Droid implementations are not in this build yet) and for the views: a
-/// presenter that records what is shown and, like the dialog views, completes each dialog's close
-/// source.
+/// The app's setup with its Android services, registered as the app's Setup does, and a test
+/// presenter for the views: it records every view model shown (the dialogs a test looks for may
+/// be closed by then) and, like the dialog views, completes each dialog's close source.
 /// </summary>
 public sealed class ViewModelFixture
 {
     public readonly Screens Screens = new();
-    public readonly Dictionary<string, object> Platform;
+    public readonly IPlatformSupport Platform;
 
     public ViewModelFixture()
     {
-        var platform = DispatchProxy.Create<IPlatformSupport, PlatformValues>();
-        Platform = ((PlatformValues)(object)platform).Values;
-        Platform["SerialNumber"] = CoreFixture.Serial;
-        Platform["HardwareModel"] = "TDC600_2";
-        Platform["PackageName"] = "com.milatro.installationmanager";
-        Platform["isApplicationInTheForeground"] = true;
-        Platform["IsNetworkAvailable"] = true;
-        var paths = Mvx.IoCProvider.Resolve<IApplicationPaths>();
-        var packages = Mvx.IoCProvider.Resolve<IPackageManager>();
         new Setup(Screens).Initialize();
-        Mvx.IoCProvider.RegisterSingleton(DispatchProxy.Create<ILanguageLocaliser, Texts>());
-        Mvx.IoCProvider.RegisterSingleton(paths);
-        Mvx.IoCProvider.RegisterSingleton(packages);
-        Mvx.IoCProvider.RegisterSingleton(platform);
+        Mvx.IoCProvider.LazyConstructAndRegisterSingleton<IPlatformSupport, DroidPlatformSupport>();
+        Mvx.IoCProvider.LazyConstructAndRegisterSingleton<IPackageManager, AndroidPackageManager>();
+        Mvx.IoCProvider.LazyConstructAndRegisterSingleton<IApplicationPaths, ApplicationPaths>();
+        Mvx.IoCProvider.LazyConstructAndRegisterSingleton<ILanguageLocaliser, LanguageLocaliser>();
+        Platform = Mvx.IoCProvider.Resolve<IPlatformSupport>();
         if (DeviceScreen.TopActivity == null)
             DeviceScreen.Launch(typeof(Activity));
     }
+
+    /// <summary>
+    /// The localiser's text of the member named.
+    /// </summary>
+    public static string Text(string member) => (string)typeof(ILanguageLocaliser).GetProperty(member).GetValue(Mvx.IoCProvider.Resolve<ILanguageLocaliser>());
+
+    /// <summary>
+    /// Only these packages (name, versionCode, versionName) are installed on the simulated device,
+    /// whose storage folder holds its package list.
+    /// </summary>
+    public static void Installed(params (string name, int code, string version)[] packages) =>
+        File.WriteAllLines(Path.Combine(Path.GetDirectoryName(Android.OS.Environment.ExternalStorageDirectory.AbsolutePath), "packages.list"), packages.Select(p => $"{p.name}\t{p.code}\t{p.version}"));
 
     /// <summary>
     /// Runs the action on the main thread, then waits until done holds.
@@ -63,32 +66,6 @@ public sealed class ViewModelFixture
         protected override IMvxApplication CreateApp() => new App();
 
         protected override IMvxViewPresenter CreateViewPresenter() => screens;
-    }
-
-    /// <summary>
-    /// The core fixture's texts; the server addresses come from the app's settings.
-    /// </summary>
-    public class Texts : CoreFixture.Texts
-    {
-        protected override object Invoke(MethodInfo method, object[] args) =>
-            method.Name is "GetWebActivationServiceUrl" or "GetLicensingServerURI" ? LicenseFolders.Setting(method.Name) : base.Invoke(method, args);
-    }
-
-    /// <summary>
-    /// Each member answers the value stored under its name (a setter stores it), else its default.
-    /// </summary>
-    public class PlatformValues : DispatchProxy
-    {
-        public readonly Dictionary<string, object> Values = new();
-
-        protected override object Invoke(MethodInfo method, object[] args)
-        {
-            var name = method.Name.Replace("get_", "").Replace("set_", "");
-            if (method.Name.StartsWith("set_"))
-                return Values[name] = args[0];
-            return Values.TryGetValue(name, out var value) ? value
-                : method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
-        }
     }
 }
 

@@ -85,5 +85,7 @@ namespace MilaTro.Droid
         public string GetWebActivationServiceUrl() => LicenseFolders.Setting("GetWebActivationServiceUrl");
 
         public string GetLicensingServerURI() => LicenseFolders.Setting("GetLicensingServerURI");
+
+        public string GetExternalAppLicensesUrl() => LicenseFolders.Setting("GetExternalAppLicensesUrl");
     }
 }

@@ -49,7 +49,7 @@ namespace Android.Graphics.Drawables
 
 namespace Android.Net
 {
-    public class Uri : Java.Lang.Object
+    public class Uri : Java.Lang.Object, Android.OS.IParcelable
     {
         readonly string text;
 

@@ -55,6 +55,8 @@ namespace MilaTro.Core.Models
         /// Claim demo is like "Claim Unused demos with Receivers", they work by adding support files, which does not resdult in adding any files to critical folders (since no version file)
         /// </summary>
         public bool DisableInstallTabForClaimDemo;
+        // The licence tabs page leaves out the extra tabs, or only the release tab, when set; no product sets them.
+        public bool AdditionalTabsHidden, RelinquishTabHidden;
         public bool IssueAPKLoadWarning;
         public bool DeviceTabSupported;
         /// <summary>

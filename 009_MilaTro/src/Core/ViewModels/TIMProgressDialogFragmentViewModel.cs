@@ -18,7 +18,7 @@ namespace MilaTro.Core.ViewModels
         public Action DismissProgress;
         public Action CancellableAction;
         public string _message = "";
-        public int? _progress = 0;
+        public int? _progress;
         public bool _isIndeterminate = false;
         public bool _isDownload = false;
 

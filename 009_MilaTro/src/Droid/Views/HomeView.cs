@@ -232,8 +232,8 @@ namespace MilaTro.Droid.Views
                     currentViewModel.UpdateApp(message); return;
 
                 case AlertBoxReturnMessageState.CONTINUE_APPLICATION:
-                    // Continuing, including after a failed root check, only releases the platform
-                    // support event handlers. No further update step follows.
+                    // Continuing, including after a failed root check, goes on without the update:
+                    // the product list opens.
                     currentViewModel.DisposePlatformSupportEvents(); return;
 
                 case AlertBoxReturnMessageState.CHECK_FOR_UPDATE:
@@ -307,7 +307,7 @@ namespace MilaTro.Droid.Views
         {
             // The external app licenses entry is hidden for debranded builds. The serial number
             // entry below is hidden for every brand.
-            if (Mvx.IoCProvider.Resolve<IPlatformSupport>().GetBrimetoBrand() == Brand.Debranded)
+            if (Mvx.IoCProvider.Resolve<IPlatformSupport>().CurrentIMFlavour == Brand.Debranded)
             {
                 var menu = navigationView.Menu;
                 // FindItem and SetVisible are null-conditional, so a menu layout without these

@@ -171,6 +171,10 @@ namespace Android.App
                 PackageManager.Install(caller, intent.Data, requestCode);
             else if (intent.Action == Intent.ActionView && intent.Data?.Scheme is "http" or "https")
                 DeviceScreen.Record("browser opens " + intent.Data);
+            else if (intent.Action == Intent.ActionView && intent.Data?.FilePath is string file)
+                DeviceScreen.Record($"viewer opens {file} ({intent.Type})");
+            else if (intent.Action == Intent.ActionSend && (intent.Extras?.GetParcelable(Intent.ExtraStream) as Android.Net.Uri)?.FilePath is string shared)
+                DeviceScreen.Record($"share sheet offers {shared} ({intent.Type})");
             else
                 throw new ActivityNotFoundException("No Activity found to handle " + intent);
         }

@@ -1,4 +1,4 @@
-// Stand-in of Android.Content: Context (backed by the device folder), Intent, IntentFilter, BroadcastReceiver and shared preferences.
+// Stand-in of Android.Content: Context (backed by the device folder), Intent, IntentFilter, BroadcastReceiver, shared preferences and the clipboard.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -15,7 +15,7 @@ namespace Android.Content
 {
     public class Context : Java.Lang.Object
     {
-        public const string ConnectivityService = "connectivity", PowerService = "power";
+        public const string ConnectivityService = "connectivity", PowerService = "power", ClipboardService = "clipboard";
         internal static readonly List<(BroadcastReceiver receiver, IntentFilter filter)> Receivers = new List<(BroadcastReceiver, IntentFilter)>();
         internal LayoutInflater inflater;
 
@@ -54,6 +54,7 @@ namespace Android.Content
         {
             ConnectivityService => new ConnectivityManager(),
             PowerService => new PowerManager(),
+            ClipboardService => new ClipboardManager(),
             _ => null
         };
 
@@ -67,7 +68,8 @@ namespace Android.Content
 
     public class Intent : Java.Lang.Object
     {
-        public const string ActionMain = "android.intent.action.MAIN", ActionView = "android.intent.action.VIEW", ActionInstallPackage = "android.intent.action.INSTALL_PACKAGE";
+        public const string ActionMain = "android.intent.action.MAIN", ActionView = "android.intent.action.VIEW", ActionInstallPackage = "android.intent.action.INSTALL_PACKAGE",
+            ActionSend = "android.intent.action.SEND", ExtraStream = "android.intent.extra.STREAM";
         internal System.Type ComponentType;
 
         public Intent(string action) { Action = action; }
@@ -82,11 +84,34 @@ namespace Android.Content
 
         public Intent SetData(Android.Net.Uri data) { Data = data; Type = null; return this; }
         public Intent SetDataAndType(Android.Net.Uri data, string type) { Data = data; Type = type; return this; }
+        public Intent SetType(string type) { Type = type; return this; }
         public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
         public Intent PutExtra(string name, string value) { (Extras ??= new Bundle()).PutString(name, value); return this; }
+        public Intent PutExtra(string name, IParcelable value) { (Extras ??= new Bundle()).PutParcelable(name, value); return this; }
         public string GetStringExtra(string name) => Extras?.GetString(name);
 
         public override string ToString() => $"Intent {{ act={Action} dat={Data} typ={Type} cmp={ComponentType?.Name} }}";
+    }
+
+    // The device's clipboard; a clip put on it is shown to the host.
+    public class ClipboardManager : Java.Lang.Object
+    {
+        static ClipData clip;
+
+        internal ClipboardManager() { }
+
+        public ClipData PrimaryClip
+        {
+            get => clip;
+            set { clip = value; DeviceScreen.Record($"clipboard: {value.Text}"); }
+        }
+    }
+
+    public class ClipData : Java.Lang.Object
+    {
+        internal string Text;
+
+        public static ClipData NewPlainText(string label, string text) => new ClipData { Text = text };
     }
 
     public class IntentFilter : Java.Lang.Object

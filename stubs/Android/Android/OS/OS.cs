@@ -13,6 +13,8 @@ namespace Android.OS
         public string GetString(string key) => values.TryGetValue(key, out var v) ? v as string : null;
         public void PutBoolean(string key, bool value) => values[key] = value;
         public bool GetBoolean(string key) => values.TryGetValue(key, out var v) && v is true;
+        public void PutParcelable(string key, IParcelable value) => values[key] = value;
+        public IParcelable GetParcelable(string key) => values.TryGetValue(key, out var v) ? v as IParcelable : null;
     }
 
     public enum BuildVersionCodes { M = 23, N = 24, O = 26, P = 28 }

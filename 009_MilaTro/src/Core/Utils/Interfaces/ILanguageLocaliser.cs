@@ -405,5 +405,8 @@ namespace MilaTro.Core.Utils.Interfaces
         string GetWebActivationServiceUrl();
 
         string GetLicensingServerURI();
+
+        // The page listing the licences of the external apps the app uses.
+        string GetExternalAppLicensesUrl();
     }
 }

@@ -210,6 +210,9 @@ namespace MilaTro.Core.Utils.Interfaces
         /// True while the device has a network connection.
         /// </summary>
         bool IsNetworkAvailable { get; }
+
+        // A Prisma device, which the app does not ask for the phone permission.
+        bool IsPrisma();
         #endregion
     }
 }

@@ -12,7 +12,7 @@ namespace MilaTro.Droid.Views.DialogFragment
 {
 	/// <summary>
 	/// Dialog that shows the licence agreement page from app assets, choosing the Chinese page when
-	/// the platform supports Chinese fonts.
+	/// the device requires the Chinese agreement.
 	/// </summary>
 	public class EULADialogFragmentView : MvxDialogFragment<EULADialogFragmentViewModel>
 	{
@@ -30,7 +30,7 @@ namespace MilaTro.Droid.Views.DialogFragment
 
             WebView webView = v.FindViewById<WebView>(Resource.Id.webViewEULA);
 
-            if (Mvx.IoCProvider.Resolve<IPlatformSupport>().SupportsChineseFonts)
+            if (Mvx.IoCProvider.Resolve<IPlatformSupport>().RequiresChineseEULA)
             {
                 webView.LoadUrl("file:///android_asset/End_User_license_Agreement_Chn.html");
             }

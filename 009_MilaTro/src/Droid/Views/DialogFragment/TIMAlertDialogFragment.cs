@@ -99,14 +99,14 @@ namespace MilaTro.Droid.Views.DialogFragment
                 // missing permissions.
                 case AlertDialogTypes.PRODUCTION_VERSION_AVAILABLE_DIALOG:
                 case AlertDialogTypes.PERMISSIONS_REQUIRED_DIALOG:
-                    builder.SetNeutralButton(LocaliserExtensions.t(Mvx.IoCProvider.Resolve<ILanguageLocaliser>()), new EventHandler<DialogClickEventArgs>((sender, args) =>
+                    builder.SetNeutralButton(Mvx.IoCProvider.Resolve<ILanguageLocaliser>().SoftkeyCancel, new EventHandler<DialogClickEventArgs>((sender, args) =>
                     {
                         alertDialog.Dismiss();
                         viewModel.PublishResponse(AlertBoxReturnMessageState.CLOSE_APPLICATION);
                     }));
                     break;
                 case AlertDialogTypes.LICENSED_VERSION_AVAILABLE_DIALOG:
-                    builder.SetNeutralButton(LocaliserExtensions.t(Mvx.IoCProvider.Resolve<ILanguageLocaliser>()), new EventHandler<DialogClickEventArgs>((sender, args) =>
+                    builder.SetNeutralButton(Mvx.IoCProvider.Resolve<ILanguageLocaliser>().SoftkeyCancel, new EventHandler<DialogClickEventArgs>((sender, args) =>
                     {
                         alertDialog.Dismiss();
                         viewModel.PublishResponse(AlertBoxReturnMessageState.CONTINUE_APPLICATION);
@@ -116,7 +116,7 @@ namespace MilaTro.Droid.Views.DialogFragment
                 case AlertDialogTypes.PREINSTALL_WARNING_MESSAGE_DIALOG_WITH_CANCEL:
                 case AlertDialogTypes.PREINSTALL_DELETE_DEMO_WITH_CANCEL:
                 case AlertDialogTypes.REQUEST_ALL_FILES_ACCESS_PERMISSION:
-                    builder.SetNeutralButton(LocaliserExtensions.t(Mvx.IoCProvider.Resolve<ILanguageLocaliser>()), new EventHandler<DialogClickEventArgs>((sender, args) =>
+                    builder.SetNeutralButton(Mvx.IoCProvider.Resolve<ILanguageLocaliser>().SoftkeyCancel, new EventHandler<DialogClickEventArgs>((sender, args) =>
                     {
                         alertDialog.Dismiss();
                         viewModel.PublishResponse(AlertBoxReturnMessageState.DO_NOTHING);
@@ -124,7 +124,7 @@ namespace MilaTro.Droid.Views.DialogFragment
                     break;
                 case AlertDialogTypes.ACTIVATE_ENTITLEMENTS_DIALOG:
                 case AlertDialogTypes.ACTIVATE_ENTITLEMENTS_FROM_DOWNLOAD_LICENSE_DIALOG:
-                    builder.SetNeutralButton(LocaliserExtensions.t(Mvx.IoCProvider.Resolve<ILanguageLocaliser>()), new EventHandler<DialogClickEventArgs>((sender, args) =>
+                    builder.SetNeutralButton(Mvx.IoCProvider.Resolve<ILanguageLocaliser>().SoftkeyCancel, new EventHandler<DialogClickEventArgs>((sender, args) =>
                     {
                         alertDialog.Dismiss();
                         viewModel.PublishResponse(AlertBoxReturnMessageState.CANCEL_ACTIVATION);

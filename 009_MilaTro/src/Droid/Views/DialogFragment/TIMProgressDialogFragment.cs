@@ -65,7 +65,7 @@ namespace MilaTro.Droid.Views.DialogFragment
 
                 if (viewModel._isDownload)
                 {
-                    progressDialog.SetButton(LocaliserExtensions.t(Mvx.IoCProvider.Resolve<ILanguageLocaliser>()), new EventHandler<DialogClickEventArgs>((sender, args) =>
+                    progressDialog.SetButton(Mvx.IoCProvider.Resolve<ILanguageLocaliser>().SoftkeyCancel, new EventHandler<DialogClickEventArgs>((sender, args) =>
                     {
                         var cancelAction = viewModel.CancellableAction;
 

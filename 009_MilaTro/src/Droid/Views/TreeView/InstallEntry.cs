@@ -212,6 +212,7 @@ namespace MilaTro.Droid.Views.TreeView
 
     public class InstallEntryItem : Java.Lang.Object
     {
+        public string UID { get; set; }
         private string mdisplay;
         public string Display { get => mdisplay; set => mdisplay = value; }
         private bool mcompulsory;

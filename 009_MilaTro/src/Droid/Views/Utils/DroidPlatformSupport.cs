@@ -906,6 +906,8 @@ namespace MilaTro.Droid.Views.Utils
 
         public bool IsNetworkAvailable =>
             ((Android.Net.ConnectivityManager)Android.App.Application.Context.GetSystemService(Context.ConnectivityService)).ActiveNetworkInfo?.IsConnected == true;
+
+        public bool IsPrisma() => HardwareModel.StartsWith("PRISMA");
     }
 
 }
