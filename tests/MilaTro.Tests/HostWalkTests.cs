@@ -24,17 +24,20 @@ public class HostWalkTests
         Assert.DoesNotContain("crash:", host.Output);
     }
 
-    sealed class HostProcess : IDisposable
+    /// <summary>The host program on a fresh device, with the stand-ins' settings given.</summary>
+    internal sealed class HostProcess : IDisposable
     {
-        readonly string device = Directory.CreateTempSubdirectory("milatro-host-device-").FullName;
+        public readonly string Device = Directory.CreateTempSubdirectory("milatro-host-device-").FullName;
         readonly StringBuilder output = new();
         readonly Process process;
 
-        public HostProcess()
+        public HostProcess(params (string name, string value)[] settings)
         {
             var start = new ProcessStartInfo("dotnet", [CoreFixture.Program("Host")])
                 { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
-            start.Environment["MILATRO_DEVICE_DIR"] = device;
+            start.Environment["MILATRO_DEVICE_DIR"] = Device;
+            foreach (var (name, value) in settings)
+                start.Environment[name] = value;
             process = Process.Start(start)!;
             process.OutputDataReceived += (_, e) => { lock (output) output.Append(e.Data).Append('\n'); };
             process.ErrorDataReceived += (_, e) => { lock (output) output.Append(e.Data).Append('\n'); };
@@ -71,7 +74,7 @@ public class HostWalkTests
             if (!process.WaitForExit(10000))
                 process.Kill(true);
             process.WaitForExit();
-            Directory.Delete(device, true);
+            Directory.Delete(Device, true);
         }
     }
 }

@@ -8,12 +8,14 @@ namespace MilaTro.Tests;
 
 /// <summary>
 /// The receiver operations of 007 over a real pseudo-terminal, against the receiver stand-in. The
-/// library keeps its link in static state, so these run one after another (one class).
+/// library keeps its link in static state, so these and the app's own reads run one after another
+/// (one collection).
 /// </summary>
+[Collection("core")]
 public class ReceiverOperationsTests : IDisposable
 {
     /// <summary>The stand-in with its replies passed through Fault (body, framed sentence).</summary>
-    private class FaultyReceiver : Receiver
+    internal class FaultyReceiver : Receiver
     {
         public Func<string, string, string> Fault = (body, sentence) => sentence;
         protected override string Sentence(string body) => Fault(body, base.Sentence(body));

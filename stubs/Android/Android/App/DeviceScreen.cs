@@ -259,7 +259,7 @@ namespace Android.App
                 case CompoundButton c: return $"[{(c.Checked ? "x" : " ")}] {id}\"{c.Text}\"";
                 case Button b: return $"button {id}\"{b.Text}\"";
                 case TextView t: return t.Text.Length == 0 ? null : $"{id}\"{t.Text}\"";
-                case ImageView i: return i.HasClick ? $"image button {id}".TrimEnd() : null;
+                case ImageView i: return i.HasClick ? $"image button {id}".TrimEnd() : i.Drawable == null ? null : $"image {id}{i.Drawable.Name}";
                 case WebView w: return $"web page {w.Url}";
                 case ProgressBar p: return p.Indeterminate ? "progress ..." : $"progress {p.Progress}/{p.Max}";
                 case TabLayout tabs: return $"tabs {id}" + string.Join(" ", Enumerable.Range(0, tabs.TabCount).Select(tabs.GetTabAt).Select(t => $"[{t.Position} {t.Text}{(t.IsSelected ? " *" : "")}]"));
