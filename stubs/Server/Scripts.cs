@@ -182,7 +182,7 @@ class Scripts(Store store)
         new XElement("is_under_warranty", "false"),
         new XElement("warranty_date_utc", ""),
         new XElement("is_within_restricted_period_of_activation", "false"),
-        new XElement("message", $"Serial {c["serial_no"]} holds no licences of {c["product"]} to relinquish")));
+        new XElement("message", $"Serial {c["serial_no"]} holds no licences of {c["product"]} that {c["userid"]} ({c["contactid"]}) can relinquish")));
 
     Reply Relinquish(Call c)
     {

@@ -57,4 +57,26 @@ public class SignInScreenTests : IDisposable
         Assert.Contains("nothing was relinquished", app.Screens.Alerts[0]._message);
         Assert.Equal(RelinquishLicenseButtonState.RELINQUISH, vm.RelinquishLicenseButtonState);
     }
+
+    [Fact]
+    public void CancelledSignInOnTheRelinquishTabSaysSoAndStaysAtSignIn()
+    {
+        Environment.SetEnvironmentVariable("MILATRO_SIGNIN_ACCOUNT", null);
+        var vm = Tab<RelinquishLicenseFragmentViewModel>();
+        vm.LoadArgumentsFromParentFragment(Args("brimetoaccess"));
+        ViewModelFixture.Run(() => vm.SignInOrRelinquish.Execute(null), () => app.Screens.Alerts.FirstOrDefault()?._message.Length > 0);
+        Assert.Contains("Sign-in was cancelled.", app.Screens.Alerts[0]._message);
+        Assert.Equal(RelinquishLicenseButtonState.SIGNIN, vm.RelinquishLicenseButtonState);
+    }
+
+    [Fact]
+    public void WithNoDemosOfferedTheDemoTabShowsTheServersMessageAndClaimsNothing()
+    {
+        Environment.SetEnvironmentVariable("MILATRO_SIGNIN_ACCOUNT", "tech@example.com,u-17");
+        var vm = Tab<CreateCustomerDemoFragmentViewModel>();
+        vm.LoadArgumentsFromParentFragment(Args("brimetoaccess"));
+        ViewModelFixture.Run(() => vm.SignInOrCreateCustomerDemo.Execute(null), () => vm.CreateCustomerDemoButtonState == CreateCustomerDemoButtonState.BLANK);
+        Assert.Contains("0 customer demo(s) of brimetoaccess offered", vm.Message);
+        Assert.Empty(app.Screens.Alerts);
+    }
 }

@@ -166,6 +166,9 @@ namespace MilaTro.Core.ViewModels
                 progress.UpdateProgressDialog(string.Format(Localiser.GettingListOfAvailableProducts));
             }
 
+            // Another list (the one a left screen replaces) may flip the shared flag while this
+            // request runs; the fall-back below goes by what this request asked for.
+            bool askedLicensedOnly = showOnlyNotArchivedVersions;
             WebServiceResult<AvailableProducts> result;
 
             if (mDeviceType == DeviceType.DEVICE_TYPE_CONTROLLER)
@@ -208,7 +211,7 @@ namespace MilaTro.Core.ViewModels
                 // The fall-back is skipped for the Debranded brand and once archived versions are
                 // already included, and the recursive call passes false so it retries at most
                 // once.
-                if(showOnlyNotArchivedVersions && Mvx.IoCProvider.Resolve<IPlatformSupport>().CurrentIMFlavour != Brand.Debranded)
+                if(askedLicensedOnly && Mvx.IoCProvider.Resolve<IPlatformSupport>().CurrentIMFlavour != Brand.Debranded)
                 {
                     showOnlyNotArchivedVersions = false;
                     GetAvailableProducts(false);
