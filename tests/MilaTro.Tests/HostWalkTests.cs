@@ -24,9 +24,9 @@ public class HostWalkTests
         Assert.DoesNotContain("crash:", host.Output);
     }
 
-    sealed class HostProcess : IDisposable
+    internal sealed class HostProcess : IDisposable
     {
-        readonly string device = Directory.CreateTempSubdirectory("milatro-host-device-").FullName;
+        public readonly string Device = Directory.CreateTempSubdirectory("milatro-host-device-").FullName;
         readonly StringBuilder output = new();
         readonly Process process;
 
@@ -34,7 +34,7 @@ public class HostWalkTests
         {
             var start = new ProcessStartInfo("dotnet", [CoreFixture.Program("Host")])
                 { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
-            start.Environment["MILATRO_DEVICE_DIR"] = device;
+            start.Environment["MILATRO_DEVICE_DIR"] = Device;
             process = Process.Start(start)!;
             process.OutputDataReceived += (_, e) => { lock (output) output.Append(e.Data).Append('\n'); };
             process.ErrorDataReceived += (_, e) => { lock (output) output.Append(e.Data).Append('\n'); };
@@ -71,7 +71,7 @@ public class HostWalkTests
             if (!process.WaitForExit(10000))
                 process.Kill(true);
             process.WaitForExit();
-            Directory.Delete(device, true);
+            Directory.Delete(Device, true);
         }
     }
 }

@@ -49,8 +49,8 @@ public class PackageListTests : IDisposable
         path.Split('/').Aggregate(vm.RootSection, (entry, name) => entry.Children.First(c => c.Display == name)).CurrentInstallEntryState;
 
     [Theory]
-    [InlineData("TDC600_2", false, "Applications/Installation Manager|Applications/Field Notes|Data/Base Maps|Documents/Quick Start Guide|Documents/Feature Codes|Languages/Deutsch|Language & Help Files/Languages/Deutsch")]
-    [InlineData("TDC700", false, "Applications/Installation Manager|Applications/Field Notes|Applications/TDC700 Tools|Data/Base Maps|Documents/Quick Start Guide|Documents/Feature Codes|Languages/Deutsch|Language & Help Files/Languages/Deutsch")]
+    [InlineData("TDC600_2", false, "Applications/Installation Manager|Applications/Field Notes|Data/Base Maps|Documents/Quick Start Guide|Documents/Feature Codes|Languages/Deutsch|Licences/Brimeto Access Subscription|Language & Help Files/Languages/Deutsch")]
+    [InlineData("TDC700", false, "Applications/Installation Manager|Applications/Field Notes|Applications/TDC700 Tools|Data/Base Maps|Documents/Quick Start Guide|Documents/Feature Codes|Languages/Deutsch|Licences/Brimeto Access Subscription|Language & Help Files/Languages/Deutsch")]
     [InlineData("TDC700", true, "Applications/TDC700 Tools")]
     public void PackagesOfThisHardwareAreListedInTheirSections(string hardware, bool byodOnly, string paths)
     {

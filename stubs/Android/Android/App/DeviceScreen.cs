@@ -29,8 +29,12 @@ namespace Android.App
         public static Activity TopActivity => ActivityStack.Top;
         public static Dialog Dialog { get { lock (Dialogs) return Dialogs.LastOrDefault(d => d.IsShowing); } }
 
-        // Starts the main thread with its message queue.
-        public static void Start() => _ = Looper.MainLooper;
+        // Starts the main thread with its message queue; the app works in the device's root folder (its files named without a folder land there).
+        public static void Start()
+        {
+            System.Environment.CurrentDirectory = Device.Root;
+            _ = Looper.MainLooper;
+        }
 
         // Runs the action on the main thread, then waits until the app is idle: nothing queued or running for quietMs. False when timeoutMs passed first.
         public static bool Run(Action action, int quietMs = 300, int timeoutMs = 30000)
