@@ -1,5 +1,5 @@
 // Stands in for Android's launcher and touch screen: starts the main thread, launches the app's launcher activity
-// ([Activity(MainLauncher = true)]), then runs the commands typed one a line on stdin and prints the screen after each.
+// ([Activity(MainLauncher = true)]), then runs the commands typed one a line on stdin and prints the screen after each; it also switches the device's network.
 using System;
 using System.Linq;
 using Android.App;
@@ -8,7 +8,7 @@ namespace Host
 {
     public static class Program
     {
-        const string Commands = "commands: tap ID, tap ID N, check ID, menu ID, button negative|neutral|positive, allow, deny, back, show, quit";
+        const string Commands = "commands: tap ID, tap ID N, check ID, menu ID, button negative|neutral|positive, allow|deny [PERMISSION...], network on|off, back, show, quit";
 
         public static int Main()
         {
@@ -53,9 +53,14 @@ namespace Host
                     return DeviceScreen.SelectMenuItem(words[1]);
                 case ("button", 2) when words[1] is "negative" or "neutral" or "positive":
                     return DeviceScreen.PressButton(words[1]);
-                case ("allow", 1):
-                case ("deny", 1):
-                    return DeviceScreen.AnswerPermissions(words[0] == "allow");
+                case ("allow", _):
+                case ("deny", _):
+                    return DeviceScreen.AnswerPermissions(words[0] == "allow", words[1..]);
+                case ("network", 2) when words[1] is "on" or "off":
+                    // The device's connectivity changes: ConnectivityManager answers the new state and the change is broadcast.
+                    DeviceScreen.Connected = words[1] == "on";
+                    DeviceScreen.Broadcast(new Android.Content.Intent(Android.Net.ConnectivityManager.ConnectivityAction));
+                    return null;
                 case ("back", 1):
                     return DeviceScreen.Back();
                 case ("show", 1):

@@ -24,7 +24,7 @@ public class HostWalkTests
         Assert.DoesNotContain("crash:", host.Output);
     }
 
-    sealed class HostProcess : IDisposable
+    internal sealed class HostProcess : IDisposable
     {
         readonly string device = Directory.CreateTempSubdirectory("milatro-host-device-").FullName;
         readonly StringBuilder output = new();

@@ -151,14 +151,11 @@ namespace MilaTro.Core.ViewModels
 		public void DisposePlatformSupportEvents() => ShowProducts();
 
 		/// <summary>
-		/// Starts the licence services: pending entitlements are activated and the licence is
-		/// downloaded.
+		/// Starts the app's services when the network is lost; true when one was started. The app
+		/// holds none to start (the TIM service of part 001 is a binding with no implementation
+		/// here), so none is.
 		/// </summary>
-		public bool CheckAndStartServices()
-		{
-			CheckAndActivateEntitlementsAndDownloadLicenses();
-			return true;
-		}
+		public bool CheckAndStartServices() => false;
 
 		/// <summary>
 		/// Activates the unactivated entitlements.

@@ -43,12 +43,14 @@ namespace Android.App
 
         public static bool Launch(Type activityType) => Run(() => Application.Context.StartActivity(new Intent(Application.Context, activityType) { Action = Intent.ActionMain }));
 
-        // Sends the intent to the receivers registered for its action.
+        // Sends the intent to the receivers registered for its action, and shows to how many.
         public static bool Broadcast(Intent intent) => Run(() =>
         {
+            List<BroadcastReceiver> receivers;
             lock (Context.Receivers)
-                foreach (var (receiver, filter) in Context.Receivers.ToList())
-                    if (filter.Action == intent.Action) receiver.OnReceive(Application.Context, intent);
+                receivers = Context.Receivers.Where(r => r.filter.Action == intent.Action).Select(r => r.receiver).ToList();
+            Record($"broadcast {intent.Action} to {receivers.Count} receiver(s)");
+            receivers.ForEach(r => r.OnReceive(Application.Context, intent));
         });
 
         // The host's touches. Each is done on the main thread, then the app is let run until idle; the answer is null, or why it could not be done.
@@ -97,7 +99,9 @@ namespace Android.App
             return null;
         });
 
-        public static string AnswerPermissions(bool allow) => Act(() => Answer(allow));
+        // Answers every permission asked for; with names given (e.g. READ_PHONE_STATE), only those, and the others the other way.
+        public static string AnswerPermissions(bool allow, params string[] names) =>
+            Act(() => Answer(p => names.Length == 0 || names.Contains(p.Substring(p.LastIndexOf('.') + 1)) ? allow : !allow));
 
         public static string Back() => Act(() =>
         {
@@ -108,7 +112,7 @@ namespace Android.App
                 dialog.Dismiss();
                 return null;
             }
-            if (permissionRequest != null) return Answer(false);
+            if (permissionRequest != null) return Answer(_ => false);
             if (TopActivity == null) return "no activity";
             TopActivity.OnBackPressed();
             return null;
@@ -142,14 +146,14 @@ namespace Android.App
         {
             activity.Cover();
             permissionRequest = (activity, permissions, code);
-            if (permissions.All(Device.Granted)) Answer(true);
+            if (permissions.All(Device.Granted)) Answer(_ => true);
         });
 
-        static string Answer(bool allow)
+        static string Answer(Func<string, bool> allows)
         {
             if (!(permissionRequest is { } request)) return "no permission request";
             permissionRequest = null;
-            if (allow) Array.ForEach(request.permissions, Device.Grant);
+            Array.ForEach(request.permissions.Where(allows).ToArray(), Device.Grant);
             request.activity.AddPermissionsResult(request.code, request.permissions, request.permissions.Select(p => Device.Granted(p) ? Permission.Granted : Permission.Denied).ToArray());
             request.activity.Uncover();
             return null;

@@ -37,7 +37,7 @@ namespace Android.Content.PM
             return found ? new PackageInfo { PackageName = packageName, VersionCode = p.code, VersionName = p.name } : throw new NameNotFoundException(packageName);
         }
 
-        // The system's package installer: covers the caller, installs the APK as aapt reads it and answers Ok, or Canceled when that fails.
+        // The system's package installer: covers the caller, installs the APK as aapt reads it, shows what it did and answers Ok, or Canceled when that fails.
         internal static void Install(Activity caller, Android.Net.Uri apk, int requestCode)
         {
             var main = Looper.MainLooper;
@@ -46,7 +46,9 @@ namespace Android.Content.PM
                 caller?.Cover();
                 main.Post(() =>
                 {
-                    var ok = InstallApk(apk?.FilePath);
+                    var installed = InstallApk(apk?.FilePath);
+                    var ok = installed != null;
+                    DeviceScreen.Record("package installer: " + (installed ?? "not installed " + apk));
                     if (caller == null) return;
                     if (requestCode >= 0) caller.AddResult(requestCode, ok ? Result.Ok : Result.Canceled, null);
                     caller.Uncover();
@@ -54,7 +56,8 @@ namespace Android.Content.PM
             });
         }
 
-        static bool InstallApk(string path)
+        // "name versionName" of the package installed, or null.
+        static string InstallApk(string path)
         {
             try
             {
@@ -64,19 +67,19 @@ namespace Android.Content.PM
                 var errors = aapt.StandardError.ReadToEndAsync();
                 var m = Regex.Match(aapt.StandardOutput.ReadToEnd(), @"^package: name='([^']+)' versionCode='(\d*)' versionName='([^']*)'", RegexOptions.Multiline);
                 aapt.WaitForExit();
-                if (aapt.ExitCode != 0 || !m.Success) return false;
+                if (aapt.ExitCode != 0 || !m.Success) return null;
                 int code = m.Groups[2].Value.Length > 0 ? int.Parse(m.Groups[2].Value) : 0;
                 try
                 {
-                    if (Instance.GetPackageInfo(m.Groups[1].Value, 0).VersionCode > code) return false;
+                    if (Instance.GetPackageInfo(m.Groups[1].Value, 0).VersionCode > code) return null;
                 }
                 catch (NameNotFoundException) { }
                 Device.Install(m.Groups[1].Value, code, m.Groups[3].Value);
-                return true;
+                return $"installed {m.Groups[1].Value} {m.Groups[3].Value}";
             }
             catch (Exception)
             {
-                return false;
+                return null;
             }
         }
 
