@@ -56,7 +56,7 @@ namespace Android.Content.PM
             });
         }
 
-        // "name versionName" of the package installed, or null.
+        // "installed <package> <versionName>", or null when it is not installed.
         static string InstallApk(string path)
         {
             try
