@@ -24,13 +24,15 @@ public class HostWalkTests
         Assert.DoesNotContain("crash:", host.Output);
     }
 
-    sealed class HostProcess : IDisposable
+    internal sealed class HostProcess : IDisposable
     {
         readonly string device = Directory.CreateTempSubdirectory("milatro-host-device-").FullName;
         readonly StringBuilder output = new();
-        readonly Process process;
+        Process process;
 
-        public HostProcess()
+        public HostProcess() => Start();
+
+        void Start()
         {
             var start = new ProcessStartInfo("dotnet", [CoreFixture.Program("Host")])
                 { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
@@ -65,12 +67,24 @@ public class HostWalkTests
             return null;
         }
 
-        public void Dispose()
+        // Quits and starts the app again on the same device.
+        public void Restart()
+        {
+            Quit();
+            Start();
+        }
+
+        void Quit()
         {
             process.StandardInput.WriteLine("quit");
             if (!process.WaitForExit(10000))
                 process.Kill(true);
             process.WaitForExit();
+        }
+
+        public void Dispose()
+        {
+            Quit();
             Directory.Delete(device, true);
         }
     }

@@ -87,4 +87,9 @@ public sealed class Screens : IMvxViewPresenter
     {
         get { lock (shown) return shown.OfType<TIMAlertDialogFragmentViewModel>().ToList(); }
     }
+
+    public T Last<T>() where T : IMvxViewModel
+    {
+        lock (shown) return shown.OfType<T>().Last();
+    }
 }

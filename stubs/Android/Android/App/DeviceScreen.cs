@@ -243,7 +243,7 @@ namespace Android.App
                     s.AppendLine($"{indent}menu {AppResources.IdName(item.ItemId)} \"{item.Title}\"");
             if (view is AdapterView list)
                 for (int i = 0; i < list.ChildCount; i++)
-                    s.AppendLine($"{indent}  {i}: {string.Join("  ", Flatten(list.GetChildAt(i)).Select(Text).Where(t => t != null))}");
+                    s.AppendLine($"{indent}  {i}: {string.Join("  ", Flatten(list.GetChildAt(i)).Select(Text).Where(t => t != null))}{(i == list.SelectedItemPosition ? "  (selected)" : "")}");
             else if (view is ViewPager pager) { if (pager.CurrentView != null) Views(s, pager.CurrentView, indent); }
             else if (view is ViewGroup group)
                 foreach (var child in group.Children) Views(s, child, indent);

@@ -181,6 +181,9 @@ namespace Android.Widget
 
         public event EventHandler<ItemClickEventArgs> ItemClick;
 
+        // The position SetSelection chose; -1 (INVALID_POSITION) for none.
+        public int SelectedItemPosition { get; protected set; } = -1;
+
         public bool PerformItemClick(View view, int position, long id)
         {
             if (ItemClick == null) return false;
@@ -217,6 +220,8 @@ namespace Android.Widget
                 Refresh();
             }
         }
+
+        public void SetSelection(int position) => SelectedItemPosition = position;
 
         void Refresh()
         {

@@ -126,7 +126,7 @@ namespace MvvmCross.Platforms.Android.Binding.Target
 
 namespace MvvmCross.Platforms.Android.Binding.Views
 {
-    // Shows its ItemsSource, each item through local:MvxItemTemplate="@layout/x" bound to the item (no template: the item's text); ItemClick runs a command with the item.
+    // Shows its ItemsSource, each item through local:MvxItemTemplate="@layout/x" bound to the item (no template: the item's text); ItemClick runs a command with the item; SelectedItem selects an item.
     public class MvxListView : ListView
     {
         readonly MvxAdapter adapter;
@@ -150,6 +150,13 @@ namespace MvvmCross.Platforms.Android.Binding.Views
         }
 
         public new ICommand ItemClick { get; set; }
+
+        // Selects the item's position in ItemsSource (none when it is not there).
+        public object SelectedItem
+        {
+            get => SelectedItemPosition < 0 ? null : adapter.ItemAt(SelectedItemPosition);
+            set => SetSelection(adapter.GetPosition(value));
+        }
     }
 
     public class MvxAdapter : BaseAdapter
@@ -183,6 +190,8 @@ namespace MvvmCross.Platforms.Android.Binding.Views
         public override int Count => items.Count;
 
         internal object ItemAt(int position) => items[position];
+
+        public int GetPosition(object item) => items.IndexOf(item);
 
         public override Java.Lang.Object GetItem(int position) => null;
 
