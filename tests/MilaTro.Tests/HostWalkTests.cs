@@ -24,19 +24,20 @@ public class HostWalkTests
         Assert.DoesNotContain("crash:", host.Output);
     }
 
+    /// <summary>The host program on a fresh device, with the stand-ins' settings given.</summary>
     internal sealed class HostProcess : IDisposable
     {
-        readonly string device = Directory.CreateTempSubdirectory("milatro-host-device-").FullName;
+        public readonly string Device = Directory.CreateTempSubdirectory("milatro-host-device-").FullName;
         readonly StringBuilder output = new();
-        Process process;
+        readonly Process process;
 
-        public HostProcess() => Start();
-
-        void Start()
+        public HostProcess(params (string name, string value)[] settings)
         {
             var start = new ProcessStartInfo("dotnet", [CoreFixture.Program("Host")])
                 { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
-            start.Environment["MILATRO_DEVICE_DIR"] = device;
+            start.Environment["MILATRO_DEVICE_DIR"] = Device;
+            foreach (var (name, value) in settings)
+                start.Environment[name] = value;
             process = Process.Start(start)!;
             process.OutputDataReceived += (_, e) => { lock (output) output.Append(e.Data).Append('\n'); };
             process.ErrorDataReceived += (_, e) => { lock (output) output.Append(e.Data).Append('\n'); };
@@ -67,25 +68,13 @@ public class HostWalkTests
             return null;
         }
 
-        // Quits and starts the app again on the same device.
-        public void Restart()
-        {
-            Quit();
-            Start();
-        }
-
-        void Quit()
+        public void Dispose()
         {
             process.StandardInput.WriteLine("quit");
             if (!process.WaitForExit(10000))
                 process.Kill(true);
             process.WaitForExit();
-        }
-
-        public void Dispose()
-        {
-            Quit();
-            Directory.Delete(device, true);
+            Directory.Delete(Device, true);
         }
     }
 }

@@ -28,16 +28,17 @@ public class ProductSelectionTests
         host.Type("tap version_list 0", "The Installation Manager needs updating.");
         host.Type("button neutral", "button release_notes");
         host.Type("tap release_notes", "browser opens https://documentation.service.example/?product=brimetoaccess&version=2025.02&hardware=TDC600_2");
-        host.Restart();
-        host.Type(null, "list product_list (2 items)");
-        host.Type("tap product_list 0", "0: Brimeto Access 2025.02 (25.02.1012)  (selected)");
         Assert.DoesNotContain("crash:", host.Output);
+
+        using var again = new HostWalkTests.HostProcess(("MILATRO_DEVICE_DIR", host.Device));
+        again.Type(null, "list product_list (2 items)");
+        again.Type("tap product_list 0", "0: Brimeto Access 2025.02 (25.02.1012)  (selected)");
     }
 
     ProductListFragmentViewModel Choose(DeviceType type)
     {
         Load<ProductTypeSelectorFragmentViewModel>().GetAvailableProducts(type);
-        return app.Screens.Last<ProductListFragmentViewModel>();
+        return app.Screens.Shown<ProductListFragmentViewModel>();
     }
 
     static T Load<T>() where T : IMvxViewModel =>
@@ -48,7 +49,7 @@ public class ProductSelectionTests
     {
         Choose(DeviceType.DEVICE_TYPE_RECEIVER);
         Load<ProductTypeSelectorFragmentViewModel>().GetAvailableProductsForLastSelectedDeviceType();
-        var list = app.Screens.Last<ProductListFragmentViewModel>();
+        var list = app.Screens.Shown<ProductListFragmentViewModel>();
         ViewModelFixture.Run(() => list.GetAvailableProducts(true), () => list.AvailableProducts.Count > 0);
         Assert.Equal(["TDC650 Receiver"], list.AvailableProducts.Select(p => p.Display));
     }
@@ -87,7 +88,7 @@ public class ProductSelectionTests
         var list = Choose(DeviceType.DEVICE_TYPE_CONTROLLER);
         ViewModelFixture.Run(() => list.GetAvailableProducts(true), () => list.AvailableProducts.Count > 0);
         list.GetAvailableVersionsCommand.Execute(list.AvailableProducts[0]);
-        var versions = app.Screens.Last<AvailableProductVersionsViewModel>();
+        var versions = app.Screens.Shown<AvailableProductVersionsViewModel>();
         ViewModelFixture.Run(versions.StartDataServices, () => versions.AvailableVersions.Count > 0);
         Assert.Null(StaticProductStateVars.CurrentDeviceLicense);
     }

@@ -88,8 +88,8 @@ public sealed class Screens : IMvxViewPresenter
         get { lock (shown) return shown.OfType<TIMAlertDialogFragmentViewModel>().ToList(); }
     }
 
-    public T Last<T>() where T : IMvxViewModel
+    public T Shown<T>() where T : IMvxViewModel
     {
-        lock (shown) return shown.OfType<T>().Last();
+        lock (shown) return shown.OfType<T>().LastOrDefault();
     }
 }
