@@ -58,7 +58,7 @@ public class BuiltInReceiverTests
         host.Type("allow", "button eula_accept");
         host.Type("tap eula_accept", "\"Fail to detect the receiver.\"");
         host.Type("button negative", "activity HomeView");
-        host.Type("menu nav_installFiles", "list product_list (2 items)");
+        host.Type("menu nav_installFiles", "list product_list (4 items)");
         Assert.DoesNotContain("FirmwareVersion.MB2", File.ReadAllText(Directory.GetFiles(Path.Combine(host.Device, "shared_prefs"))[0]));
     }
 

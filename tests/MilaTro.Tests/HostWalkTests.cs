@@ -17,7 +17,7 @@ public class HostWalkTests
         host.Type(null, "permission request: READ_PHONE_STATE, WRITE_EXTERNAL_STORAGE, READ_EXTERNAL_STORAGE");
         host.Type("allow", "button eula_accept \"Accept\"");
         host.Type("tap eula_accept", "fragment ProductTypeSelectorFragment in content_frame");
-        var products = host.Type("tap controller_option", "list product_list (2 items)");
+        var products = host.Type("tap controller_option", "list product_list (4 items)");
         Assert.Contains("[x] controller_option", products);
         Assert.Contains("0: Brimeto Access\n", products);
         Assert.Contains("1: Brimeto Access WSP\n", products);

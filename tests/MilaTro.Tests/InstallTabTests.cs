@@ -1,10 +1,12 @@
+using GnssReceiver;
 using HostProcess = MilaTro.Tests.HostWalkTests.HostProcess;
 
 namespace MilaTro.Tests;
 
 /// <summary>
 /// The install tab of a picked version, typed into the host against the server stand-in: the
-/// package list, installing it, cancelling, the app's own update, taps on the list's items.
+/// package list, installing it, cancelling, the app's own update, taps on the list's items, the
+/// pre-install warnings.
 /// </summary>
 [Collection("core")]
 public class InstallTabTests
@@ -13,7 +15,7 @@ public class InstallTabTests
     {
         host.Type(null, "permission request");
         host.Type("allow", "button eula_accept");
-        host.Type("tap eula_accept", "list product_list (2 items)");
+        host.Type("tap eula_accept", "list product_list (4 items)");
         host.Type("tap product_list 0", "list version_list (3 items)");
         return host.Type($"tap version_list {version}", shows);
     }
@@ -77,5 +79,22 @@ public class InstallTabTests
         Assert.Contains("list package_list (2 items)\n    0: Installation Manager\n    1: Field Notes\n", host.Type("tap package_list 0", "list package_list (2 items)"));
         host.Type("tap package_list 1", "list package_list");
         Assert.True(Appears(Sdcard(host, "Android/data/com.milatro.installationmanager/files/Installation-Manager/TempDownloads/fieldnotes_1.2.0.apk")));
+    }
+
+    [Fact]
+    public void LanguageThenReceiverFirmwareWarningIsAnsweredBeforeTheInstall()
+    {
+        using var receiver = new Receiver { Firmware = "4.20" };
+        receiver.Start(Receiver.DefaultPort);
+        using var host = new HostProcess(("MILATRO_GNSS_MODULE", "attached"));
+        host.Type(null, "permission request");
+        host.Type("allow", "button eula_accept");
+        host.Type("tap eula_accept", "list product_list (4 items)");
+        host.Type("tap product_list 1", "list version_list (1 items)");
+        host.Type("tap version_list 0", "button install_button \"Install\"");
+        host.Type("tap checkbox 0", "[ ] checkbox \"\"\n  title \"Documents\"");
+        host.Type("tap install_button", "\"No language is selected.\"");
+        host.Type("button negative", "\"A minimum receiver firmware version needs to be installed.\"");
+        Assert.Contains("toast: Your device is up to date.", host.Type("button negative", "button install_button \"Finish\""));
     }
 }

@@ -16,7 +16,7 @@ public class LicenceTabsTests
         var host = new HostWalkTests.HostProcess(("MILATRO_SIGNIN_ACCOUNT", Account));
         host.Type(null, "permission request:");
         host.Type("allow", "button eula_accept");
-        host.Type("tap eula_accept", "list product_list (2 items)");
+        host.Type("tap eula_accept", "list product_list (4 items)");
         host.Type($"tap product_list {product}", "list version_list");
         host.Type($"tap version_list {version}", tab);
         return host;
@@ -37,7 +37,7 @@ public class LicenceTabsTests
         Assert.Contains("text_alert_message \"Serial 5701A00123 holds no licences of brimetoaccess that tech@example.com (u-17) can relinquish\"", listed);
         host.Type("tap relinquish_button", "\"Sign in first.\"");
         host.Type("button negative", "button relinquish_button \"Release\"");
-        LeavingReloadsTheProductList(host.Type("back", "list product_list (2 items)"));
+        LeavingReloadsTheProductList(host.Type("back", "list product_list (4 items)"));
         Assert.DoesNotContain("crash:", host.Output);
     }
 
@@ -49,7 +49,7 @@ public class LicenceTabsTests
         var claimed = host.Type("tap demo_button", "button demo_button \"Finish\"");
         Assert.Contains("\"Demo BAW-DEMO-90D cannot be claimed on 5701A00123 for tech@example.com: this server grants no licences\"", claimed);
         host.Type("button negative", "button demo_button \"Finish\"");
-        LeavingReloadsTheProductList(host.Type("tap demo_button", "list product_list (2 items)"));
+        LeavingReloadsTheProductList(host.Type("tap demo_button", "list product_list (4 items)"));
         Assert.DoesNotContain("crash:", host.Output);
     }
 }

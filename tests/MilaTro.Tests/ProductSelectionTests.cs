@@ -22,7 +22,7 @@ public class ProductSelectionTests
         using var host = new HostWalkTests.HostProcess();
         host.Type(null, "permission request");
         host.Type("allow", "button eula_accept");
-        host.Type("tap eula_accept", "list product_list (2 items)");
+        host.Type("tap eula_accept", "list product_list (4 items)");
         host.Type("tap product_list 0", "list version_list (3 items)");
         host.Type("tap version_list 1", "title \"Documents\"");
         host.Type("tap version_list 0", "The Installation Manager needs updating.");
@@ -31,7 +31,7 @@ public class ProductSelectionTests
         Assert.DoesNotContain("crash:", host.Output);
 
         using var again = new HostWalkTests.HostProcess(("MILATRO_DEVICE_DIR", host.Device));
-        again.Type(null, "list product_list (2 items)");
+        again.Type(null, "list product_list (4 items)");
         again.Type("tap product_list 0", "0: Brimeto Access 2025.02 (25.02.1012)  (selected)");
     }
 
@@ -55,7 +55,7 @@ public class ProductSelectionTests
     }
 
     [Theory]
-    [InlineData(true, 2)]
+    [InlineData(true, 4)]
     [InlineData(false, 0)]
     public void EmptyLicensedListIsAskedAgainWithArchivedVersionsUnlessRefreshedByHand(bool allowAutoShowAll, int count)
     {
