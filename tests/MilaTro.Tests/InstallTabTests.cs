@@ -11,12 +11,12 @@ namespace MilaTro.Tests;
 [Collection("core")]
 public class InstallTabTests
 {
-    static string OpenVersion(HostProcess host, int version, string shows = "button install_button \"Install\"")
+    static string OpenVersion(HostProcess host, int version, string shows = "button install_button \"Install\"", int product = 0, int versions = 3)
     {
         host.Type(null, "permission request");
         host.Type("allow", "button eula_accept");
         host.Type("tap eula_accept", "list product_list (4 items)");
-        host.Type("tap product_list 0", "list version_list (3 items)");
+        host.Type($"tap product_list {product}", $"list version_list ({versions} items)");
         return host.Type($"tap version_list {version}", shows);
     }
 
@@ -87,11 +87,7 @@ public class InstallTabTests
         using var receiver = new Receiver { Firmware = "4.20" };
         receiver.Start(Receiver.DefaultPort);
         using var host = new HostProcess(("MILATRO_GNSS_MODULE", "attached"));
-        host.Type(null, "permission request");
-        host.Type("allow", "button eula_accept");
-        host.Type("tap eula_accept", "list product_list (4 items)");
-        host.Type("tap product_list 1", "list version_list (1 items)");
-        host.Type("tap version_list 0", "button install_button \"Install\"");
+        OpenVersion(host, 0, product: 1, versions: 1);
         host.Type("tap checkbox 0", "[ ] checkbox \"\"\n  title \"Documents\"");
         host.Type("tap install_button", "\"No language is selected.\"");
         host.Type("button negative", "\"A minimum receiver firmware version needs to be installed.\"");
