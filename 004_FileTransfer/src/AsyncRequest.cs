@@ -149,6 +149,7 @@ namespace FileTransfer
         /// </summary>
         public virtual void Send()
         {
+            Failed = TimedOut = false;
             // The byte threshold is set before subscribing and writing, so it is already in place
             // when the first reply bytes arrive.
             Connection.SetReceivedBytesToWait(RequestBytesToWait);
