@@ -136,7 +136,8 @@ namespace FileTransfer
         public static void SplitFilePath(string pathName, out string driveName, out string folderName, out string fileName, FilePathStyle pathStyle)
         {
             fileName = pathName.TrimEnd(new [] { '\\', '/' }).Split(new [] { '\\', '/' }).Last();
-            var pathNameWithoutFileName = pathName.Remove(pathName.Length - fileName.Length).TrimEnd(new [] { '\\', '/' });
+            var trimmedPathName = pathName.TrimEnd(new [] { '\\', '/' });
+            var pathNameWithoutFileName = trimmedPathName.Remove(trimmedPathName.Length - fileName.Length).TrimEnd(new [] { '\\', '/' });
 
             SplitFilePath(pathNameWithoutFileName, out driveName, out folderName, pathStyle);
         }
