@@ -94,6 +94,10 @@ namespace FileTransfer
                         // Wait half a second before sending cancel request to ensure that last block transferred ended completely before this cancel request
                         System.Threading.Thread.Sleep(500);
 
+                        // Detach the pending upload handlers so they do not act on the close request
+                        Request.AsyncResponseReceived -= this.Upload_Request_AsyncResponseReceived;
+                        Request.AsyncResponseReceived -= this.OpenToUpload_Request_AsyncResponseReceived;
+
                         // Close remote file normally to avoid corruption
                         Request = RemoteFile.Location.CloseFileOnCancelAsync(RemoteFile.FileName, LocalStream.Position);
                         Request.Send();
@@ -102,8 +106,8 @@ namespace FileTransfer
                     CloseLocalFile();
 
                     Request.Acknowledge();
-                    // Only the download handler is removed here; an upload's response handler
-                    // stays subscribed to its request.
+                    // The download handler is removed here; upload handlers were removed from
+                    // the pending request before the close request was sent.
                     Request.AsyncResponseReceived -= this.Download_Request_AsyncResponseReceived;
                 }
 
