@@ -93,9 +93,9 @@ namespace FileTransfer
                         {
                             ok = true;
                         }
-                        // Entries count down, so the last one has index count-1, e.g.
-                        // "$PASHR,FIL,LST,17,16,".
-                        lastFileFormat = string.Format("$PASHR,FIL,LST,{0},{1},", nbFiles, (nbFiles - 1));
+                        // Entries count down, so the last one has index 0, e.g.
+                        // "$PASHR,FIL,LST,17,0,".
+                        lastFileFormat = string.Format("$PASHR,FIL,LST,{0},{1},", nbFiles, 0);
                     }
                 }
                 if (!ok && !String.IsNullOrEmpty(lastFileFormat))
@@ -251,8 +251,8 @@ namespace FileTransfer
                                                         fileSize,
                                                         fileDateTime));
 
-                            // Stops after the entry whose index is count-1.
-                            if (fileIndex + 1 == total)
+                            // Stops after the entry whose index is 0.
+                            if (fileIndex == 0)
                             {
                                 break;
                             }

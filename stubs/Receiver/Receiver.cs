@@ -145,7 +145,7 @@ namespace GnssReceiver
                     return Sentence(string.Format("PASHR,FIL,STS,0,{0},{1}", DriveSize, DriveSize - Drive.Values.Sum(file => file.Length)));
                 case "$PASHQ,FIL" when sub == "LST":
                     return Drive.Count == 0 ? Sentence("PASHR,FIL,LST,0,0") : string.Concat(Drive.Keys.Select((name, i) => Sentence(string.Format(
-                        "PASHR,FIL,LST,{0},{1},{2},{3},{4:ddMMyyyy},{4:HHmmss}", Drive.Count, i, name, Drive[name].Length, fileTimes[name]))));
+                        "PASHR,FIL,LST,{0},{1},{2},{3},{4:ddMMyyyy},{4:HHmmss}", Drive.Count, Drive.Count - 1 - i, name, Drive[name].Length, fileTimes[name]))));
                 case "$PASHS,FIL" when sub == "DEL":
                     return DeleteFiles(f[5].Trim('"'));
                 case "$PASHS,FIL" when sub == "WRT" && f[3] == "OPN":

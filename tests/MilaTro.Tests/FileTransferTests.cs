@@ -72,7 +72,7 @@ public class FileTransferTests
         var device = new Sp4Device(link);
         var request = (Sp4FileListRequest)device.GetFileListAsync("0");
         request.Send();
-        link.Reply(Sentence("PASHR,FIL,LST,2,0,a.tar,1234,01022020,101010") + Sentence("PASHR,FIL,LST,2,1,b.log,7,31122021,235959"));
+        link.Reply(Sentence("PASHR,FIL,LST,2,1,a.tar,1234,01022020,101010") + Sentence("PASHR,FIL,LST,2,0,b.log,7,31122021,235959"));
 
         Assert.True(request.Succeeded);
         Assert.Equal("$PASHQ,FIL,LST,0", Encoding.ASCII.GetString(link.Sent.ToArray()));
