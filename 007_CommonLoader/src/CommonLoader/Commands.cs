@@ -105,7 +105,7 @@ namespace CommonLoader
 
                 try
                 {
-                    if (stream.BytesToRead > 0)
+                    if (stream.BytesToRead > 0 && myAnswerLength < myAnswer.Length)
                     {
                         do
                         {
