@@ -26,6 +26,8 @@ internal class AvailableVersionsFragment : global::MilaTro.Droid.Views.Fragments
 			ViewModel = MvvmCross.Mvx.IoCProvider.Resolve<MvvmCross.ViewModels.IMvxViewModelLoader>().LoadViewModel(new MvvmCross.ViewModels.MvxViewModelRequest(typeof(global::MilaTro.Core.ViewModels.AvailableProductVersionsViewModel)), null) as global::MilaTro.Core.ViewModels.AvailableProductVersionsViewModel;
 		
 		var availableProductVersionsObj = this.ViewModel;
+		availableProductVersionsObj.ShowDeviceInfoPage -= ShowDeviceInfo;
+		availableProductVersionsObj.LoadReleaseNotesPage -= OpenReleaseNotes;
 		availableProductVersionsObj.ShowDeviceInfoPage += ShowDeviceInfo;
 		availableProductVersionsObj.LoadReleaseNotesPage += OpenReleaseNotes;
 		
