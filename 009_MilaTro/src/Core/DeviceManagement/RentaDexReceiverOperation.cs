@@ -106,11 +106,19 @@ namespace MilaTro.Core.DeviceManagement
             }
 
             this.taskCompletionSource = new TaskCompletionSource<bool>();
-            // The task returned below completes only when RentaDex raises its result event, not when
-            // this background call returns; the value returned here is not used.
+            var pending = this.taskCompletionSource;
+            // The task returned below completes when RentaDex raises its result event, or with the
+            // error if this background call throws; the value returned here is not used.
             Task.Run(() =>
             {
-                var ret = this.rentaDexOperations.IsOptionInstalled(passcode, logFilePath);
+                try
+                {
+                    var ret = this.rentaDexOperations.IsOptionInstalled(passcode, logFilePath);
+                }
+                catch (Exception ex)
+                {
+                    pending.TrySetException(ex);
+                }
             });
 
             return this.taskCompletionSource.Task;
@@ -125,11 +133,19 @@ namespace MilaTro.Core.DeviceManagement
         public Task<bool> SetOption(string passcode, string logFilePath)
         {
             this.taskCompletionSource = new TaskCompletionSource<bool>();
-            // The task returned below completes only from the result event, so if RentaDex never
-            // reports a result, the caller waits without end.
+            var pending = this.taskCompletionSource;
+            // The task returned below completes from the result event, or with the error if the
+            // call throws, so if RentaDex returns without reporting a result, the caller waits without end.
             Task.Run(() =>
             {
-                var result = this.rentaDexOperations.SetOption(passcode, logFilePath);
+                try
+                {
+                    var result = this.rentaDexOperations.SetOption(passcode, logFilePath);
+                }
+                catch (Exception ex)
+                {
+                    pending.TrySetException(ex);
+                }
             });
 
             return this.taskCompletionSource.Task;
@@ -145,11 +161,19 @@ namespace MilaTro.Core.DeviceManagement
         public Task<bool> UpdateReceiverFirmware(string filePath, string fileName, string logFilePath)
         {
             this.taskCompletionSource = new TaskCompletionSource<bool>();
-            // As with SetOption, completion comes from the result event rather than from the value
-            // returned here.
+            var pending = this.taskCompletionSource;
+            // As with SetOption, completion comes from the result event (or a thrown error) rather
+            // than from the value returned here.
             Task.Run(() =>
             {
-                var ret = this.rentaDexOperations.UpdateReceiverFirmware(filePath, fileName, logFilePath);
+                try
+                {
+                    var ret = this.rentaDexOperations.UpdateReceiverFirmware(filePath, fileName, logFilePath);
+                }
+                catch (Exception ex)
+                {
+                    pending.TrySetException(ex);
+                }
             });
 
             return this.taskCompletionSource.Task;
