@@ -175,7 +175,7 @@ namespace MilaTro.Core.Models
 		/// Gets or sets reboot_required element within origins file
 		/// </summary>
 		[XmlElement("reboot_required", IsNullable = true)]
-		private string TempRebootRequired { get; set; }
+		public string TempRebootRequired { get; set; }
 
 		/// <summary>
 		/// Gets a bool value indicating whether a reboot is required or not
