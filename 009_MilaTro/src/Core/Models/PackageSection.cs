@@ -299,20 +299,21 @@ namespace MilaTro.Core.Models
 
         public bool GetAnyCurrentInstallEntryState(IEnumerable<IInstallEntry> children, InstallationState installationState)
         {
-            // An entry matches only when at least one item at this level is in the state and each
-            // item with non-empty children also has a match below it; an empty collection returns
+            // An entry matches when at least one item at this level is in the state and that item
+            // has either no children or a match below it; an empty collection returns
             // false.
             List<IInstallEntry> installEntry = children.Where(a => a.CurrentInstallEntryState == installationState ).ToList();
             if (installEntry != null && installEntry.Count > 0)
             {
-                bool status = true;
-                foreach (IInstallEntry entry in children)
+                bool status = false;
+                foreach (IInstallEntry entry in installEntry)
                 {
+                    status = true;
                     if (entry.Children != null && entry.Children.Count() > 0)
                     {
                         status = GetAnyCurrentInstallEntryState(entry.Children, installationState);
                     }
-                    if(!status)
+                    if(status)
                         break;
                 }
 
