@@ -73,6 +73,7 @@ namespace MilaTro.Core.Processors
 			// every time.
 			currentInstallIndex = 0;
 			requireTargetReBoot = false;
+			abort = false;
 
 			// Pass one installs every non-apkload entry and pass two only apkload entries, so app
 			// packages always go in after the other items. The apk pass runs only if the first
@@ -124,7 +125,7 @@ namespace MilaTro.Core.Processors
 						continue;
 					}
 					result = await CheckInstalledFile (entry);
-				} else if (entry.Children.Any ()) {
+				} else if (entry.Children != null && entry.Children.Any ()) {
 					// Children are installed before their parent. The parent's own actions run
 					// only when every child succeeded and the parent belongs to this pass.
 					result = await PerformInstall (entry, installApk);
