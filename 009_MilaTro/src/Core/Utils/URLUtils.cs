@@ -58,16 +58,16 @@ namespace MilaTro.Core.Utils
                             str = str.Replace("[DeviceHardware]", hardware);
 
                         }
-                        // Unlike [ProductKey], this branch and those after it call product without
-                        // a null check.
-                        if (str.Contains("[Version]"))
+                        // Like [ProductKey], this branch and those after it leave the token in place
+                        // when there is no product.
+                        if (product != null && str.Contains("[Version]"))
                         {
                             string version = "Unknown";
                             if (!string.IsNullOrEmpty(product.Config.RegistrationSystemVersionString))
                                 version = product.Config.RegistrationSystemVersionString;
                             str = str.Replace("[Version]", version);
                         }
-                        if (str.Contains("[ProductName]"))
+                        if (product != null && str.Contains("[ProductName]"))
                         {
                             string name = "Unknown";
                             // RegistrationProductNameString wins over the default name; both empty
@@ -79,7 +79,7 @@ namespace MilaTro.Core.Utils
 
                             str = str.Replace("[ProductName]", name);
                         }
-                        if (str.Contains("[Modules]"))
+                        if (product != null && str.Contains("[Modules]"))
                         {
                             string mods = "";
                             // Modules are joined with "/", e.g. ["A","B"] becomes "A/B"; an empty
