@@ -180,13 +180,17 @@ namespace MilaTro.Core.ViewModels
 
             //get data
             GetCustomerDemoPartsListWebService webService = new GetCustomerDemoPartsListWebService();
-            // No null check on webServiceResult.Result here: the Demos count is read directly, so
-            // the call is expected to always return a Result with a non-null Demos list.
+            // A reply that arrived is expected to carry a non-null Demos list.
             var webServiceResult = await webService.GetCustomerDemoParts(new RestClient(), _serial, productType, _hardware);
 
             if (progressDialog != null)
             {
                 progressDialog.DismissProgressDialog();
+            }
+            if (webServiceResult.Result == null)
+            {
+                ShowAlertDialog(webServiceResult.Error.Name, webServiceResult.Error.Message);
+                return;
             }
             if (webServiceResult.Result.Demos.DemoList.Count > 0)
             {

@@ -264,6 +264,12 @@ namespace MilaTro.Core.ViewModels
                 if (_progressBar != null)
                     _progressBar.DismissProgressDialog();
 
+                if (webResult.Result == null)
+                {
+                    ShowAlertDialog(webResult.Error.Name, webResult.Error.Message);
+                    return;
+                }
+
                 // A non-empty list switches the screen from the message box to the parts list. An
                 // empty or null list shows the server's message instead. Either way the button
                 // moves to RELINQUISH.
