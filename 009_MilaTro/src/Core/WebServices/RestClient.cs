@@ -25,7 +25,7 @@ namespace MilaTro.Core.WebServices
     public class RestClient : IRestClient
     {
         private readonly HttpClient _httpClient;
-        private readonly CancellationToken _cancellationToken;
+        private CancellationToken _cancellationToken;
         private CancellationTokenSource _cancellationTokenSource;
         private readonly IMvxMessenger _messenger;
         private readonly ILanguageLocaliser _languageLocaliser;
@@ -50,8 +50,10 @@ namespace MilaTro.Core.WebServices
         private void CancelDownload(AbortMessage obj)
         {
             // One token serves every request on this instance, so an abort also cancels GETs made
-            // with it. A cancelled source stays cancelled for the life of the client.
+            // with it. A fresh source is made after each abort so later requests can still run.
             _cancellationTokenSource.Cancel();
+            _cancellationTokenSource = new CancellationTokenSource();
+            _cancellationToken = _cancellationTokenSource.Token;
         }
 
         private string MakeFinalUri(string serverUri, string requestParams)
@@ -143,6 +145,7 @@ namespace MilaTro.Core.WebServices
             WebServiceResult<DownloadCompletionResult> result = null;
             var reqUri = MakeFinalUri(serverUri, requestParams);
             Log.Instance<RestClient>(this).DebugFormat("Hitting the URL {0} to download the file", reqUri);
+            var cancellationToken = _cancellationToken;
             // ResponseHeadersRead returns once the headers arrive, so the body is streamed to disk
             // rather than buffered in memory first.
             using (var response = await _httpClient.GetAsync(reqUri, HttpCompletionOption.ResponseHeadersRead, _cancellationToken))
@@ -160,8 +163,8 @@ namespace MilaTro.Core.WebServices
                         {
                             // ReadAsync returns 0 at end of stream. That last pass writes nothing
                             // but still reports progress.
-                            bytesRead = await _stream.ReadAsync(buffer, 0, buffer.Length, _cancellationToken);
-                            await fileStream.WriteAsync(buffer, 0, bytesRead, _cancellationToken);
+                            bytesRead = await _stream.ReadAsync(buffer, 0, buffer.Length, cancellationToken);
+                            await fileStream.WriteAsync(buffer, 0, bytesRead, cancellationToken);
                             totalRead += bytesRead;
                             if (progressCallback != null)
                             {
@@ -229,7 +232,6 @@ namespace MilaTro.Core.WebServices
                 throw new ArgumentException("One or more of the function parameters of ExecutePostAsync is null or empty");
             }
 
-            _httpClient.BaseAddress = new Uri(reqUri);
             var request = new HttpRequestMessage(HttpMethod.Post, reqUri);
             request.Content = new StringContent(data, Encoding.UTF8, contentType);
 
