@@ -22,21 +22,24 @@ namespace MilaTro.Droid.Utils
                 {
                     int num = 0;
                     int num2 = 0;
+                    Decoder decoder = Encoding.Default.GetDecoder();
                     do
                     {
-                        // Each 2048-byte chunk is decoded on its own, so a multi-byte character
-                        // split across two chunks can decode wrongly.
+                        // The decoder keeps state between 2048-byte chunks, so a multi-byte character
+                        // split across two chunks decodes correctly.
                         num = stream.Read(array, 0, array.Length);
                         num2 += num;
+                        char[] chars = new char[decoder.GetCharCount(array, 0, num, num == 0)];
+                        decoder.GetChars(array, 0, num, chars, 0, num == 0);
                         // The last Read returns 0 and appends an empty string, so the loop ends
                         // without changing the text.
                         if (string.IsNullOrEmpty(text))
                         {
-                            text = Encoding.Default.GetString(array, 0, num);
+                            text = new string(chars);
                         }
                         else
                         {
-                            text += Encoding.Default.GetString(array, 0, num);
+                            text += new string(chars);
                         }
                     }
                     while (num > 0);
