@@ -45,8 +45,8 @@ namespace MilaTro.Droid.Views
                 )
             );
 
-            // Each OnCreate adds these handlers again, so every new screen instance adds another
-            // set of them. An error is then logged once for each set.
+            // Each OnCreate adds these handlers and OnDestroy removes them, so only screens that
+            // are still alive hold a set. An error is then logged once for each set.
             SetupUnhandledExceptionHandler();
 
             // LayoutResource is read after the base OnCreate, so subclasses can rely on their
@@ -72,6 +72,14 @@ namespace MilaTro.Droid.Views
             TaskScheduler.UnobservedTaskException += TaskSchedulerOnUnobservedTaskException;
             AndroidEnvironment.UnhandledExceptionRaiser += OnUnhandledExceptionRaiser;
             #endregion
+        }
+
+        protected override void OnDestroy()
+        {
+            AppDomain.CurrentDomain.UnhandledException -= AndroidEnvironnmentOnUnhandledException;
+            TaskScheduler.UnobservedTaskException -= TaskSchedulerOnUnobservedTaskException;
+            AndroidEnvironment.UnhandledExceptionRaiser -= OnUnhandledExceptionRaiser;
+            base.OnDestroy();
         }
 
         #region Private Data
