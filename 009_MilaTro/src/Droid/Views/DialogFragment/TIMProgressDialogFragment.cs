@@ -106,7 +106,7 @@ namespace MilaTro.Droid.Views.DialogFragment
             var viewModel = ViewModel;
             var message = viewModel._message;
 
-            if (null != message && viewModel._progress != null)
+            if (null != message && viewModel._progress != null && !viewModel._isIndeterminate)
             {
                 UpdateProgress(message, viewModel._progress);
             }
