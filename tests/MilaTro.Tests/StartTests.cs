@@ -59,12 +59,13 @@ public class StartTests(CoreFixture core)
     }
 
     [Fact]
-    public void TheDrawerOpensTheExternalLicencesAndTheAboutPageAndTheReceiverHearsTheNetwork()
+    public void TheDrawerOpensTheExternalLicencesAndTheAboutPageAndOnlyTheLiveScreenHearsTheNetwork()
     {
         using var host = new HostWalkTests.HostProcess();
         host.Type(null, "permission request:");
         host.Type("allow", "button eula_accept");
         host.Type("tap eula_accept", "fragment ProductTypeSelectorFragment");
+        host.Type("menu nav_refresh", "fragment ProductTypeSelectorFragment");
         host.Type("menu nav_brimetoExternalAppLicenses", $"browser opens {core.Url}external_app_licenses.html");
         host.Type("menu nav_brimetoSettings", $"about_serial_number \"{CoreFixture.Serial}\"");
         host.Type("tap copy_serial_number", $"clipboard: {CoreFixture.Serial}");

@@ -29,6 +29,7 @@ namespace MilaTro.Droid.Views
         NavigationView _navigationView;
         bool isScreenOriented;
         const int RequestingWritePermission = 1;
+        NetworkStatusBroadcastReceiver _networkStatusBroadcastReceiver;
 
         private HomeViewModel _viewModel
         {
@@ -151,7 +152,7 @@ namespace MilaTro.Droid.Views
             else if (!CheckIfFilePermissionsGranted(permissions, grantResults))
             {
                 //the app can run without file access, because there is no need for file access at this point (UI only)
-                if (Build.VERSION.SdkInt < BuildVersionCodes.N)
+                if (Build.VERSION.SdkInt < BuildVersionCodes.N && ShouldShowRequestPermissionRationale(Android.Manifest.Permission.WriteExternalStorage))
                 {
                     Finish();
                     StartActivity(Intent);
@@ -263,12 +264,11 @@ namespace MilaTro.Droid.Views
         private void RegisterNetworkStatusReceiver()
         {
 
-            NetworkStatusBroadcastReceiver networkStatusBroadcastReceiver = new NetworkStatusBroadcastReceiver();
-            networkStatusBroadcastReceiver.ConnectionStatusChanged += NetworkStatusBroadcastReceiverConnectionStatusChanged;
+            _networkStatusBroadcastReceiver = new NetworkStatusBroadcastReceiver();
+            _networkStatusBroadcastReceiver.ConnectionStatusChanged += NetworkStatusBroadcastReceiverConnectionStatusChanged;
             // The receiver is registered on the application context, so it is not tied to this
-            // activity's lifetime. Each OnCreate, including after a rotation or a restart, adds
-            // one more receiver and one more subscription.
-            Application.Context.RegisterReceiver(networkStatusBroadcastReceiver, new IntentFilter(ConnectivityManager.ConnectivityAction));
+            // activity's lifetime. It is unregistered again in OnDestroy.
+            Application.Context.RegisterReceiver(_networkStatusBroadcastReceiver, new IntentFilter(ConnectivityManager.ConnectivityAction));
         }
 
         protected override void OnSaveInstanceState(Bundle outState)
@@ -372,6 +372,12 @@ namespace MilaTro.Droid.Views
         protected override void OnDestroy()
         {
             _viewModel.HandleResponseFromUpdateDialog -= ResponseFromUpdateDialog;
+            if (_networkStatusBroadcastReceiver != null)
+            {
+                _networkStatusBroadcastReceiver.ConnectionStatusChanged -= NetworkStatusBroadcastReceiverConnectionStatusChanged;
+                Application.Context.UnregisterReceiver(_networkStatusBroadcastReceiver);
+                _networkStatusBroadcastReceiver = null;
+            }
             base.OnDestroy();
         }
 

@@ -101,6 +101,9 @@ namespace Android.App
 
         public void RequestPermissions(string[] permissions, int requestCode) => DeviceScreen.RequestPermissions(this, permissions, requestCode);
 
+        // The simulated device has no "don't ask again": a refused permission may always be asked for again.
+        public bool ShouldShowRequestPermissionRationale(string permission) => !Device.Granted(permission);
+
         public void CloseOptionsMenu() { }
 
         internal void AddResult(int code, Result result, Intent data) => beforeResume.Add(() => OnActivityResult(code, result, data));

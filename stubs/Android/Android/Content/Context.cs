@@ -50,6 +50,11 @@ namespace Android.Content
             return null;
         }
 
+        public void UnregisterReceiver(BroadcastReceiver receiver)
+        {
+            lock (Receivers) Receivers.RemoveAll(r => r.receiver == receiver);
+        }
+
         public Java.Lang.Object GetSystemService(string name) => name switch
         {
             ConnectivityService => new ConnectivityManager(),
