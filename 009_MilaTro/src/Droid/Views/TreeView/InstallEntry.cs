@@ -172,8 +172,9 @@ namespace MilaTro.Droid.Views.TreeView
                 else
                 {
                     // Reverts a change that came neither from a press nor from a preview sync; the
-                    // reverting change comes back through here and flips the box again.
-                    mcheckBox.Checked = !mcheckBox.Checked;
+                    // reverting change comes back through here and finds the box matching the node.
+                    if (mcheckBox.Checked != treeNode.Selected)
+                        mcheckBox.Checked = treeNode.Selected;
 
                 }
             };

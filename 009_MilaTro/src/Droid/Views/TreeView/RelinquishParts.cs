@@ -46,7 +46,7 @@ namespace MilaTro.Droid.Views.TreeView
             {
                 mimageView.Visibility = ViewStates.Invisible;
             }
-            mcheckBox.Selected = treeNode.Selected;
+            mcheckBox.Checked = treeNode.Selected;
             mpartDetail.SetTextSize(ComplexUnitType.Sp, 14);
             // Only a physical press or a programmatic sync from ToggleSelectionMode may change the
             // selection; any other check change is reverted by flipping the box back.
@@ -71,9 +71,10 @@ namespace MilaTro.Droid.Views.TreeView
                 }
                 else
                 {
-                    // Setting Checked here raises CheckedChange again; that second call is neither
-                    // pressed nor preview, so it flips the box once more.
-                    mcheckBox.Checked = !mcheckBox.Checked;
+                    // Setting Checked here raises CheckedChange again; that second call finds the
+                    // box already matching the node and leaves it alone.
+                    if (mcheckBox.Checked != treeNode.Selected)
+                        mcheckBox.Checked = treeNode.Selected;
                 }
             };
             return view;
