@@ -168,10 +168,10 @@ class PackageListFragment : BaseFragment<PackageListViewModel>
 
         if (savedInstanceState != null)
         {
-            if (savedInstanceState.ContainsKey("TreeViewState"))
+            if (savedInstanceState.ContainsKey("TreeViewState") && treeView != null)
             {
                 // This relies on treeView having been created above; a saved state without a
-                // rotation rebuild finds treeView null.
+                // rotation rebuild finds treeView null and is skipped.
                 treeView.RestoreState(savedInstanceState.GetString("TreeViewState"));
             }
         }
