@@ -20,13 +20,13 @@ namespace MilaTro.Droid.ValueConverts
                 case CreateCustomerDemoButtonState.SIGNIN:
                     // SIGNIN and FINISH share their resource ids with the licence-return and
                     // install converters, so renaming one resource changes all three screens.
-                    text = Android.App.Application.Context.Resources.GetString(2131689556);
+                    text = Android.App.Application.Context.Resources.GetString(Resource.String.button_sign_in);
                     break;
                 case CreateCustomerDemoButtonState.BLANK:
                     text = "";
                     break;
                 case CreateCustomerDemoButtonState.FINISH:
-                    text = Android.App.Application.Context.Resources.GetString(2131689551);
+                    text = Android.App.Application.Context.Resources.GetString(Resource.String.button_finish);
                     break;
             }
             return text;

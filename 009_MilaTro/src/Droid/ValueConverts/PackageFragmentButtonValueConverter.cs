@@ -15,11 +15,11 @@ namespace MilaTro.Droid.ValueConverts
             // FINISH gets an empty caption.
             if (value == default(PackageInstallationButtonState))
             {
-                text = Android.App.Application.Context.Resources.GetString(2131689520);
+                text = Android.App.Application.Context.Resources.GetString(Resource.String.button_install);
             }
             else if (value == PackageInstallationButtonState.FINISH)
             {
-                text = Android.App.Application.Context.Resources.GetString(2131689551);
+                text = Android.App.Application.Context.Resources.GetString(Resource.String.button_finish);
             }
             return text;
         }

@@ -18,15 +18,15 @@ namespace MilaTro.Droid.ValueConverts
             switch (value)
             {
                 case RelinquishLicenseButtonState.SIGNIN:
-                    text = Android.App.Application.Context.Resources.GetString(2131689556);
+                    text = Android.App.Application.Context.Resources.GetString(Resource.String.button_sign_in);
                     break;
                 case RelinquishLicenseButtonState.RELINQUISH:
                     // Only RELINQUISH uses its own resource; SIGNIN and FINISH reuse the captions
                     // shared with the other button converters.
-                    text = Android.App.Application.Context.Resources.GetString(2131689555);
+                    text = Android.App.Application.Context.Resources.GetString(Resource.String.button_relinquish);
                     break;
                 case RelinquishLicenseButtonState.FINISH:
-                    text = Android.App.Application.Context.Resources.GetString(2131689551);
+                    text = Android.App.Application.Context.Resources.GetString(Resource.String.button_finish);
                     break;
             }
             return text;

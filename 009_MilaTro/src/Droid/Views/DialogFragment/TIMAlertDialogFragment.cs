@@ -43,7 +43,7 @@ namespace MilaTro.Droid.Views.DialogFragment
             AlertDialog.Builder builder = new AlertDialog.Builder(Activity)
                 .SetTitle(viewModel._title)
                 .SetMessage(viewModel._message)
-                .SetNegativeButton(Android.App.Application.Context.Resources.GetString(2131689553), new EventHandler<DialogClickEventArgs>((sender, args) =>
+                .SetNegativeButton(Android.App.Application.Context.Resources.GetString(Resource.String.alert_button_ok), new EventHandler<DialogClickEventArgs>((sender, args) =>
                 {
                     // Each handler dismisses before publishing, so the dialog is gone before any
                     // listener reacts to the response.

@@ -128,8 +128,8 @@ namespace MilaTro.Droid.Views.DialogFragment
             // reads it, so calling that in indeterminate mode would fail.
             if (!ViewModel._isIndeterminate)
             {
-                view = inflater.Inflate(2131492876, null);
-                progressPercentage = view.FindViewById<TextView>(2131296498);
+                view = inflater.Inflate(Resource.Layout.progress_dialog_title, null);
+                progressPercentage = view.FindViewById<TextView>(Resource.Id.progress_percentage);
                 progressDialog.SetCustomTitle(view);
             }
 
