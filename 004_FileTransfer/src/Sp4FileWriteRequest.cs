@@ -91,8 +91,7 @@ namespace FileTransfer
 			{
 				if (Connection.IsOpen && !Failed)
 				{
-					// Holds the index of the reply prefix in the buffered text, not a time.
-					int time = 0;
+					int matchIndex = 0;
 					int bytesRead = 0;
 					int totalRead = 0;
 					int bufLen = 1024;
@@ -135,10 +134,10 @@ namespace FileTransfer
 						ResponseStream.Seek(0L, SeekOrigin.Begin);
 						sr = new StreamReader(ResponseStream);
 						str = sr.ReadToEnd();
-						time = str.IndexOf(match);
+						matchIndex = str.IndexOf(match);
 						// Only a complete line after the prefix is judged; otherwise the loop
 						// keeps reading.
-						if (time != -1 && str.IndexOf('\n', time) != -1)
+						if (matchIndex != -1 && str.IndexOf('\n', matchIndex) != -1)
 						{
 							if (str.Contains(string.Format("{0}0", match)))
 							{

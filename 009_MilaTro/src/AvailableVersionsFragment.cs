@@ -10,32 +10,31 @@ internal class AvailableVersionsFragment : global::MilaTro.Droid.Views.Fragments
 	{
 	}
 
-	public override global::Android.Views.View OnCreateView (global::Android.Views.LayoutInflater p0, global::Android.Views.ViewGroup p1, global::Android.OS.Bundle p2)
+	public override global::Android.Views.View OnCreateView (global::Android.Views.LayoutInflater inflater, global::Android.Views.ViewGroup container, global::Android.OS.Bundle savedInstanceState)
 	{
-		var view = base.OnCreateView (p0, p1, p2);
+		var view = base.OnCreateView (inflater, container, savedInstanceState);
 	
 		// The flag is only restored from saved state; when set, OnViewCreated skips
 		// StartDataServices so a rotation does not reload data.
-		if (p2 != null)
-			if (p2.ContainsKey ("_isScreenRotated"))
-				isScreenRotated = p2.GetBoolean ("_isScreenRotated");
+		if (savedInstanceState != null)
+			if (savedInstanceState.ContainsKey ("_isScreenRotated"))
+				isScreenRotated = savedInstanceState.GetBoolean ("_isScreenRotated");
 
 		// Falls back to resolving the view model directly when none was supplied, because the
 		// handlers below dereference it.
 		if (ViewModel == null)
 			ViewModel = MvvmCross.Mvx.IoCProvider.Resolve<MvvmCross.ViewModels.IMvxViewModelLoader>().LoadViewModel(new MvvmCross.ViewModels.MvxViewModelRequest(typeof(global::MilaTro.Core.ViewModels.AvailableProductVersionsViewModel)), null) as global::MilaTro.Core.ViewModels.AvailableProductVersionsViewModel;
 		
-		var availableProductVersionsObj = this.ViewModel;
-		availableProductVersionsObj.ShowDeviceInfoPage -= ShowDeviceInfo;
-		availableProductVersionsObj.LoadReleaseNotesPage -= OpenReleaseNotes;
-		availableProductVersionsObj.ShowDeviceInfoPage += ShowDeviceInfo;
-		availableProductVersionsObj.LoadReleaseNotesPage += OpenReleaseNotes;
+		ViewModel.ShowDeviceInfoPage -= ShowDeviceInfo;
+		ViewModel.LoadReleaseNotesPage -= OpenReleaseNotes;
+		ViewModel.ShowDeviceInfoPage += ShowDeviceInfo;
+		ViewModel.LoadReleaseNotesPage += OpenReleaseNotes;
 		
 		// The view from base.OnCreateView is unused; this inflated layout is the one returned and
 		// searched for the refresh button.
-		var view1 = this.BindingInflate(global::MilaTro.Droid.Resource.Layout.VersionAndProductPackageListView, null);
+		var boundView = this.BindingInflate(global::MilaTro.Droid.Resource.Layout.VersionAndProductPackageListView, null);
 		
-		mRefreshButton = view1.FindViewById<global::Android.Widget.ImageView>(global::MilaTro.Droid.Resource.Id.refresh_toolbar_button);
+		mRefreshButton = boundView.FindViewById<global::Android.Widget.ImageView>(global::MilaTro.Droid.Resource.Id.refresh_toolbar_button);
 		
 		if (mRefreshButton != null)
 		{
@@ -46,7 +45,7 @@ internal class AvailableVersionsFragment : global::MilaTro.Droid.Views.Fragments
 		// Keeps this instance and its subscriptions across configuration changes, matching the
 		// unsubscribe in OnDestroy.
 		RetainInstance = true;
-		return view1;
+		return boundView;
 	}
 
 	public void ShowDeviceInfo()
@@ -67,24 +66,22 @@ internal class AvailableVersionsFragment : global::MilaTro.Droid.Views.Fragments
 		StartActivity(intent);
 	}
 
-	public override void OnViewCreated (global::Android.Views.View p0, global::Android.OS.Bundle p1)
+	public override void OnViewCreated (global::Android.Views.View view, global::Android.OS.Bundle savedInstanceState)
 	{
-		base.OnViewCreated (p0, p1);
-		var model = this.ViewModel;
+		base.OnViewCreated (view, savedInstanceState);
 
 		if (isScreenRotated != true) 
 		{
-			model.StartDataServices ();
+			ViewModel.StartDataServices ();
 		}
 	}
 
 	public override void OnDestroy ()
 	{
-		var availableProductVersionsObj = this.ViewModel;
 
 		// Unsubscribes here so the view model no longer holds this fragment once it is destroyed.
-		availableProductVersionsObj.ShowDeviceInfoPage -= ShowDeviceInfo;
-		availableProductVersionsObj.LoadReleaseNotesPage -= OpenReleaseNotes;
+		ViewModel.ShowDeviceInfoPage -= ShowDeviceInfo;
+		ViewModel.LoadReleaseNotesPage -= OpenReleaseNotes;
 		
 		base.OnDestroy ();
 	}

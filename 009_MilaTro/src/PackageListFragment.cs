@@ -48,9 +48,9 @@ class PackageListFragment : BaseFragment<PackageListViewModel>
 
         // The bound layout replaces the view from the base class, and it is the one that gets
         // returned.
-        var ignored = this.BindingInflate(Resource.Layout.fragment_package_list, null);
+        var boundView = this.BindingInflate(Resource.Layout.fragment_package_list, null);
 
-        treeViewContainer = ignored.FindViewById<LinearLayout>(Resource.Id.linearlayout_tree_container);
+        treeViewContainer = boundView.FindViewById<LinearLayout>(Resource.Id.linearlayout_tree_container);
 
         if (this.Arguments != null)
         {
@@ -69,7 +69,7 @@ class PackageListFragment : BaseFragment<PackageListViewModel>
         // the rotation path in OnViewCreated depends on.
         RetainInstance = true;
 
-        return ignored;
+        return boundView;
     }
 
     private void DoActionOnSelection(AlertBoxReturnMessageState selectedAlertBoxState)

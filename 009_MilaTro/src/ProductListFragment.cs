@@ -9,38 +9,35 @@ internal class ProductListFragment : global::MilaTro.Droid.Views.Fragments.BaseF
 	{
 	}
 
-	public override global::Android.Views.View OnCreateView (global::Android.Views.LayoutInflater p0, global::Android.Views.ViewGroup p1, global::Android.OS.Bundle p2)
+	public override global::Android.Views.View OnCreateView (global::Android.Views.LayoutInflater inflater, global::Android.Views.ViewGroup container, global::Android.OS.Bundle savedInstanceState)
 	{
-		var view = base.OnCreateView (p0, p1, p2);
+		var view = base.OnCreateView (inflater, container, savedInstanceState);
 
 		if (ViewModel == null)
 			ViewModel = MvvmCross.Mvx.IoCProvider.Resolve<MvvmCross.ViewModels.IMvxViewModelLoader>().LoadViewModel(new MvvmCross.ViewModels.MvxViewModelRequest(typeof(global::MilaTro.Core.ViewModels.ProductListFragmentViewModel)), null) as global::MilaTro.Core.ViewModels.ProductListFragmentViewModel;
 
 		// Read after the view model is ensured; a true value stops GetAvailableProducts from
 		// running again after rotation.
-		if (p2 != null)
-			if (p2.ContainsKey ("_isScreenRotated"))
-				isScreenRotated = p2.GetBoolean ("_isScreenRotated");
+		if (savedInstanceState != null)
+			if (savedInstanceState.ContainsKey ("_isScreenRotated"))
+				isScreenRotated = savedInstanceState.GetBoolean ("_isScreenRotated");
 
 		RetainInstance = true;
 
-		var productListObj = this.ViewModel;
+		var boundView = this.BindingInflate(global::MilaTro.Droid.Resource.Layout.ProductListFragmentView, null);
 
-		var view1 = this.BindingInflate(global::MilaTro.Droid.Resource.Layout.ProductListFragmentView, null);
+		ViewModel.HandleResponseFromAlertDialog += OnAlertDialogResponse;
 
-		productListObj.HandleResponseFromAlertDialog += OnAlertDialogResponse;
-
-		return view1;
+		return boundView;
 	}
 
-	public override void OnViewCreated (global::Android.Views.View p0, global::Android.OS.Bundle p1)
+	public override void OnViewCreated (global::Android.Views.View view, global::Android.OS.Bundle savedInstanceState)
 	{
-		base.OnViewCreated (p0, p1);
-		var model = this.ViewModel;
+		base.OnViewCreated (view, savedInstanceState);
 
 		if (isScreenRotated != true)
 		{
-			model.GetAvailableProducts (true);
+			ViewModel.GetAvailableProducts (true);
 		}
 	}
 
@@ -51,22 +48,20 @@ internal class ProductListFragment : global::MilaTro.Droid.Views.Fragments.BaseF
 	/// <summary>
 	/// Reads the same flag again, since this callback also receives the saved state.
 	/// </summary>
-	public override void OnViewStateRestored (global::Android.OS.Bundle p0)
+	public override void OnViewStateRestored (global::Android.OS.Bundle savedInstanceState)
 	{
-		base.OnViewStateRestored (p0);
+		base.OnViewStateRestored (savedInstanceState);
 
-		if (p0 != null)
-			if (p0.ContainsKey ("_isScreenRotated"))
-				isScreenRotated = p0.GetBoolean ("_isScreenRotated");
+		if (savedInstanceState != null)
+			if (savedInstanceState.ContainsKey ("_isScreenRotated"))
+				isScreenRotated = savedInstanceState.GetBoolean ("_isScreenRotated");
 	}
 
 	public override void OnDestroyView ()
 	{
-		var productListObj = this.ViewModel;
-
 		// Pairs with the subscription in OnCreateView, so each recreated view adds exactly one
 		// handler.
-		productListObj.HandleResponseFromAlertDialog -= OnAlertDialogResponse;
+		ViewModel.HandleResponseFromAlertDialog -= OnAlertDialogResponse;
 
 		base.OnDestroyView ();
 	}

@@ -131,7 +131,7 @@ namespace MilaTro.Core.Processors
                         }
                         return false;
                     }
-                    string text = webServiceResult.Result;
+                    string downloadedFile = webServiceResult.Result;
                     string action = file.action;
                     if (action == "apkload")
                     {
@@ -149,7 +149,7 @@ namespace MilaTro.Core.Processors
                                 return true;
                             }
                         }
-                        bool installed = await apkInstaller.InstallPackage(text, Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>().Activity, entry);
+                        bool installed = await apkInstaller.InstallPackage(downloadedFile, Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>().Activity, entry);
                         if (!installed)
                         {
                             if (this.owner.UpdateActionResult != null)
@@ -175,7 +175,7 @@ namespace MilaTro.Core.Processors
                             return false;
                         }
                         ZipUnpacker unpacker = new ZipUnpacker(targetFolder);
-                        using (Stream unzipStream = System.IO.File.Open(text, FileMode.Open))
+                        using (Stream unzipStream = System.IO.File.Open(downloadedFile, FileMode.Open))
                         {
                             await unpacker.InstallPackage(unzipStream);
                         }
@@ -186,26 +186,26 @@ namespace MilaTro.Core.Processors
                         {
                             this.owner.UpdateActionStatus(string.Format(this.owner.languageLocaliser.InstallingFile, fileName));
                         }
-                        string[] array = file.parameters.Split(new char[]
+                        string[] parameters = file.parameters.Split(new char[]
                         {
                             '|'
                         });
                         int i = 0;
-                        string text2 = "";
-                        while (i < array.Length)
+                        string relativePath = "";
+                        while (i < parameters.Length)
                         {
-                            string text3 = array[i];
-                            int num = text3.IndexOf('=');
-                            string text4 = text3.Substring(0, num);
-                            string text5 = text3.Substring(num + 1);
-                            if (text4 == "path")
+                            string parameter = parameters[i];
+                            int separator = parameter.IndexOf('=');
+                            string parameterName = parameter.Substring(0, separator);
+                            string parameterValue = parameter.Substring(separator + 1);
+                            if (parameterName == "path")
                             {
-                                text2 = text5;
+                                relativePath = parameterValue;
                             }
                             i++;
                         }
-                        string text6 = Path.Combine(Path.Combine(storageRoot, text2), Path.GetFileName(fileName));
-                        if (!IsInsideFolder(storageRoot, text6))
+                        string destinationPath = Path.Combine(Path.Combine(storageRoot, relativePath), Path.GetFileName(fileName));
+                        if (!IsInsideFolder(storageRoot, destinationPath))
                         {
                             if (this.owner.UpdateActionResult != null)
                             {
@@ -215,21 +215,21 @@ namespace MilaTro.Core.Processors
                         }
                         try
                         {
-                            string directoryName = Path.GetDirectoryName(text6);
+                            string directoryName = Path.GetDirectoryName(destinationPath);
                             if (!Directory.Exists(directoryName))
                             {
                                 Directory.CreateDirectory(directoryName);
                             }
-                            if (System.IO.File.Exists(text6) && file.action == "copywithrenameduplicate")
+                            if (System.IO.File.Exists(destinationPath) && file.action == "copywithrenameduplicate")
                             {
-                                text6 = Path.Combine(Path.GetDirectoryName(text6), string.Concat(new string[]
+                                destinationPath = Path.Combine(Path.GetDirectoryName(destinationPath), string.Concat(new string[]
                                 {
-                                    Path.GetFileNameWithoutExtension(text6),
+                                    Path.GetFileNameWithoutExtension(destinationPath),
                                     "(1)",
-                                    Path.GetExtension(text6)
+                                    Path.GetExtension(destinationPath)
                                 }));
                             }
-                            System.IO.File.Copy(text, text6, true);
+                            System.IO.File.Copy(downloadedFile, destinationPath, true);
                         }
                         catch (Exception)
                         {

@@ -153,14 +153,14 @@ namespace MilaTro.Core.ViewModels
             }
             if (serviceResult.Error != null)
             {
-                var errorDialogfrag = new TIMAlertDialogFragmentViewModel();
+                var resultDialog = new TIMAlertDialogFragmentViewModel();
 
                 // The alert is navigated to first and its text set afterwards, so SetMessage works
                 // on a dialog that is already open.
-                var callback = await _navigationService.Navigate<AlertDialogTypes, bool>(errorDialogfrag, AlertDialogTypes.DEFAULT_DIALOG);
+                var callback = await _navigationService.Navigate<AlertDialogTypes, bool>(resultDialog, AlertDialogTypes.DEFAULT_DIALOG);
 
-                errorDialogfrag.SetMessage(serviceResult.Error.Name, serviceResult.Error.Message);
-                errorDialogfrag = null;
+                resultDialog.SetMessage(serviceResult.Error.Name, serviceResult.Error.Message);
+                resultDialog = null;
                 return;
             }
             _email = serviceResult.Result.UserInfo.Email;
@@ -221,15 +221,15 @@ namespace MilaTro.Core.ViewModels
                 progressDialog.UpdateProgressDialog(_languageLocaliser.CreatingLicenses);
             }
             CreateCustomerDemoWebService webService = new CreateCustomerDemoWebService();
-            WebServiceResult<CreateCustomerDemoResult> result_1 = null;
+            WebServiceResult<CreateCustomerDemoResult> demoResult = null;
             // Demos are created one at a time in list order, and the loop stops at the first
             // error. Demos created before the failing one are not rolled back. For three parts
             // where the second fails, only the first is created and the dialog shows the second's
             // error.
             foreach (var demo in demos)
             {
-                result_1 = await webService.CreateCustomerDemo(new RestClient(), _serial, productType, demo, _hardware, _email, _uniqueId);
-                if (result_1.Error != null)
+                demoResult = await webService.CreateCustomerDemo(new RestClient(), _serial, productType, demo, _hardware, _email, _uniqueId);
+                if (demoResult.Error != null)
                     break;
             }
             if (progressDialog != null)
@@ -237,27 +237,27 @@ namespace MilaTro.Core.ViewModels
                 progressDialog.DismissProgressDialog();
             }
 
-            var errorDialogfrag = new TIMAlertDialogFragmentViewModel();
-            var callback = await _navigationService.Navigate<AlertDialogTypes, bool>(errorDialogfrag, AlertDialogTypes.DEFAULT_DIALOG);
+            var resultDialog = new TIMAlertDialogFragmentViewModel();
+            var callback = await _navigationService.Navigate<AlertDialogTypes, bool>(resultDialog, AlertDialogTypes.DEFAULT_DIALOG);
 
-            // result_1 holds only the last call's outcome. Success is therefore reported only when
+            // demoResult holds only the last call's outcome. Success is therefore reported only when
             // every demo in the list was created, or when the list contained nothing but the part
-            // that stopped the loop. A null result_1 here would mean the list was empty; the
+            // that stopped the loop. A null demoResult here would mean the list was empty; the
             // caller only passes a non-empty list.
-            if (result_1.Error == null)
+            if (demoResult.Error == null)
             {
                 // A non-empty server message is shown under the success title, but the refresh
                 // flag is not set and CustomerDemoPartList is kept.
-                if (!string.IsNullOrEmpty(result_1.Result.Message)) //order has return message
+                if (!string.IsNullOrEmpty(demoResult.Result.Message)) //order has return message
                 {
-                    errorDialogfrag.SetMessage(_languageLocaliser.CreateDemoLicenses, result_1.Result.Message);
+                    resultDialog.SetMessage(_languageLocaliser.CreateDemoLicenses, demoResult.Result.Message);
                 }
                 else
                 {
                     // Set only on the plain-success branch, so licence refresh is requested only
                     // when the server returned no message.
                     _platformSupport.RefreshRequiredAfterLicenseChanges = true;
-                    errorDialogfrag.SetMessage(_languageLocaliser.CreateDemoLicenses, _languageLocaliser.LicenseCreationSucceeded);
+                    resultDialog.SetMessage(_languageLocaliser.CreateDemoLicenses, _languageLocaliser.LicenseCreationSucceeded);
                     CustomerDemoPartList = null;
                 }
                 CreateCustomerDemoButtonState = CreateCustomerDemoButtonState.FINISH;
@@ -265,7 +265,7 @@ namespace MilaTro.Core.ViewModels
             }
             else
             {
-                errorDialogfrag.SetMessage(result_1.Error.Name, result_1.Error.Message);
+                resultDialog.SetMessage(demoResult.Error.Name, demoResult.Error.Message);
                 // Resetting to SIGNIN lets the same button start the whole sign-in and lookup flow
                 // again after a failure.
                 CreateCustomerDemoButtonState = CreateCustomerDemoButtonState.SIGNIN;

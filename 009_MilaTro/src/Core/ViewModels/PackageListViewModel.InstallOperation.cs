@@ -172,13 +172,13 @@ namespace MilaTro.Core.ViewModels
                 progressDialog.UpdateProgressDialog(message, progress);
             }
 
-            internal void ShowProgressMessage(string value, bool flag)
+            internal void ShowProgressMessage(string message, bool succeeded)
             {
                 // Each call gets its own dismisser object holding its text, so queued calls do not
                 // overwrite each other's message.
                 ProgressDismisser dismisser = new ProgressDismisser();
                 dismisser.owner = this;
-                dismisser.message = value;
+                dismisser.message = message;
                 UIInvoker.InvokeUI(owner.currentActivity, new System.Action(dismisser.DismissProgress));
             }
         }
@@ -309,10 +309,10 @@ namespace MilaTro.Core.ViewModels
                 current = updater.current;
             }
 
-            internal void FinishReload(string value, bool flag)
+            internal void FinishReload(string message, bool succeeded)
             {
                 UIInvoker.InvokeUI(owner.currentActivity, progressAction ?? (progressAction = HideProgressDialog));
-                owner.OnLoadError(flag);
+                owner.OnLoadError(succeeded);
             }
 
             internal void HideProgressDialog()

@@ -15,22 +15,22 @@ namespace MilaTro.Droid.Utils
         public static string ReadPrivateFileContents(string filename)
         {
             string text = null;
-            byte[] array = new byte[2048];
+            byte[] buffer = new byte[2048];
             try
             {
                 using (Stream stream = Android.App.Application.Context.OpenFileInput(filename))
                 {
-                    int num = 0;
-                    int num2 = 0;
+                    int bytesRead = 0;
+                    int totalBytesRead = 0;
                     Decoder decoder = Encoding.Default.GetDecoder();
                     do
                     {
                         // The decoder keeps state between 2048-byte chunks, so a multi-byte character
                         // split across two chunks decodes correctly.
-                        num = stream.Read(array, 0, array.Length);
-                        num2 += num;
-                        char[] chars = new char[decoder.GetCharCount(array, 0, num, num == 0)];
-                        decoder.GetChars(array, 0, num, chars, 0, num == 0);
+                        bytesRead = stream.Read(buffer, 0, buffer.Length);
+                        totalBytesRead += bytesRead;
+                        char[] chars = new char[decoder.GetCharCount(buffer, 0, bytesRead, bytesRead == 0)];
+                        decoder.GetChars(buffer, 0, bytesRead, chars, 0, bytesRead == 0);
                         // The last Read returns 0 and appends an empty string, so the loop ends
                         // without changing the text.
                         if (string.IsNullOrEmpty(text))
@@ -42,7 +42,7 @@ namespace MilaTro.Droid.Utils
                             text += new string(chars);
                         }
                     }
-                    while (num > 0);
+                    while (bytesRead > 0);
                     stream.Close();
                 }
             }

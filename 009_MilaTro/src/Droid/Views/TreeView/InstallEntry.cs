@@ -24,7 +24,7 @@ namespace MilaTro.Droid.Views.TreeView
     /// </summary>
     public class InstallEntryViewHolder : TreeNode.BaseNodeViewHolder
     {
-        private Context mcontext2;
+        private Context mcontext;
         private ImageView mimageView;
         private CheckBox mcheckBox;
         private TextView mcomponentName;
@@ -32,14 +32,13 @@ namespace MilaTro.Droid.Views.TreeView
         private bool misPreview;
         public InstallEntryViewHolder(Context context) : base(context)
         {
-            mcontext2 = context;
+            mcontext = context;
             ContainerStyle = Resource.Style.AddNodeHolderNodeStyle;
         }
 
-        public override View CreateNodeView(TreeNode treeNode, Java.Lang.Object p1)
+        public override View CreateNodeView(TreeNode treeNode, Java.Lang.Object nodeValue)
         {
-            Java.Lang.Object nodeValue = p1;
-            LayoutInflater layoutInflater = LayoutInflater.FromContext(mcontext2);
+            LayoutInflater layoutInflater = LayoutInflater.FromContext(mcontext);
             View view = layoutInflater.Inflate(Resource.Layout.tree_node_base_single, null, false);
             RelativeLayout relativeLayout = view.FindViewById<RelativeLayout>(Resource.Id.tree_node_base_single_root);
             mimageView = view.FindViewById<ImageView>(Resource.Id.iv_arrow);

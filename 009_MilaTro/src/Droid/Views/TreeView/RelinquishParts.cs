@@ -19,21 +19,20 @@ namespace MilaTro.Droid.Views.TreeView
     /// </summary>
     public class RelinquishPartsViewHolder : TreeNode.BaseNodeViewHolder
     {
-        private Context mcontext2;
+        private Context mcontext;
         private ImageView mimageView;
         private CheckBox mcheckBox;
         private TextView mpartDetail;
         private bool misPreview;
         public RelinquishPartsViewHolder(Context context) : base(context)
         {
-            mcontext2 = context;
+            mcontext = context;
             ContainerStyle = Resource.Style.AddNodeHolderNodeStyle;
         }
 
-        public override View CreateNodeView(TreeNode treeNode, Java.Lang.Object p1)
+        public override View CreateNodeView(TreeNode treeNode, Java.Lang.Object nodeValue)
         {
-            Java.Lang.Object nodeValue = p1;
-            LayoutInflater layoutInflater = LayoutInflater.FromContext(mcontext2);
+            LayoutInflater layoutInflater = LayoutInflater.FromContext(mcontext);
             View view = layoutInflater.Inflate(Resource.Layout.tree_node_base_single, null, false);
             mimageView = view.FindViewById<ImageView>(Resource.Id.iv_arrow);
             mcheckBox = view.FindViewById<CheckBox>(Resource.Id.checkbox);
