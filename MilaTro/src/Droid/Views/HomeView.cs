@@ -81,9 +81,6 @@ namespace MilaTro.Droid.Views
         private void InitialPermissionRequest()
         {
             String[] _permissions;
-            // This is the same value as RequestingWritePermission. OnRequestPermissionsResult does
-            // not check the code, so any value reaches the same handler.
-            var requestingWritePermission = 1;
             if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
             {
                 if (!Mvx.IoCProvider.Resolve<IPlatformSupport>().IsPrisma())
@@ -111,7 +108,7 @@ namespace MilaTro.Droid.Views
             {
                 // The result arrives asynchronously in OnRequestPermissionsResult. The update
                 // check then starts from there, not from here.
-                RequestPermissions(_permissions, requestingWritePermission);
+                RequestPermissions(_permissions, RequestingWritePermission);
             }
             else
             {
