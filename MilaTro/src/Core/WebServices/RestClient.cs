@@ -148,7 +148,7 @@ namespace MilaTro.Core.WebServices
             var cancellationToken = _cancellationToken;
             // ResponseHeadersRead returns once the headers arrive, so the body is streamed to disk
             // rather than buffered in memory first.
-            using (var response = await _httpClient.GetAsync(reqUri, HttpCompletionOption.ResponseHeadersRead, _cancellationToken))
+            using (var response = await _httpClient.GetAsync(reqUri, HttpCompletionOption.ResponseHeadersRead, cancellationToken))
             {
                 using (var _stream = await response.Content.ReadAsStreamAsync())
                 {
