@@ -58,9 +58,10 @@ namespace FileTransfer
                 RunningRequest.AsyncResponseReceived += RunningRequest_AsyncResponseReceived;
                 RunningRequest.Send();
             }
-            else
+            else if (RunningRequest == null)
             {
-                // All pending requests were sent or an error has occured
+                // Nothing was sent (no commands, or an earlier failure); otherwise the event has
+                // already been raised for the last request that ran
                 OnAsyncResponseReceived();
             }
         }
@@ -72,8 +73,7 @@ namespace FileTransfer
         private void RunningRequest_AsyncResponseReceived(object sender, EventArgs e)
         {
             // The request is acknowledged before the chain raises its event, and the chain raises
-            // its event once per finished request plus once more when nothing is left, so
-            // subscribers can see it several times.
+            // its event once per finished request, so subscribers see it once per command.
             var request = sender as AsyncRequest;
 
             // Update the values of the error indicators (only to show the last error if any occurs, if none occurs, use the last request values)

@@ -95,6 +95,23 @@ public class FileTransferTests
         Assert.True(corrupt.Failed);
     }
 
+    [Fact]
+    public void IdentificationChainParsesEachReplyOnceAndSucceeds()
+    {
+        var link = new LoopConnection();
+        var device = new Sp4Device(link);
+        var request = device.GetIdentificationAsync();
+        request.Send();
+        link.Reply(Sentence("PASHR,RID,SP85,4.30,P123,01012025,01012030,B1,5701A00123"));
+        link.Reply(Sentence("PASHR,PRT,A,4"));
+        link.Reply(Sentence("PASHR,ACK"));
+
+        Assert.Equal("$PASHQ,RID$PASHQ,PRT$PASHS,OUT,A,OFF", Encoding.ASCII.GetString(link.Sent.ToArray()));
+        Assert.True(request.Succeeded);
+        Assert.True(device.GetIdentification(request));
+        Assert.Equal(("SP85", "5701A00123"), (device.Name, device.SerialNumber));
+    }
+
     [Theory]
     [InlineData("$PASHR,FIL,WRT,0*56\r\n", false, 0)]
     [InlineData("$PASHR,FIL,WRT,11*66\r\n", true, (int)FilCmdStat.Busy)]

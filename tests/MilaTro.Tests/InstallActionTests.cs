@@ -37,4 +37,13 @@ public class InstallActionTests(CoreFixture core)
         Assert.Equal(["notes(1).txt", "notes.txt"], Directory.GetFiles(folder).Select(Path.GetFileName).Order(StringComparer.Ordinal));
         Assert.False(await Install("docs/notes.txt", "copy", "path=../outside"));
     }
+
+    [Fact]
+    public async Task CopyActionKeepsEachFileNameAndFailsWhenAnyFileIsSkipped()
+    {
+        Core.Models.File FileIn(string path, string name) => new() { name = name, action = "copy", parameters = "path=" + path };
+        var copy = new CopyAction(core.Url, CoreFixture.Serial, false);
+        Assert.False(await copy.PerformActions(new InstallEntry { Files = [FileIn("../outside", "docs/notes.txt"), FileIn("copied", "docs/notes.txt"), FileIn("copied", "docs/feature_codes.txt")] }, false));
+        Assert.Equal(["feature_codes.txt", "notes.txt"], Directory.GetFiles(Path.Combine(Storage, "copied")).Select(Path.GetFileName).Order(StringComparer.Ordinal));
+    }
 }

@@ -108,7 +108,7 @@ namespace MilaTro.Core.Processors
         {
             return Task.Run(async () =>
             {
-                bool status = false;
+                bool status = true;
                 var entry = installEntry as InstallEntry;
                 // Cancellation is only checked before the first download and after each download,
                 // never during a copy.
@@ -215,15 +215,13 @@ namespace MilaTro.Core.Processors
                             fullFilePath = Path.Combine(Path.GetDirectoryName(fullFilePath), Path.GetFileNameWithoutExtension(fullFilePath) + "(1)" + Path.GetExtension(fullFilePath));
                         }
                         System.IO.File.Copy(tmpFilePath, fullFilePath, true);
-                        status = true;
                     }
                     catch (Exception ex)
                     {
                         status = false;
                     }
                 }
-                // The status reflects only the last file handled, so an earlier failure is hidden
-                // when a later file succeeds.
+                // Any file skipped or not copied makes the whole step fail.
                 if (status)
                 {
                     _updateActionResult?.Invoke("File installation successful", true);
