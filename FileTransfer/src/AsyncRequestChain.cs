@@ -60,8 +60,8 @@ namespace FileTransfer
             }
             else if (RunningRequest == null)
             {
-                // Nothing was sent (no commands, or an earlier failure); otherwise the event has
-                // already been raised for the last request that ran
+                // Only a chain that sent nothing answers here; otherwise the event has already
+                // been raised for the last request that ran
                 OnAsyncResponseReceived();
             }
         }
